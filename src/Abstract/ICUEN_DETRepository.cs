@@ -1,0 +1,14 @@
+using Model.Entities;
+
+namespace Model.Abstract
+{
+    public interface ICUEN_DETRepository
+    {
+        bool save(CUEN_DET cuenDet);
+
+        /// <summary>
+        /// Counts detail rows that match the reference and the customer key.
+        /// </summary>
+        int countRegistros(string refer, string cveClie);
+    }
+}

@@ -1,0 +1,11 @@
+using Model.Entities;
+
+namespace Model.Abstract
+{
+    public interface IConfiguracionRepository
+    {
+        bool update(Configuracion configuracion);
+
+        Configuracion getConfiguracion();
+    }
+}

@@ -1,0 +1,11 @@
+using Model.Entities;
+
+namespace Model.Abstract
+{
+    public interface IDatabaseConfigRepository
+    {
+        DatabaseConfig getConfig();
+
+        bool save(DatabaseConfig config);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Model.Abstract
+{
+    public interface IEncryptMethod
+    {
+        string encrypt(string password);
+    }
+}

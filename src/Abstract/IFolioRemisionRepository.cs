@@ -1,0 +1,11 @@
+using Model.Entities;
+
+namespace Model.Abstract
+{
+    public interface IFolioRemisionRepository
+    {
+        FolioRemision getUltimoFolio();
+        
+        bool updateFolio(int numeroFolio);
+    }
+}

@@ -1,0 +1,12 @@
+using Model.Abstract;
+
+namespace Model.Concrete
+{
+    public class SqlEncryptMethod : IEncryptMethod
+    {
+        public string encrypt(string password)
+        {
+            return password;
+        }
+    }
+}

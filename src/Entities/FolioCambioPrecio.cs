@@ -1,0 +1,14 @@
+namespace Model.Entities
+{
+    /// <summary>
+    /// Holds one folio number. RegistroHistorial.From stores it as text.
+    /// </summary>
+    public class FolioCambioPrecio
+    {
+		public int Folio
+		{
+			get;
+			set;
+		}
+    }
+}

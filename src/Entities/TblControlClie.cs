@@ -1,0 +1,13 @@
+namespace Model.Entities
+{
+	/// <summary>
+	/// Pairs a table id with a clave; both start at zero.
+	/// </summary>
+	public class TblControlClie
+	{
+		public int IdTabla { get; set; }
+
+		public int Clave { get; set; }
+
+	}
+}

@@ -1,0 +1,11 @@
+namespace Model.Entities
+{
+    /// <summary>
+    /// Kind of entity in replication rows.
+    /// </summary>
+    public enum TipoEntidadProvClie
+    {
+        Cliente,
+        Proveedor
+    }
+}
