@@ -33,7 +33,8 @@ namespace Model.Concrete
                 letter += getAsCentena(sections[2]);
                 letter += getMonedaMillones(number);
             }
-            if (sections.Count >= 2)
+            // An empty thousands group adds no "mil": 1000000 is "un millon pesos".
+            if (sections.Count >= 2 && sections[1] > 0)
             {
                 letter += getAsCentena(sections[1]);
                 letter += getMonedaMillares(number);

@@ -65,5 +65,45 @@ namespace Model.Concrete
 
             return productos;
         }
+
+        /// <summary>
+        /// Nothing is stored, and the method always returns false.
+        /// </summary>
+        public bool save(MayoristaProducto producto)
+        {
+            bool result = false;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Nothing is deleted, and the method always returns false.
+        /// </summary>
+        public bool deleteAllBy(int mayoristaId)
+        {
+            bool result = false;
+
+            return result;
+        }
+
+        /// <summary>
+        /// The workbook is not searched, and the method always returns false.
+        /// </summary>
+        public bool exist(MayoristaProducto producto)
+        {
+            bool result = false;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Nothing is stored, and the method always returns false.
+        /// </summary>
+        public bool update(MayoristaProducto producto)
+        {
+            bool result = false;
+
+            return result;
+        }
     }
 }

@@ -90,5 +90,25 @@ namespace Model.Concrete
 
             return productos;
         }
+
+        /// <summary>
+        /// Nothing is stored, and the method always returns false.
+        /// </summary>
+        public bool save(MayoristaProveedorProducto producto)
+        {
+            bool result = false;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Nothing is deleted, and the method always returns false.
+        /// </summary>
+        public bool deleteAllBy(int mayoristaId)
+        {
+            bool result = false;
+
+            return result;
+        }
     }
 }

@@ -54,10 +54,9 @@ namespace Model.Concrete
         }
 
         /// <summary>
-        /// The return type is Object, so callers must cast or format the result. This method uses
-        /// NameDb2, not NameDb.
+        /// This method uses NameDb2, not NameDb.
         /// </summary>
-        public static Object getLinkedTableSae(string nameTable)
+        public static string getLinkedTableSae(string nameTable)
         {
             string tableFormat = "";
             SqlConfiguracionRepository conRep = new SqlConfiguracionRepository();

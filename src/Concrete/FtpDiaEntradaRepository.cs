@@ -85,6 +85,26 @@ namespace Model.Concrete
             return entrada;
         }
 
+        /// <summary>
+        /// Writes the day's document as XML, uploads it to the folder getAll reads and deletes the
+        /// local copy.
+        /// </summary>
+        public bool save(DiaEntrada entrada)
+        {
+            XmlDiaEntradaRepository xmlRepository = new XmlDiaEntradaRepository();
+            string path = "";
+            bool saved = xmlRepository.save(entrada, out path);
+            try
+            {
+                saved = saved && new FtpDocumentoRepository().upload(path, getRemotePath() + "/");
+            }
+            finally
+            {
+                xmlRepository.delete(path);
+            }
+            return saved;
+        }
+
         private string getRemotePath()
         {
             SqlConfiguracionRepository sqlConfigRepository = new SqlConfiguracionRepository();

@@ -81,6 +81,26 @@ namespace Model.Concrete
             return salida;
         }
 
+        /// <summary>
+        /// Writes the day's document as XML, uploads it to the folder getAll reads and deletes the
+        /// local copy.
+        /// </summary>
+        public bool save(DiaSalida salida)
+        {
+            XmlDiaSalidaRepository xmlRepository = new XmlDiaSalidaRepository();
+            string path = "";
+            bool saved = xmlRepository.save(salida, out path);
+            try
+            {
+                saved = saved && new FtpDocumentoRepository().upload(path, getRemotePath() + "/");
+            }
+            finally
+            {
+                xmlRepository.delete(path);
+            }
+            return saved;
+        }
+
         private string getRemotePath()
         {
             SqlConfiguracionRepository sqlConfigRepository = new SqlConfiguracionRepository();

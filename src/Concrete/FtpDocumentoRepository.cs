@@ -18,7 +18,7 @@ namespace Model.Concrete
         {
             // The trailing slash matters, because the other methods append folder names directly
             // to Url.
-            Url = string.Format("ftp://203.0.113.10/CEDIS/");
+            Url = AppConfig.UrlFtp;
         }
 
         public bool upload(string pathFileToUpload, string targetFolderServer = "")

@@ -14,8 +14,8 @@ namespace Model.Concrete
         
         private string nameMail;
         private string subject;
-        private string host = "smtp.mail.example";
-        private int port = 587;
+        private string host = AppConfig.SmtpHost;
+        private int port = AppConfig.SmtpPort;
         private string username = "sender@mail.example";
         private string password = "<SMTP_PASSWORD>";
         private string addressFrom = "sender@mail.example";

@@ -1,6 +1,5 @@
 using Model.Abstract;
 using Model.Entities;
-using Model.Enums;
 using Model.Helpers;
 using Model.Shared;
 using System;

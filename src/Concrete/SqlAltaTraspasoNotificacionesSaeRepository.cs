@@ -274,6 +274,31 @@ namespace Model.Concrete
         }
 
         /// <summary>
+        /// Counts notices with the given UUID (the folio is the receiving side's, so it is not
+        /// compared). Errors are logged and reported as false.
+        /// </summary>
+        public bool exist(string uUID, string folioDocumento)
+        {
+            bool exist = false;
+            try
+            {
+                string linkedTable = FormatTableDatabase.getLinkedTableErp("TraspasosConsolidados");
+                string sql = string.Format("SELECT COUNT(*) AS Count FROM {0} WHERE UUID=@UUID", linkedTable);
+                List<IDataParameter> parameters = new List<IDataParameter>();
+                parameters.Add(new SqlParameter("@UUID", uUID ?? (object)DBNull.Value));
+                connectionSql.query(sql, (dataReader) =>
+                {
+                    exist = MyHelpers.parseToInt(dataReader, "Count") > 0;
+                }, parameters);
+            }
+            catch (Exception error)
+            {
+                Console.WriteLine(string.Format("Error: {0}", error));
+            }
+            return exist;
+        }
+
+        /// <summary>
         /// Unlike update, this has no try/catch, so connection or SQL errors reach the caller
         /// instead of turning into false.
         /// </summary>

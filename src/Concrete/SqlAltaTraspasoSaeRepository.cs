@@ -249,6 +249,44 @@ namespace Model.Concrete
         }
 
         /// <summary>
+        /// Rewrites the header row with traspaso.Id; line items are left as they are. Returns true
+        /// only if a row was changed.
+        /// </summary>
+        public bool update(AltaTraspasoSae traspaso)
+        {
+            bool updated = false;
+            try
+            {
+                var tableTraspasos = FormatTableDatabase.getTableErp("Traspasos");
+                var sql = string.Format("UPDATE {0} SET Numero=@Numero,Descripcion=@Descripcion,Tipo=@Tipo,FolioDocumento=@FolioDocumento,Fecha=@Fecha,NumeroAlmacen=@NumeroAlmacen,Sucursal=@Sucursal,NumeroAlmacenDestino=@NumeroAlmacenDestino,TipoDocumento=@TipoDocumento,ProcesadoConExito=@ProcesadoConExito,FechaProcesado=@FechaProcesado,Estatus=@Estatus,Observaciones=@Observaciones,Importe=@Importe WHERE Id=@Id", tableTraspasos);
+                var parameters = new List<IDataParameter>();
+                parameters.Add(new SqlParameter("@Numero", traspaso.Numero));
+                parameters.Add(new SqlParameter("@Descripcion", traspaso.Descripcion ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@Tipo", traspaso.Tipo ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@FolioDocumento", traspaso.FolioDocumento ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@Fecha", traspaso.Fecha));
+                parameters.Add(new SqlParameter("@NumeroAlmacen", traspaso.NumeroAlmacen));
+                parameters.Add(new SqlParameter("@Sucursal", traspaso.Sucursal ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@NumeroAlmacenDestino", traspaso.NumeroAlmacenDestino));
+                parameters.Add(new SqlParameter("@TipoDocumento", traspaso.TipoDocumento ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@ProcesadoConExito", traspaso.ProcesadoConExito ? 1 : 0));
+                // An unset FechaProcesado (DateTime.MinValue) is stored as NULL.
+                parameters.Add(new SqlParameter("@FechaProcesado", traspaso.FechaProcesado == DateTime.MinValue ? DBNull.Value : (object)traspaso.FechaProcesado));
+                parameters.Add(new SqlParameter("@Estatus", traspaso.Estatus ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@Observaciones", traspaso.Observaciones ?? (object)DBNull.Value));
+                parameters.Add(new SqlParameter("@Importe", traspaso.Importe));
+                parameters.Add(new SqlParameter("@Id", traspaso.Id));
+                var count = connectionSql.nonQuery(sql, parameters);
+                updated = count > 0;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(string.Format("Error: {0}", ex.Message));
+            }
+            return updated;
+        }
+
+        /// <summary>
         /// Sets Estatus to the cancel value and FechaCancelado to the server's current time, for
         /// the row matching traspaso.Id. Returns true only if a row was changed.
         /// </summary>

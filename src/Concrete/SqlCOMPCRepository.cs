@@ -172,6 +172,15 @@ namespace Model.Concrete
         }
 
         /// <summary>
+        /// A supplier's purchases with all their lines. The SAE 7 repository reads the same COMPC
+        /// table already, so this hands the call to it.
+        /// </summary>
+        public IEnumerable<COMPC> getComprasBy(string claveProveedor)
+        {
+            return new ConcreteSae7.SqlCOMPCRepository(connectionSql).getComprasBy(claveProveedor);
+        }
+
+        /// <summary>
         /// Guardar Compras realizadas en SAE Database
         /// </summary>
         /// <param name="compc">COMPC entity</param>

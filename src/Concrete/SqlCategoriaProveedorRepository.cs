@@ -68,6 +68,41 @@ namespace Model.Concrete
             return categorias;
         }
 
+        public bool Save(CategoriaProveedor categoria)
+        {
+            string table = FormatTableDatabase.getTableErp("CPROV01");
+            string sql = string.Format(@"INSERT INTO {0}(CVE_CAT,DESC_CAT) VALUES(@Clave,@Descripcion)", table);
+            SqlConnectionDB sqlConnectionDB = new SqlConnectionDB();
+            return sqlConnectionDB.nonQuery(sql, getParameters(categoria)) > 0;
+        }
+
+        /// <summary>
+        /// The category is found by its key (CVE_CAT); only the description changes.
+        /// </summary>
+        public bool Update(CategoriaProveedor categoria)
+        {
+            string table = FormatTableDatabase.getTableErp("CPROV01");
+            string sql = string.Format(@"UPDATE {0} SET DESC_CAT=@Descripcion WHERE LTRIM(CVE_CAT)=@Clave", table);
+            SqlConnectionDB sqlConnectionDB = new SqlConnectionDB();
+            return sqlConnectionDB.nonQuery(sql, getParameters(categoria)) > 0;
+        }
+
+        public bool Delete(CategoriaProveedor categoria)
+        {
+            string table = FormatTableDatabase.getTableErp("CPROV01");
+            string sql = string.Format(@"DELETE FROM {0} WHERE LTRIM(CVE_CAT)=@Clave", table);
+            SqlConnectionDB sqlConnectionDB = new SqlConnectionDB();
+            return sqlConnectionDB.nonQuery(sql, getParameters(categoria)) > 0;
+        }
+
+        private List<IDataParameter> getParameters(CategoriaProveedor categoria)
+        {
+            List<IDataParameter> parameters = new List<IDataParameter>();
+            parameters.Add(new SqlParameter("@Clave", (categoria.Clave ?? string.Empty).Trim()));
+            parameters.Add(new SqlParameter("@Descripcion", categoria.Descripcion ?? (object)System.DBNull.Value));
+            return parameters;
+        }
+
         private string getQuery()
         {
             string cprov01 = FormatTableDatabase.getTableErp("CPROV01");

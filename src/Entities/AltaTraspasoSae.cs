@@ -1,4 +1,3 @@
-using Model.Utils;
 using System;
 using System.ComponentModel;
 using System.Linq;

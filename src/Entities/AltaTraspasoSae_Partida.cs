@@ -1,4 +1,3 @@
-using Model.Utils;
 using System.ComponentModel;
 
 namespace Model.Entities

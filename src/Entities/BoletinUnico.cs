@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 
-using Model.Utils;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Linq;

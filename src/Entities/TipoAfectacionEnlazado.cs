@@ -6,6 +6,7 @@ namespace Model.Entities
     public enum TipoAfectacionEnlazado
     {
         Terminada = 'T',
-        Parcial = 'P'
+        Parcial = 'P',
+        T = Terminada, P = Parcial
     }
 }

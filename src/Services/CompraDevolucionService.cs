@@ -2,26 +2,12 @@ using FirebirdSql.Data.FirebirdClient;
 using Model.Abstract;
 using Model.ConcreteSae7;
 using Model.Entities;
-using Model.Essentials;
 using Model.Helpers;
 using Model.Shared;
-using Model.Singleton.ConcretosSae7;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Model.Entities.Contratos;
-using Model.Entities.Contratos.Impresion;
 using Model.Concrete;
-using Model.SingletonSae7;
-using Model.Singleton;
-using Model.Entities.Impresion;
-using Model.Base;
-using Model.ConcreatePDV;
-using Model.Entities.Repositories;
-using Model.Entities.Sincronizacion.FaseII;
-using Model.Entities.Saves.Contratos;
-using Model.Entities.TraspasoInformacionVentas;
-using Model.Concrete.Cortes;
 
 namespace Model.Services
 {
@@ -651,7 +637,7 @@ namespace Model.Services
                 new SqlMULTRepository(transaction),
                 new Concrete.SqlMultiInveRepository(transaction),
                 new Concrete.SqlConfiguracionRepository(),
-                new SqlCOMPCRepository(transaction),
+                new ConcreteSae7.SqlCOMPCRepository(transaction),
                 new SqlIMPURepository(transaction),
                 new Concrete.SqlRemoteUpdaterExistenciasInventario(null),
                 new Concrete.SqlRegistroHistorialInveRepository(transaction),

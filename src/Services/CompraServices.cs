@@ -546,7 +546,7 @@ namespace Model.Services
                     new SqlTblControlCOMPCRepository(transaction),
                     new SqlProveedorErpRepository(transaction),
                     new SqlDateServerRepository(),
-                    new SqlCOMPCRepository(transaction),
+                    new ConcreteSae7.SqlCOMPCRepository(transaction),
                     new SqlCOMPC_CLIBRepository(transaction),
                     new SqlObservacionRepository(transaction),
                     new SqlPAGA_MRepository(transaction),

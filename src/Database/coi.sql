@@ -1,0 +1,15 @@
+-- COI accounting database (Firebird, SQL dialect 3): the file RUTA_COI of datos_empresa, opened by
+-- FireBirdCuentaCOIRepository with UID_COI/PWD_COI on port 3050. Run with isql-fb against an
+-- existing database: isql-fb -q -user SYSDBA -password PW 127.0.0.1:/path/coi.fdb -i coi.sql
+-- getCuentas reads CUENTAS; getCuentasByFilter reads CUENTAS<yy><company>, the two-digit current
+-- year followed by #EMPRESA_COI, or nothing when #EMPRESA_COI is '00' (the tables below are for '00').
+SET SQL DIALECT 3;
+
+CREATE TABLE CUENTAS (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS25 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS26 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS27 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS28 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS29 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+CREATE TABLE CUENTAS30 (NUM_CTA VARCHAR(30), NOMBRE VARCHAR(255), TIPO VARCHAR(1));
+COMMIT;

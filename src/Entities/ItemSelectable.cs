@@ -1,0 +1,7 @@
+namespace Model.Entities
+{
+    public class ItemSelectable
+    {
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Model.Entities
+{
+    public class Puesto
+    {
+        public Puesto(string nombre)
+        {
+            Nombre = nombre;
+        }
+        public string Nombre { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Model.Entities
+{
+    public class RegistroHistorialRemisiones
+    {
+        public DateTime Fecha { get; set; }
+    }
+}
