@@ -512,6 +512,7 @@ namespace SqlServerStandIn
                 Execute((string)values[0].Value, ps, true);
             }
             catch (SqlErr e) { Fail(e); }
+            catch (Exception e) when (!(e is IOException)) { Fail(new SqlErr(50000, "Stand-in failure: " + e.Message)); }
             finally { tsql.ParamNames = null; tsql.NumericParams = null; }
         }
 
@@ -523,12 +524,14 @@ namespace SqlServerStandIn
             int done = rpc ? 0xFF : 0xFD;
             SqlErr error = null;
             List<List<Tok>> stmts = new List<List<Tok>>();
-            try { stmts = TSql.Split(TSql.Tokenize(text)); } catch (SqlErr e) { error = e; }
+            try { stmts = TSql.Split(TSql.Tokenize(text)); } catch (Exception e) { error = e as SqlErr ?? new SqlErr(102, e.Message); }
             for (int i = 0; i < stmts.Count && error == null; i++)
             {
                 int more = rpc || i < stmts.Count - 1 ? TdsWriter.More : 0;
-                try { Statement(stmts[i], ps, w, done, more); }
+                var part = new TdsWriter();
+                try { Statement(stmts[i], ps, part, done, more); w.Append(part); }
                 catch (SqlErr e) { error = e; }
+                catch (Exception e) when (!(e is IOException)) { error = new SqlErr(50000, "Stand-in failure: " + e.Message); }
             }
             if (error != null)
             {

@@ -15,6 +15,7 @@ namespace SqlServerStandIn
         readonly BinaryWriter w;
         public TdsWriter() { w = new BinaryWriter(ms, Encoding.Unicode); }
 
+        public void Append(TdsWriter other) { w.Flush(); other.w.Flush(); other.ms.WriteTo(ms); }
         public void U8(int v) => w.Write((byte)v);
         public void U16(int v) => w.Write((ushort)v);
         public void I32(int v) => w.Write(v);
