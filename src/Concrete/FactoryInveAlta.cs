@@ -26,8 +26,8 @@ namespace Model.Concrete
             invAlta.PESO = prod.DatosGenerales.Peso;
             invAlta.VOLUMEN = prod.DatosGenerales.Volumen;
 
-            invAlta.UNI_ALT = prod.DatosGenerales.UnidadEntrada;
-            invAlta.UNI_MED = prod.DatosGenerales.UnidadSalida;
+            invAlta.UNI_ALT = prod.DatosGenerales.UnidadSalida;
+            invAlta.UNI_MED = prod.DatosGenerales.UnidadEntrada;
             invAlta.FAC_CONV = prod.DatosGenerales.FactorEntreUnidades;
             invAlta.UNI_EMP = prod.DatosGenerales.UnidadDeEmpaque;
             invAlta.CVE_PRODSERV = prod.DatosGenerales.CodigoProdServ;

@@ -48,7 +48,7 @@ namespace Model.Concrete
                     new SqlParameter("@Observaciones", reparticion.Observaciones),
                     new SqlParameter("@Estatus", reparticion.Estatus),
                     new SqlParameter("@FechaCancelacion", (reparticion.FechaCancelacion == null) ? DBNull.Value : (object)reparticion.FechaCancelacion),
-                    new SqlParameter("@OrdenSae", (reparticion.FechaCancelacion == null) ? DBNull.Value : (object)reparticion.FechaCancelacion),
+                    new SqlParameter("@OrdenSae", reparticion.OrdenSae ?? (object)DBNull.Value),
                 };
 
                 // The scalar result is taken as the new header Id and copied onto the entity.
@@ -115,9 +115,17 @@ namespace Model.Concrete
             return isInsert;
         }
 
+        /// <summary>
+        /// Marks the header as cancelled ('C') with its cancellation date; true when a row changed.
+        /// </summary>
         public bool updateAsCancel(AltaReparticionMercancia reparticion)
         {
-            return false;
+            List<IDataParameter> parameters = new List<IDataParameter>()
+            {
+                new SqlParameter("@FechaCancelacion", (object)reparticion.FechaCancelacion ?? DBNull.Value),
+                new SqlParameter("@Id", reparticion.Id)
+            };
+            return connectionSql.nonQuery(queryUpdateAsCancel(), parameters) > 0;
         }
 
         /// <summary>
@@ -378,8 +386,8 @@ namespace Model.Concrete
 
             String sql =
                 $"INSERT INTO {table}" +
-                $"(Folio,Proveedor,FechaElaboracion,Observaciones,Estatus,FechaCancelacion)" +
-                 $" VALUES(@Folio,@Proveedor,@FechaElaboracion,@Observaciones,@Estatus,@FechaCancelacion)";
+                $"(Folio,Proveedor,FechaElaboracion,Observaciones,Estatus,FechaCancelacion,OrdenSae)" +
+                 $" VALUES(@Folio,@Proveedor,@FechaElaboracion,@Observaciones,@Estatus,@FechaCancelacion,@OrdenSae)";
             return sql;
         }
 
@@ -395,6 +403,12 @@ namespace Model.Concrete
             return sql;
         }
         
+        string queryUpdateAsCancel()
+        {
+            var table = FormatTableDatabase.getTableErp("Reparticiones");
+            return $"UPDATE {table} SET Estatus='C', FechaCancelacion=@FechaCancelacion WHERE Id=@Id";
+        }
+
         string queryUpdateEstatus()
         {
             var table = FormatTableDatabase.getTableErp("Reparticiones");

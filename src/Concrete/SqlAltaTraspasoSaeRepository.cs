@@ -220,7 +220,8 @@ namespace Model.Concrete
                 parameters.Add(new SqlParameter("@ProcesadoConExito", traspaso.ProcesadoConExito ? 1 : 0));
                 // New transfers are always stored as pending, whatever Estatus the object carries.
                 parameters.Add(new SqlParameter("@Estatus", AltaTraspasoSae.E_PENDING));
-                parameters.Add(new SqlParameter("@FechaCancelado", traspaso.FechaCancelado.HasValue ? (object)traspaso.FechaCancelado.Value : DBNull.Value));
+                // A date read back from a NULL column comes as MinValue, which SQL Server rejects.
+                parameters.Add(new SqlParameter("@FechaCancelado", traspaso.FechaCancelado.HasValue && traspaso.FechaCancelado.Value != DateTime.MinValue ? (object)traspaso.FechaCancelado.Value : DBNull.Value));
                 parameters.Add(new SqlParameter("@Observaciones", traspaso.Observaciones ?? (object)DBNull.Value));
                 parameters.Add(new SqlParameter("@Importe", traspaso.Importe));
                 parameters.Add(new SqlParameter("@UUID", traspaso.UUID));

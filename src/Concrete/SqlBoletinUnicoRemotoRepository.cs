@@ -310,7 +310,7 @@ namespace Model.Concrete
 
         string getQueryInsertProduct()
         {
-            var table = FormatTableDatabase.getTableErp("Boletines_Productos");
+            var table = FormatTableDatabase.getLinkedTableErp("Boletines_Productos");
 
             String sql = "";
             sql += $"INSERT INTO {table}(BoletinId,CVE_ART,DESCR,AplicaSuc16,AplicaSuc23,AplicaSuc26,FechaInicio,FechaFin,PrecioNormal,Preciaso,AnunciarComo,Observaciones)";

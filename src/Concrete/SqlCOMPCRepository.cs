@@ -337,6 +337,12 @@ namespace Model.Concrete
                 parCompc.LIN_PROD = MyHelpers.parseToString(dataReader, "LIN_PROD");
                 parCompc.TOT_PARTIDA = MyHelpers.parseToFloat(dataReader, "TOT_PARTIDA");
                 parCompc.DESCU = MyHelpers.parseToFloat(dataReader, "DESCU");
+                // The day's entries (TransferenciaEntradasServices) read these too.
+                parCompc.CANT = MyHelpers.parseToFloat(dataReader, "CANT");
+                parCompc.NUM_ALM = MyHelpers.parseToInt(dataReader, "NUM_ALM");
+                parCompc.UNI_VENTA = MyHelpers.parseToString(dataReader, "UNI_VENTA");
+                parCompc.CVE_ESQ = MyHelpers.parseToInt(dataReader, "CVE_ESQ");
+                parCompc.DESCR_ART = MyHelpers.parseToString(dataReader, "DESCR_ART");
                 listParCompc.Add(parCompc);
             }, parameters);
             return listParCompc;
@@ -411,7 +417,7 @@ namespace Model.Concrete
             String query = "";
             string parCompc = FormatTableDatabase.getTableSae("PAR_COMPC");
             string inve = FormatTableDatabase.getTableSae("INVE");
-            query += string.Format("SELECT {0}.CVE_ART,TOT_PARTIDA,LIN_PROD,{1}.DESCU FROM {2}", parCompc, parCompc, parCompc);
+            query += string.Format("SELECT {0}.CVE_ART,TOT_PARTIDA,LIN_PROD,{1}.DESCU,CANT,NUM_ALM,UNI_VENTA,CVE_ESQ,DESCR_ART FROM {2}", parCompc, parCompc, parCompc);
             query += string.Format(" LEFT JOIN {0}", inve);
             query += string.Format(" ON {0}.CVE_ART = {1}.CVE_ART", inve, parCompc);
             // Only lines with TIPO_ELE 'P' are returned. The LEFT JOIN keeps lines whose article

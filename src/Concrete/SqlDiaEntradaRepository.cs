@@ -29,8 +29,7 @@ namespace Model.Concrete
         
         /// <summary>
         /// Returns true only if every product saved. Once one product fails, &amp;&amp;
-        /// short-circuits and later products are saved only by the second call. An empty product
-        /// list returns true.
+        /// short-circuits and later products are not saved. An empty product list returns true.
         /// </summary>
         public bool save(DiaEntrada entrada)
         {
@@ -38,7 +37,6 @@ namespace Model.Concrete
             foreach (DiaEntrada_Producto producto in entrada.Productos)
             {
                 saveResult = saveResult && saveProducto(producto);
-                saveProducto(producto);
             }
             return saveResult;
         }
@@ -54,7 +52,7 @@ namespace Model.Concrete
                 string query = querySave();
                 List<IDataParameter> parameters = new List<IDataParameter>();
                 parameters.Add(new SqlParameter("@NumeroSucursal", producto.NumeroSucursal));
-                parameters.Add(new SqlParameter("@NumeroAlmacen", producto));
+                parameters.Add(new SqlParameter("@NumeroAlmacen", producto.NumeroAlmacen));
                 parameters.Add(new SqlParameter("@CVE_ART", producto.CVE_ART));
                 parameters.Add(new SqlParameter("@DESCR", producto.DESCR));
                 parameters.Add(new SqlParameter("@UNI_MED", producto.UNI_MED));
@@ -63,7 +61,7 @@ namespace Model.Concrete
                 parameters.Add(new SqlParameter("@EXIST", producto.EXIST));
 
                 // The rows-affected count must be at least 1 for the save to count as a success.
-                int result = connectionSql.nonQuery(query, null);
+                int result = connectionSql.nonQuery(query, parameters);
                 success = result >= 1;
             }
             catch (Exception e)

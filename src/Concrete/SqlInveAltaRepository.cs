@@ -34,7 +34,6 @@ namespace Model.Concrete
             bool validation = false;
             string query = queryInsert();
             int affectedRow = 0;
-            SqlConnectionDB newConexionDB = new SqlConnectionDB();
             List<System.Data.IDataParameter> parameters = new List<System.Data.IDataParameter>();
             // Each name added here must match a placeholder in queryInsert. A placeholder with no
             // parameter makes the command fail, and the exception is not caught here.
@@ -107,7 +106,7 @@ namespace Model.Concrete
             parameters.Add(new SqlParameter("@CVE_PRODSERV",inveAlta.CVE_PRODSERV));
             // The result is the count reported by nonQuery. Any count of 1 or more counts as
             // success; 0 returns false.
-            affectedRow = newConexionDB.nonQuery(query,parameters);
+            affectedRow = connectionSql.nonQuery(query,parameters);
             validation = affectedRow >= 1;
             return validation;
         }

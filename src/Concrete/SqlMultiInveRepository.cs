@@ -207,6 +207,14 @@ namespace Model.Concrete
 
 
         /// <summary>
+        /// Full name of a stock table; SqlRemoteMultiInveRepository names the linked ERP's.
+        /// </summary>
+        protected virtual string getTable(string table)
+        {
+            return FormatTableDatabase.getTableErp(table);
+        }
+
+        /// <summary>
         /// Builds the insert for a new stock row. Columns that have no product data get fixed
         /// starting values: stock, costs, pending and annual sales or purchases start at 0, both
         /// last-movement dates start as NULL, status is 'A', and FechaAlta takes the server time.
@@ -214,7 +222,7 @@ namespace Model.Concrete
         private string createSqlInsert(string table)
         {
             string query = "";
-            string nTable = FormatTableDatabase.getTableErp(table);
+            string nTable = getTable(table);
             query += string.Format("INSERT INTO {0}", nTable);
             // The column list and the VALUES list are matched by position, so a column added here
             // needs its value at the same place in the next line.
@@ -230,7 +238,7 @@ namespace Model.Concrete
         private string queryGetExist(string table)
         {
             string query = "";
-            string nTable = FormatTableDatabase.getTableErp(table);
+            string nTable = getTable(table);
             query += string.Format("SELECT EXIST FROM {0} WHERE CVE_ART=@CVE_ART", nTable);
             return query;
         }
@@ -238,7 +246,7 @@ namespace Model.Concrete
         private string queryUpdateExist(string table)
         {
             string query = "";
-            string nTable = FormatTableDatabase.getTableErp(table);
+            string nTable = getTable(table);
             query += string.Format("UPDATE {0} SET EXIST=@EXIST WHERE CVE_ART=@CVE_ART", nTable);
             return query;
         }
@@ -246,7 +254,7 @@ namespace Model.Concrete
         private string queryUpdateFechaCompra(string table)
         {
             string query = "";
-            string nTable = FormatTableDatabase.getTableErp(table);
+            string nTable = getTable(table);
             query += string.Format("UPDATE {0} SET FCH_ULTCOM=@FCH_ULTCOM WHERE CVE_ART=@CVE_ART", nTable);
             return query;
         }
@@ -254,7 +262,7 @@ namespace Model.Concrete
         private string queryUpdateFechaVenta(string table)
         {
             string query = "";
-            string nTable = FormatTableDatabase.getTableErp(table);
+            string nTable = getTable(table);
             query += string.Format("UPDATE {0} SET FCH_ULTVTA=@FCH_ULTVTA WHERE CVE_ART=@CVE_ART", nTable);
             return query;
         }

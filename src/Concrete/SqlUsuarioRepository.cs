@@ -152,7 +152,7 @@ namespace Model.Concrete
             parameters.Add(new SqlParameter("@password", usuario.Password));
 
             var connectionSql = new Shared.SqlConnectionDB();
-            connectionSql.nonQuery(sql, parameters);
+            saved = connectionSql.nonQuery(sql, parameters) > 0;
             return saved;
         }
 

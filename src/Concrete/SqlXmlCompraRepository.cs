@@ -134,7 +134,7 @@ namespace Model.Concrete
         private String createQueryPartidas(String clave)
         {
             String tableFactr = FormatTableDatabase.getTableSae("PAR_FACTR");
-            String tableObs = FormatTableDatabase.getTableSae("OBS_DOCC");
+            String tableObs = FormatTableDatabase.getTableSae("OBS_DOCF");
             String query = String.Format("");
             query += String.Format("SELECT * FROM {0} ", tableFactr);
             // LTRIM on both sides matches keys whose stored values differ only in leading spaces.
@@ -146,7 +146,7 @@ namespace Model.Concrete
         private String createQuery(String clave)
         {
             String tableFactr = FormatTableDatabase.getTableSae("FACTR");
-            String tableObs = FormatTableDatabase.getTableSae("OBS_DOCC");
+            String tableObs = FormatTableDatabase.getTableSae("OBS_DOCF");
             // TOP 1 keeps a single row even if the key matches several headers or the observation
             // join yields duplicates.
             String query = String.Format("SELECT TOP 1 * FROM {0} ", tableFactr);

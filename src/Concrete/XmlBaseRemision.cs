@@ -103,8 +103,8 @@ namespace Model.Concrete
             ((XmlElement)nodeRow).SetAttribute("NUM_ALM", compra.NumAlma);
             compra.Esquema = compra.Esquema;
             ((XmlElement)nodeRow).SetAttribute("ESQUEMA", "0");
-            ((XmlElement)nodeRow).SetAttribute("DES_TOT", compra.Descuento.ToString());
-            ((XmlElement)nodeRow).SetAttribute("DES_FIN", compra.Descuento.ToString());
+            ((XmlElement)nodeRow).SetAttribute("DES_TOT", compra.DescTotal.ToString());
+            ((XmlElement)nodeRow).SetAttribute("DES_FIN", compra.DescFin.ToString());
             ((XmlElement)nodeRow).SetAttribute("NUM_MONED", compra.NumeroMoneda.ToString());
             ((XmlElement)nodeRow).SetAttribute("TIPCAMB", compra.TipoCambio.ToString());
             ((XmlElement)nodeRow).SetAttribute("STR_OBS", compra.Observacion.ToString());

@@ -124,9 +124,6 @@ namespace Model.Services
                 ValidacionMultialmacen validacionMultialmacen = ValidacionMultialmacen
                 .getInstance(sqlTransaction);
                 
-                COMPD compD = FactoryCompraDevolucionServices
-                .getCompD(devolucionSae,dateOfServer.Value, numAlmacenPorDefecto);
-
                 COMPC_CLIB compcLib = new COMPC_CLIB();    //Ya no es tan necesario pero no se puede eliminar
 
                 FolioObservacion folioObservacion = new FolioObservacion();
@@ -151,6 +148,9 @@ namespace Model.Services
                 // of the tables use.
                 devolucionSae.FolioDevolucion = MyHelpers
                 .setFormatClaveSae(folio.NumeroFolio.ToString(), 20);
+                // The header is built once the folio is known, since FOLIO is read from it.
+                COMPD compD = FactoryCompraDevolucionServices
+                .getCompD(devolucionSae,dateOfServer.Value, numAlmacenPorDefecto);
 
                 compD.CVE_DOC = devolucionSae.FolioDevolucion;
                 compcLib.CLAVE_DOC = devolucionSae.FolioDevolucion;

@@ -126,9 +126,6 @@ namespace Model.Services
             try
             {
                 #region COMPC and COMPO
-                //Header compres
-                COMPC compC = FactoryCompraServices.getCompC(compraSae,almacenDefault);
-                
                 //Header
                 COMPC_CLIB compcClib = new COMPC_CLIB();
 
@@ -156,6 +153,8 @@ namespace Model.Services
                 // The folio is formatted once and reused for COMPC, COMPC_CLIB, the lines and the
                 // linked-document links. All of them must carry the same key.
                 compraSae.Folio = MyHelpers.setFormatClaveSae(currentFolioC.NumeroFolio.ToString());
+                //Header compres (built once the folio is known, since FOLIO is read from it)
+                COMPC compC = FactoryCompraServices.getCompC(compraSae,almacenDefault);
 
                 compC.CVE_DOC = compraSae.Folio;
                 compcClib.CLAVE_DOC = compraSae.Folio;
@@ -270,6 +269,7 @@ namespace Model.Services
                         else
                         {
                             mult.EXIST = existencia.EXIST;
+                            multRepository.update(mult);
                         }
                     }
 
@@ -464,7 +464,7 @@ namespace Model.Services
                     }
                 }
 
-                IEnumerable<DOCTOSIGC> doctosSigc = doctoRepository.getDoctosBy(compraSae.Folio, "o", "c");
+                IEnumerable<DOCTOSIGC> doctosSigc = doctoRepository.getDoctosBy(compraSae.Folio, "c", "o");
                 // The links are grouped by order folio, so that each order's status is
                 // recalculated only once.
                 doctosSigc = doctosSigc.GroupBy(d => d.CVE_DOC_E).Select(s=> new DOCTOSIGC() {CVE_DOC_E = s.FirstOrDefault()?.CVE_DOC_E ?? ""}).ToList();

@@ -98,7 +98,7 @@ namespace Model.Services
                 PRECIO = 0,
                 COSTO = producto.CostoDevolucion,
                 AFEC_COI = null,
-                CVE_OBS = producto.Observacion.Clave,
+                CVE_OBS = producto.ClaveObservacionKardex,
                 REG_SERIE = 0,
                 UNI_VENTA = "pz",
                 E_LTPD = 0,

@@ -396,7 +396,8 @@ namespace Model.Services
 
                 result = result && bitaRepository.save(bita);
                 result = result && cuenMRepository.delete(cuenM);
-                result = result && clienteSaeRepository.updateSaldo(facturaSae.ClaveCliente, facturaSae.NuevoSaldoCliente);
+                result = result && clienteSaeRepository.updateSaldo(facturaSae.ClaveCliente, facturaSae.NuevoSaldoClienteCancel);
+                clienteErpRepository.updateSaldo(facturaSae.ClaveCliente, facturaSae.NuevoSaldoClienteCancel);
 
                 xml.Header = new FACTF { CVE_DOC = facturaSae.Folio, STATUS = "C", FECHA_CANCELA = currentDate };
 

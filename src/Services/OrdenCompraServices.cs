@@ -74,7 +74,6 @@ namespace Model.Services
                 int almacen = multialmacen.AlmacenDefault;
                 DateTime? date = dateServerRepository.getDate();
 
-                COMPO compo = FactoryOrdenCompraServices.getCompO(ordenSae, date.Value, almacen);
                 FolioObservacion folioObservacion = new FolioObservacion();
 
                 COMPO_CLIB compoClib = new COMPO_CLIB();
@@ -93,6 +92,8 @@ namespace Model.Services
                 // The folio is padded to the 20-character key format before it is used as CVE_DOC
                 // on every header and item row.
                 ordenSae.Folio = MyHelpers.setFormatClaveSae(folio.NumeroFolio.ToString(), 20);
+                // Built once the folio is known, since the header's FOLIO is read from it.
+                COMPO compo = FactoryOrdenCompraServices.getCompO(ordenSae, date.Value, almacen);
                 compo.CVE_DOC = ordenSae.Folio;
                 compoClib.CLAVE_DOC = ordenSae.Folio;
                 folioObservacion.NumeroFolio = tblControlCOMPC.ClaveObservacion;

@@ -34,8 +34,8 @@ namespace Model.Services
             IEnumerable<COMPC> compras = compCRepository.getBy(dateStart, dateEnd);
             addComprasToMasterList(compras, model.Productos);
             String xmlPath = "";
-            // The target folder is built before the products are read into model, so it uses
-            // model's NumeroSucursal as it stands right after construction.
+            // Each branch uploads into its own subfolder, the one FtpDiaEntradaRepository reads.
+            model.NumeroSucursal = getNumeroSucursal();
             String folderFtp = String.Format("{0}{1}/", FOLDER_FTP, model.NumeroSucursal);
             // xmlPath is set by the save call and is the file that gets uploaded.
             result = result && xmlRepository.save(model, out xmlPath);

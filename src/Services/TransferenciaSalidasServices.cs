@@ -55,6 +55,7 @@ namespace Model.Services
 
             String fileNameLocal = "";
             // Each branch uploads into its own subfolder, for example "Transferencia/Salidas/5/".
+            diaSalida.NumeroSucursal = this.getNumeroSucursal();
             var folderFtp = String.Format("{0}{1}/", FOLDER_FTP, diaSalida.NumeroSucursal);
 
             isOk = isOk && xmlRepository.save(diaSalida, out fileNameLocal);
@@ -80,8 +81,8 @@ namespace Model.Services
         {
             foreach (FACTF factura in facturas)
             {
-                List<PAR_FACTR> partidasRemision = par_FactRRepository.getBy(factura.CVE_DOC).ToList();
-                this.addPartidasRemisionToMasterList(partidasRemision, productos);
+                List<PAR_FACTF> partidasFactura = par_FactFRepository.getBy(factura.CVE_DOC).ToList();
+                this.addPartidasFacturaToMasterList(partidasFactura, productos);
             }
         }
 

@@ -246,7 +246,7 @@ namespace SqlServerStandIn
                     string db = k >= 1 ? parts[k - 1] : null;
                     string schema = db == null ? null : db.Equals(CurrentDb, StringComparison.OrdinalIgnoreCase) ? "main" : db;
                     var rest = parts.Skip(k + 1).ToList();
-                    raw = new Tok(K.Raw, (schema == null ? "" : Q(schema) + ".") + string.Join(".", rest.Select(Q)));
+                    raw = new Tok(K.Raw, (schema == null || rest[rest.Count - 1] == "*" ? "" : Q(schema) + ".") + string.Join(".", rest.Select(Q)));
                     raw.Schema = schema; raw.Table = rest[0];
                 }
                 t.RemoveRange(i, j - i);

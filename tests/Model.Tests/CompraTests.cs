@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Model.Entities;
 using Model.Services;
 using Xunit;
@@ -49,13 +50,29 @@ namespace Model.Tests
             return Convert.ToSingle(db.Scalar(sql, ps.ToArray()) ?? 0f);
         }
 
+        private void Dump(params string[] tables)
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (string t in tables)
+            {
+                sb.AppendLine("== " + t);
+                foreach (var r in db.Rows("SELECT * FROM " + (t.Contains(".") ? t : S + t)))
+                {
+                    foreach (var kv in r) if (kv.Value != DBNull.Value) sb.Append(kv.Key + "=" + kv.Value + "; ");
+                    sb.AppendLine();
+                }
+            }
+            System.IO.File.AppendAllText("/tmp/jcompras/dump.txt", sb.ToString());
+        }
+
         [Fact]
         public void PurchaseIsSavedAndCancelled()
         {
             Articulo("CMP-A");
             Articulo("CMP-B");
-            db.Exec("INSERT INTO " + S + "COMPO01 (TIP_DOC, CVE_DOC, STATUS, ENLAZADO) VALUES ('o', '            CMPO901', 'O', 'O')");
-            db.Exec("INSERT INTO " + S + "PAR_COMPO01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXR) VALUES ('            CMPO901', 1, 'CMP-A', 5, 5)");
+            db.Exec("INSERT INTO " + S + "COMPO01 (TIP_DOC, CVE_DOC, STATUS, ENLAZADO) VALUES ('o', '             CMPO901', 'O', 'O')");
+            db.Exec("INSERT INTO " + S + "PAR_COMPO01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXR) VALUES ('             CMPO901', 1, 'CMP-A', 5, 5)");
+            db.Exec("INSERT INTO TIPO_ORDEN (ORDEN_SAE, ESTATUS) VALUES ('CMPO901', 'SURTIDA')");
             string config = "UPDATE datos_empresa SET MultialmacenActivado=@m";
             db.Exec(config, DatabaseFixture.P("@m", 1));
             try
@@ -71,11 +88,170 @@ namespace Model.Tests
 
                 CompraServices service = CompraServices.getInstance();
                 Assert.True(service.save(compra), service.LOG_ERRORES);
+                string cve = compra.Folio;
                 Assert.Equal(folio + 1, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='c'"));
                 Assert.Equal(movimiento + 2, Num("SELECT ULT_CVE FROM " + S + "TBLCONTROL01 WHERE ID_TABLA=44"));
-                string cve = compra.Folio;
                 var compc = db.Rows("SELECT * FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve))[0];
-                Assert.Equal(98f, Convert.ToSingle(compc["IMPORTE"]), 2); // (30 + 40) * 1.16 = 81.2 ... checked below
+                Assert.Equal(folio + 1, Convert.ToSingle(compc["FOLIO"]));
+                Assert.Equal(81.2, Convert.ToDouble(compc["IMPORTE"]), 2);
+                Assert.Equal("entrega parcial", db.Scalar("SELECT STR_OBS FROM " + S + "OBS_DOCC01 WHERE CVE_OBS=@p0", DatabaseFixture.P("@p0", compc["CVE_OBS"])));
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "COMPC_CLIB01 WHERE CLAVE_DOC=@p0", cve));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "PAR_COMPC_CLIB01 WHERE CLAVE_DOC=@p0", cve));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", cve));
+                Assert.Equal(81.2f, Num("SELECT IMPORTE FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=1 AND CVE_PROV='CMPPROV'", cve), 2);
+                Assert.Equal(cve, service.PagaMInserted.REFER);
+                // Kardex: stock 8 -> 10, average cost (8*10 + 2*15) / 10 = 11; its note is the kardex one.
+                var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND CVE_ART='CMP-A'", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(10.0, Convert.ToDouble(kardex["EXISTENCIA"]));
+                Assert.Equal(11.0, Convert.ToDouble(kardex["COSTO_PROM_FIN"]));
+                Assert.Equal("caja dañada", db.Scalar("SELECT STR_OBS FROM " + S + "OMINVE01 WHERE CVE_OBS=@p0", DatabaseFixture.P("@p0", kardex["CVE_OBS"])));
+                Assert.Equal(10f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(11f, Num("SELECT COSTO_PROM FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(12f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-B'"));
+                Assert.Equal(10f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
+                Assert.Equal(3f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
+                Assert.Equal("P", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPO01 WHERE CVE_DOC='             CMPO901'"));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "DOCTOSIGC01 WHERE (CVE_DOC=@p0 AND TIP_DOC_E='o') OR (CVE_DOC_E=@p0 AND TIP_DOC='o')", cve));
+                Assert.Equal(10f, Num("SELECT EXIST FROM HistorialInve WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND CVE_ART='CMP-B'", cve));
+
+                // Cancel, with the document read back from the tables as the front end does.
+                var leida = new AltaCompraSae();
+                leida.copyFrom(new Model.ConcreteSae7.SqlCOMPCRepository().getComprasBy("CMPPROV").First(c => c.CVE_DOC == cve), compra.Proveedor);
+                foreach (PAR_COMPC par in new Model.Concrete.SqlPAR_COMPCRepository().getBy(cve))
+                    leida.Partidas.Add(AltaCompraSae_Partida.FromPartidaCOMPC(par));
+                Assert.True(service.cancel(leida), service.LOG_ERRORES);
+                Assert.Equal("C", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve)));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", cve));
+                var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND CVE_ART='CMP-A' AND CVE_CPTO=57", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(-1, Convert.ToInt32(reverso["SIGNO"]));
+                Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
+                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(10f, Num("SELECT COSTO_PROM FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-B'"));
+                Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
+                Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPO01 WHERE CVE_DOC='             CMPO901'"));
+                Assert.Equal("Pendiente", db.Scalar("SELECT ESTATUS FROM TIPO_ORDEN WHERE ORDEN_SAE='CMPO901'"));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND CVE_CPTO=57", cve));
+            }
+            finally
+            {
+                db.Exec(config, DatabaseFixture.P("@m", 0));
+            }
+        }
+
+        [Fact]
+        public void PurchaseWithUnknownTaxSchemeWritesNothing()
+        {
+            Articulo("CMP-R");
+            float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='c'");
+            float control = Num("SELECT SUM(ULT_CVE) FROM " + S + "TBLCONTROL01");
+            var compra = Compra(Partida("CMP-R", 2, 15), Partida("CMP-R", 1, 15, 9999));
+            compra.ReferenciaProveedor = "FAC-ROLL";
+            compra.Observacion.Content = "no debe quedar";
+
+            CompraServices service = CompraServices.getInstance();
+            Assert.False(service.save(compra));
+            Assert.Contains("9999", service.LOG_ERRORES);
+            Assert.Null(service.PagaMInserted);
+            Assert.Equal(folio, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='c'"));
+            Assert.Equal(control, Num("SELECT SUM(ULT_CVE) FROM " + S + "TBLCONTROL01"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "COMPC01 WHERE SU_REFER='FAC-ROLL'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE NO_FACTURA='FAC-ROLL'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "OBS_DOCC01 WHERE STR_OBS='no debe quedar'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "MINVE01 WHERE CVE_ART='CMP-R'"));
+            Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-R'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM HistorialInve WHERE CVE_ART='CMP-R'"));
+        }
+
+        [Fact]
+        public void PurchaseCancelIsRefusedWhilePaidOrStockIsGoneOrAlreadyCancelled()
+        {
+            Articulo("CMP-X");
+            var compra = Compra(Partida("CMP-X", 5, 10));
+            CompraServices service = CompraServices.getInstance();
+            Assert.True(service.save(compra), service.LOG_ERRORES);
+            var leida = new AltaCompraSae();
+            leida.copyFrom(new Model.ConcreteSae7.SqlCOMPCRepository().getComprasBy("CMPPROV").First(c => c.CVE_DOC == compra.Folio), compra.Proveedor);
+            foreach (PAR_COMPC par in new Model.Concrete.SqlPAR_COMPCRepository().getBy(compra.Folio))
+                leida.Partidas.Add(AltaCompraSae_Partida.FromPartidaCOMPC(par));
+
+            // A payment already applied to the purchase.
+            db.Exec("INSERT INTO " + S + "PAGA_DET01 (CVE_PROV, REFER, NUM_CPTO, DOCTO, IMPORTE) VALUES ('CMPPROV', @p0, 10, 'PAGO-CMP', 20)", DatabaseFixture.P("@p0", compra.Folio));
+            Assert.False(service.cancel(leida));
+            Assert.Contains("cuentas por pagar", service.LOG_ERRORES);
+            db.Exec("DELETE FROM " + S + "PAGA_DET01 WHERE DOCTO='PAGO-CMP'");
+
+            // Part of the bought stock has been sold: 13 on hand, 10 left, cancelling 5 would go below zero.
+            db.Exec("UPDATE " + S + "INVE01 SET EXIST=3 WHERE CVE_ART='CMP-X'");
+            Assert.False(service.cancel(leida));
+            Assert.Contains("negativo", service.LOG_ERRORES);
+            Assert.Equal("E", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
+            Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", compra.Folio));
+            Assert.Equal(3f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-X'"));
+
+            db.Exec("UPDATE " + S + "INVE01 SET EXIST=13 WHERE CVE_ART='CMP-X'");
+            Assert.True(service.cancel(leida), service.LOG_ERRORES);
+            Assert.False(service.cancel(leida));
+            Assert.Contains("cancelado previamente", service.LOG_ERRORES);
+            Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-X'"));
+        }
+
+        /// <summary>Saves a purchase and reads it back from the tables, as the front end shows it.</summary>
+        private AltaCompraSae CompraGuardada(params AltaCompraSae_Partida[] partidas)
+        {
+            var compra = Compra(partidas);
+            CompraServices service = CompraServices.getInstance();
+            Assert.True(service.save(compra), service.LOG_ERRORES);
+            var leida = new AltaCompraSae();
+            leida.copyFrom(new Model.ConcreteSae7.SqlCOMPCRepository().getComprasBy("CMPPROV").First(c => c.CVE_DOC == compra.Folio), compra.Proveedor);
+            foreach (PAR_COMPC par in new Model.Concrete.SqlPAR_COMPCRepository().getBy(compra.Folio))
+                leida.Partidas.Add(AltaCompraSae_Partida.FromPartidaCOMPC(par));
+            return leida;
+        }
+
+        private static AltaCompraDevolucionSae Devolucion(string tipo, params AltaCompraDevolucionSae_Partida[] partidas)
+        {
+            var devolucion = new AltaCompraDevolucionSae { ReferenciaProveedor = "NC-1", TipoDevolucion = tipo };
+            devolucion.setProveedor(new Proveedor { Clave = "CMPPROV", Nombre = "Proveedor" });
+            foreach (var p in partidas) devolucion.Partidas.Add(p);
+            return devolucion;
+        }
+
+        /// <summary>A stored return read back from COMPD/PAR_COMPD, as the front end cancels it.</summary>
+        private AltaCompraDevolucionSae DevolucionGuardada(string folio)
+        {
+            var row = db.Rows("SELECT CVE_DOC, SU_REFER, DOC_ANT FROM " + S + "COMPD01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", folio))[0];
+            var leida = new AltaCompraDevolucionSae();
+            leida.copyFrom(new COMPD { CVE_DOC = (string)row["CVE_DOC"], SU_REFER = row["SU_REFER"] as string, DOC_ANT = row["DOC_ANT"] as string }, new Proveedor { Clave = "CMPPROV" });
+            foreach (PAR_COMPD par in new Model.Concrete.SqlPAR_COMPDRepository().getBy(folio))
+                leida.Partidas.Add(AltaCompraDevolucionSae_Partida.FromPartidaCOMPD(par));
+            return leida;
+        }
+
+        [Fact]
+        public void PurchaseReturnIsSavedAndCancelled()
+        {
+            Articulo("CMD-A");
+            db.Exec("INSERT INTO " + S + "PROV01 (CLAVE, NOMBRE, DIASCRED) SELECT 'CMPPROV', 'Proveedor', 15 WHERE NOT EXISTS (SELECT 1 FROM " + S + "PROV01 WHERE CLAVE='CMPPROV')");
+            var compra = CompraGuardada(Partida("CMD-A", 5, 12));   // stock 8 -> 13, average cost (80 + 60) / 13
+            string config = "UPDATE datos_empresa SET MultialmacenActivado=@m";
+            db.Exec(config, DatabaseFixture.P("@m", 1));
+            try
+            {
+                float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'");
+                var linea = AltaCompraDevolucionSae_Partida.FromPartidaCompra((AltaCompraSae_Partida)compra.Partidas[0], compra.Folio);
+                linea.Cantidad = 2;
+                linea.Esquema = 81;
+                var devolucion = Devolucion("Compra", linea);
+                devolucion.PartidasOriginales = 1;
+                CompraDevolucionService service = CompraDevolucionService.getInstance();
+                Assert.True(service.save(devolucion), service.LOG_ERRORES);
+                Dump("COMPD01","PAR_COMPD01","PAGA_DET01","MINVE01","INVE01","MULT01","PAR_COMPC01","COMPC01","DOCTOSIGC01");
+
+                var leida = DevolucionGuardada(devolucion.FolioDevolucion);
+                Assert.True(service.cancel(leida), service.LOG_ERRORES);
+                Dump("COMPD01","PAR_COMPD01","PAGA_DET01","MINVE01","INVE01","MULT01","PAR_COMPC01","COMPC01","DOCTOSIGC01");
             }
             finally
             {
