@@ -53,6 +53,11 @@ namespace Model.Concrete
                 boletines.Add(boletin);
             });
 
+            foreach (var boletin in boletines)
+            {
+                boletin.Productos = readProductos(boletin.Id);
+            }
+
             return boletines;
         }
 
@@ -100,6 +105,10 @@ namespace Model.Concrete
             boletin.Id = dataReader.parseToInt("Id");
             boletin.FechaElaboracion = dataReader.parseToDate("FechaElaboracion");
             boletin.UUID = dataReader.parseToString("UUID");
+            boletin.Folio = dataReader.parseToString("Folio");
+            boletin.AplicaSucursal16 = dataReader.parseToBool("AplicaSucursal16");
+            boletin.AplicaSucursal23 = dataReader.parseToBool("AplicaSucursal23");
+            boletin.AplicaSucursal26 = dataReader.parseToBool("AplicaSucursal26");
         }
 
         /// <summary>
@@ -129,6 +138,13 @@ namespace Model.Concrete
             producto.DESCR = dataReader.parseToString("DESCR");
             producto.FechaInicio = dataReader.parseToDate("FechaInicio");
             producto.FechaFin = dataReader.parseToDate("FechaFin");
+            producto.AplicaSucursal16 = dataReader.parseToBool("AplicaSuc16");
+            producto.AplicaSucursal23 = dataReader.parseToBool("AplicaSuc23");
+            producto.AplicaSucursal26 = dataReader.parseToBool("AplicaSuc26");
+            producto.PrecioNormal = dataReader.parseToFloat("PrecioNormal");
+            producto.Preciaso = dataReader.parseToFloat("Preciaso");
+            producto.AnunciarComo = dataReader.parseToString("AnunciarComo");
+            producto.Observaciones = dataReader.parseToString("Observaciones");
         }
 
         /// <summary>

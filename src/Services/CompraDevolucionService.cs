@@ -554,9 +554,9 @@ namespace Model.Services
                         {
                             string tipoAfectacion = "O";
                             string tipoAfectacionPlaneada = "O";
-                            // When all quantity is pending again the purchase gets "P" and "d";
-                            // when some is still received it gets "O" for both.
-                            if (pxr == cant)
+                            // When all quantity is pending again the purchase is back to "O" for
+                            // both; when some is still returned it gets "P" and "d".
+                            if (pxr != cant)
                             {
                                 tipoAfectacion = "P";
                                 tipoAfectacionPlaneada = "d";

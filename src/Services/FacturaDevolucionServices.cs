@@ -350,9 +350,9 @@ namespace Model.Services
                 isSave = isSave && factDRepository.cancel(devolucion.Folio, fechaCancelacion.Value);
                 isSave = isSave && bitaRepository.save(bita);
                 isSave = isSave && cuenMRepository.delete(cuenM);
-                isSave = isSave && clienteSaeRepository.updateSaldo(devolucion.ClaveCliente, devolucion.NuevoSaldoCliente);
+                isSave = isSave && clienteSaeRepository.updateSaldo(devolucion.ClaveCliente, devolucion.ClienteSae.SALDO + devolucion.Importe);
                 // Unlike save, the ERP balance result counts toward success here.
-                isSave = isSave && clienteErpRepository.updateSaldo(devolucion.ClaveCliente,devolucion.NuevoSaldoCliente);
+                isSave = isSave && clienteErpRepository.updateSaldo(devolucion.ClaveCliente,devolucion.ClienteSae.SALDO + devolucion.Importe);
 
                 foreach (AltaFacturaDevolucionSae_Partida partida in devolucion.Partidas)
                 {

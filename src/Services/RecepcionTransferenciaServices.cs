@@ -67,7 +67,11 @@ namespace Model.Services
             {
                 // The && short-circuits, so a step is skipped once isOk is false; any step added
                 // here follows the same rule.
+                isOk = isOk && importarCompras();
                 isOk = isOk && importarComprasDevoluciones();
+                isOk = isOk && importarRemisiones();
+                isOk = isOk && importarFacturas();
+                isOk = isOk && importarFacturasDevoluciones();
             }
             catch (Exception ex)
             {

@@ -247,15 +247,84 @@ namespace Model.Tests
                 devolucion.PartidasOriginales = 1;
                 CompraDevolucionService service = CompraDevolucionService.getInstance();
                 Assert.True(service.save(devolucion), service.LOG_ERRORES);
-                Dump("COMPD01","PAR_COMPD01","PAGA_DET01","MINVE01","INVE01","MULT01","PAR_COMPC01","COMPC01","DOCTOSIGC01");
+                string cve = devolucion.FolioDevolucion;
+                Assert.Equal(folio + 1, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'"));
+                var compd = db.Rows("SELECT * FROM " + S + "COMPD01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(folio + 1, Convert.ToSingle(compd["FOLIO"]));
+                Assert.Equal(compra.Folio, compd["DOC_ANT"]);
+                Assert.Equal(27.84, Convert.ToDouble(compd["IMPORTE"]), 2);
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAR_COMPD01 WHERE CVE_DOC=@p0", cve));
+                // The credit is applied to the purchase in PAGA_DET, due after the supplier's 15 days.
+                var abono = db.Rows("SELECT * FROM " + S + "PAGA_DET01 WHERE DOCTO=@p0 AND CVE_PROV='CMPPROV'", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(compra.Folio, abono["REFER"]);
+                Assert.Equal(-1, Convert.ToInt32(abono["SIGNO"]));
+                Assert.Equal(15.0, (Convert.ToDateTime(abono["FECHA_VENC"]) - Convert.ToDateTime(abono["FECHA_APLI"])).TotalDays, 3);
+                Assert.Null(service.PagaMInserted);
+                var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=52", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(-1, Convert.ToInt32(kardex["SIGNO"]));
+                Assert.Equal(11.0, Convert.ToDouble(kardex["EXISTENCIA"]));
+                Assert.Equal(11f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
+                Assert.Equal(11f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
+                Assert.Equal(3f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
+                Assert.Equal("P", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "DOCTOSIGC01 WHERE (CVE_DOC=@p0 AND TIP_DOC='d') OR (CVE_DOC_E=@p0 AND TIP_DOC_E='d')", cve));
+                Assert.Equal(11f, Num("SELECT EXIST FROM HistorialInve WHERE CVE_ART='CMD-A' AND Id=(SELECT MAX(Id) FROM HistorialInve WHERE CVE_ART='CMD-A')"));
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND TIPO_DOC='d'", cve));
 
-                var leida = DevolucionGuardada(devolucion.FolioDevolucion);
+                var leida = DevolucionGuardada(cve);
                 Assert.True(service.cancel(leida), service.LOG_ERRORES);
-                Dump("COMPD01","PAR_COMPD01","PAGA_DET01","MINVE01","INVE01","MULT01","PAR_COMPC01","COMPC01","DOCTOSIGC01");
+                Assert.Equal("C", db.Scalar("SELECT STATUS FROM " + S + "COMPD01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve)));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_DET01 WHERE DOCTO=@p0", cve));
+                var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=5", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
+                Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
+                Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
+                // Nothing returned any more: the purchase is free again and can itself be cancelled.
+                Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
+                CompraServices compras = CompraServices.getInstance();
+                Assert.True(compras.cancel(compra), compras.LOG_ERRORES);
             }
             finally
             {
                 db.Exec(config, DatabaseFixture.P("@m", 0));
+            }
+        }
+
+        [Fact]
+        public void PayablesAreCopiedToTheCentralDatabaseAndCancelledThere()
+        {
+            const string L = DatabaseFixture.LinkedSae + ".dbo.";
+            Articulo("CMR-A");
+            string config = "UPDATE datos_empresa SET EsSucursal=@s, NumeroCargo=@n, AlmacenDefault=@a";
+            var antes = db.Rows("SELECT EsSucursal, NumeroCargo, AlmacenDefault FROM datos_empresa")[0];
+            db.Exec(config, DatabaseFixture.P("@s", 1), DatabaseFixture.P("@n", 7), DatabaseFixture.P("@a", 3));
+            try
+            {
+                // Purchase: its payable goes to the central PAGA_M as "C3-<folio>" and to the local cache.
+                var compra = Compra(Partida("CMR-A", 1, 50));
+                CompraServices compras = CompraServices.getInstance();
+                Assert.True(compras.save(compra), compras.LOG_ERRORES);
+                CompraRemoteServices.getInstance().save(compras.PagaMInserted);
+                string refer = "C3-" + compra.Folio.Trim();
+                Dump(L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+
+                Assert.True(compras.cancel(compra), compras.LOG_ERRORES);
+                CompraRemoteServices.getInstance().cancel(compra);
+                Dump(L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+
+                // Direct return (no purchase behind it): a PAGA_M credit, copied as "D3-<folio>".
+                var devolucion = Devolucion("Directa", new AltaCompraDevolucionSae_Partida { Producto = "CMR-A", Cantidad = 1, CostoPorUnidad = 10, PrecioUnitario = 10, Esquema = 81, UnidadMedida = "pz", NumeroAlmacen = 1 });
+                CompraDevolucionService devoluciones = CompraDevolucionService.getInstance();
+                Assert.True(devoluciones.save(devolucion), devoluciones.LOG_ERRORES);
+                CompraDevolucionRemoteServices.getInstance().save(devoluciones.PagaMInserted);
+                Dump(S + "PAGA_M01", L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+                Assert.True(devoluciones.cancel(devolucion), devoluciones.LOG_ERRORES);
+                CompraDevolucionRemoteServices.getInstance().cancel(devolucion);
+                Dump(S + "PAGA_M01", L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+            }
+            finally
+            {
+                db.Exec(config, DatabaseFixture.P("@s", antes["EsSucursal"]), DatabaseFixture.P("@n", antes["NumeroCargo"]), DatabaseFixture.P("@a", antes["AlmacenDefault"]));
             }
         }
     }

@@ -143,5 +143,77 @@ namespace Model.Tests
                 db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
             }
         }
+
+        /// <summary>An issued invoice of 3 units at 50 + 16% IVA (174) for the customer, written as SAE holds it.</summary>
+        private void FacturaEmitida(string folio, string cliente, string articulo)
+        {
+            db.Exec("INSERT INTO " + Sae + "FACTF01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO, TIP_DOC_E, IMPORTE) VALUES ('F', @f, @c, 'E', 'O', '', 174)", DatabaseFixture.P("@f", folio), DatabaseFixture.P("@c", cliente));
+            db.Exec("INSERT INTO " + Sae + "PAR_FACTF01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXS, PREC, IMPU4, TIPO_PROD, UNI_VENTA, NUM_ALM, CVE_ESQ) VALUES (@f, 1, @a, 3, 3, 50, 16, 'P', 'pz', 1, 9101)", DatabaseFixture.P("@f", folio), DatabaseFixture.P("@a", articulo));
+            db.Exec("UPDATE " + Sae + "CLIE01 SET SALDO = 274 WHERE CLAVE = @c", DatabaseFixture.P("@c", cliente));
+            db.Exec("UPDATE CATALOGO_CLIENTES SET SALDO = 274 WHERE CLAVE = @c", DatabaseFixture.P("@c", cliente));
+        }
+
+        private static AltaFacturaDevolucionSae Devolucion(ClienteSae cliente, string tipo)
+        {
+            var devolucion = new AltaFacturaDevolucionSae { TipoFactura = tipo, TipoVenta = new TipoVenta { Clave = 1 }, Esquema = 9101 };
+            devolucion.setCliente(cliente);
+            devolucion.setVendedor(new VEND { CVE_VEND = "V1", NOMBRE = "Vendedor" });
+            devolucion.Observacion.Content = "Producto danado";
+            return devolucion;
+        }
+
+        [Fact]
+        public void InvoiceReturnIsSavedAndCancelled()
+        {
+            ClienteSae cliente = Seed("FAC-C2", "FAC-A2");
+            FacturaEmitida("FAC-F2", "FAC-C2", "FAC-A2");
+            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Factura");
+            foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy("FAC-F2"))
+            {
+                var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(AltaFacturaSae_Partida.FromPartidaFactF(par), "FAC-F2");
+                partida.Esquema = par.CVE_ESQ;
+                devolucion.Partidas.Add(partida);
+            }
+
+            FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
+            Assert.True(services.save(devolucion, usuario), services.LOG_ERRORES);
+
+            string folio = devolucion.Folio;
+            Assert.Equal(Convert.ToInt32(folio.Trim()), Convert.ToInt32(Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'")));
+            var header = db.Rows("SELECT * FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal("E", header["STATUS"]);
+            Assert.Equal("F", header["TIP_DOC_E"]);
+            Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
+            var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
+            var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
+            Assert.Equal(2, Convert.ToInt32(kardex["CVE_CPTO"]));
+            Assert.Equal(13.0, Convert.ToDouble(kardex["EXISTENCIA"]));
+            Assert.Equal(13.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+            var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_DET01 WHERE DOCTO = @p", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal("FAC-F2", abono["REFER"]);
+            Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
+            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
+            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
+            Assert.Equal(2L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "DOCTOSIGF01 WHERE CVE_DOC IN (@p0, 'FAC-F2') AND CVE_DOC_E IN (@p0, 'FAC-F2')", folio)));
+            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = 'FAC-F2'")));
+            var factura = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F2'").Single();
+            Assert.Equal("T", factura["ENLAZADO"]);
+            Assert.Equal("D", factura["TIP_DOC_E"]);
+
+            // Cancel, with the return as the front end loads it back.
+            cliente.SALDO = 100;
+            AltaFacturaDevolucionSae cancelar = Devolucion(cliente, "Factura");
+            cancelar.Folio = folio;
+            foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
+            Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
+
+            Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
+            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+            var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND CVE_CPTO = 56", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
+            Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
+            Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
+        }
     }
 }

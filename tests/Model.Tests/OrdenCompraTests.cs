@@ -245,5 +245,35 @@ namespace Model.Tests
             Assert.Same(previa, ordenSinIva);
             Assert.Single(ordenConIva.Partidas);
         }
+
+        [Fact]
+        public void SplitOrderIsSavedInOneTransaction()
+        {
+            Articulo("ORD-H");
+            Articulo("ORD-I");
+            AltaOrdenCompraSae conIva = null, sinIva = null;
+            new DivisorOrdenCompra().split(Orden(Partida("ORD-H", 2, 10, 16), Partida("ORD-I", 3, 5, 0)), ref conIva, ref sinIva);
+            float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='o'");
+            OrdenCompraServices service = OrdenCompraServices.getInstance();
+            var usuario = new Usuario { Name = "compras1" };
+
+            // Both halves are dropped together ...
+            Assert.True(service.save(conIva, usuario, false));
+            Assert.True(service.save(sinIva, usuario, false));
+            service.finalize(false);
+            Assert.Equal(folio, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='o'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "COMPO01 WHERE CVE_DOC IN (@p0, @p1)", conIva.Folio, sinIva.Folio));
+            Assert.Equal(3f, Num("SELECT COMP_X_REC FROM " + S + "INVE01 WHERE CVE_ART='ORD-H'"));
+
+            // ... or kept together, each under its own folio.
+            Assert.True(service.save(conIva, usuario, false));
+            Assert.True(service.save(sinIva, usuario, false));
+            service.finalize(true);
+            Assert.Equal(folio + 2, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='o'"));
+            Assert.Equal("ORD-H", db.Scalar("SELECT CVE_ART FROM " + S + "PAR_COMPO01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", conIva.Folio)));
+            Assert.Equal("ORD-I", db.Scalar("SELECT CVE_ART FROM " + S + "PAR_COMPO01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", sinIva.Folio)));
+            Assert.Equal(0f, Num("SELECT IMP_TOT4 FROM " + S + "COMPO01 WHERE CVE_DOC=@p0", sinIva.Folio));
+            Assert.Equal(3.2f, Num("SELECT IMP_TOT4 FROM " + S + "COMPO01 WHERE CVE_DOC=@p0", conIva.Folio), 2);
+        }
     }
 }

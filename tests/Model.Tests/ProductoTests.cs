@@ -144,6 +144,9 @@ namespace Model.Tests
             Assert.True(repository.updateFromBriletec(cambio));
             Assert.Equal("Desde POS", db.Scalar("SELECT DESCR FROM " + Sae + "INVE01 WHERE CVE_ART = 'PRDC1'"));
             Assert.Equal(95.0, Convert.ToDouble(db.Scalar("SELECT PRECIO FROM " + Sae + "PRECIO_X_PROD01 WHERE CVE_ART = 'PRDC1' AND CVE_PRECIO = 1")), 3);
+            // A key that no table holds changes nothing and is reported as false.
+            cambio.Clave = "PRDCX";
+            Assert.False(repository.updateFromBriletec(cambio));
         }
 
         [Fact]
@@ -212,6 +215,19 @@ namespace Model.Tests
             Assert.False(service.save(sinProductos));
             Assert.Equal("No existen productos para realizar esta acción.", service.LOG_ERRORES);
             Assert.Equal(0, Convert.ToInt32(db.Scalar("SELECT COUNT(*) FROM Boletines WHERE UUID IN (@a, @b)", DatabaseFixture.P("@a", sinSucursal.UUID), DatabaseFixture.P("@b", sinProductos.UUID))));
+
+            // When the central copy fails, the local one is rolled back.
+            try
+            {
+                db.Exec("UPDATE datos_empresa SET DB_LINKED = 'SIN_MATRIZ'");
+                BoletinUnico sinCentral = NewBoletin("PRDE4");
+                Assert.False(service.save(sinCentral));
+                Assert.Equal(0, Convert.ToInt32(db.Scalar("SELECT COUNT(*) FROM Boletines WHERE UUID = @u", DatabaseFixture.P("@u", sinCentral.UUID))));
+            }
+            finally
+            {
+                db.Exec("UPDATE datos_empresa SET DB_LINKED = @l", DatabaseFixture.P("@l", DatabaseFixture.LinkedErp));
+            }
         }
 
         [Fact]
