@@ -114,8 +114,7 @@ namespace Model.Concrete
                ).Sum();
                 item.SUC_Cto_Falt = sumaCostoFlete_Sucursal - sumaCostoFleteNegativos_Sucural;
             }
-            // The total row is appended last and currently returns with all figures at their
-            // defaults.
+            // The total row, with the sums of every figure, is appended last.
             RegistroRVUConsolidado_Sucursal registroTotal = getRegistroTotal(resultado);
             resultado.Add(registroTotal);
             return resultado;
@@ -124,6 +123,12 @@ namespace Model.Concrete
         RegistroRVUConsolidado_Sucursal getRegistroTotal(List<RegistroRVUConsolidado_Sucursal> registros)
         {
             var registroTotal = new RegistroRVUConsolidado_Sucursal();
+            registroTotal.SUC_Cto_Vta = registros.Sum(r => r.SUC_Cto_Vta);
+            registroTotal.SUC_Cto_Md = registros.Sum(r => r.SUC_Cto_Md);
+            registroTotal.SUC_Cto_Ci = registros.Sum(r => r.SUC_Cto_Ci);
+            registroTotal.SUC_Cto_Falt = registros.Sum(r => r.SUC_Cto_Falt);
+            registroTotal.SUC_Vta_Neta = registros.Sum(r => r.SUC_Vta_Neta);
+            registroTotal.SUC_Cant = registros.Sum(r => r.SUC_Cant);
             return registroTotal;
         }
         private RegistroRVUConsolidado_Sucursal copyFirst(IGrouping<string, RegistroRVU> g)

@@ -108,11 +108,9 @@ namespace Model.Concrete
             return update;
         }
 
-        /// <summary>
-        /// Id is not read here, so records loaded by this method carry the default Id into update.
-        /// </summary>
         private void readRegistro(RegistroReplicaProvClie registro, IDataReader dataReader)
         {
+            registro.Id = MyHelpers.parseToInt(dataReader, "Id", 0);
             registro.TipoEntidad= (TipoEntidadProvClie)MyHelpers.parseToInt(dataReader, "TipoEntidad", 0);
             registro.TipoAccion = (TipoAccionProvClie)MyHelpers.parseToInt(dataReader, "TipoAccion", 0);
             registro.TipoProcesado = (TipoProcesadoProvClie)MyHelpers.parseToInt(dataReader, "Procesado", 0);

@@ -957,6 +957,8 @@ CREATE TABLE FolioProducto (
     IdCambioPrecio int
 );
 GO
+INSERT INTO FolioProducto (Id, IdCambioPrecio) VALUES (0, 0);
+GO
 
 -- Stock changes waiting to be sent to the linked ERP (SqlRegistroHistorialInveRepository, to be written).
 CREATE TABLE HistorialInve (

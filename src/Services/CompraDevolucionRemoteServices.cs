@@ -73,7 +73,8 @@ namespace Model.Services
                     {
                         // When the remote delete fails, the cache row is marked as cancelled
                         // instead of being deleted, so the record is kept.
-                        cachePagaMRepository.deleteFromDevolucionCompra(folioDevolucionLocal);
+                        // The cache is deleted by its local document (DOCTO), not by the central reference.
+                        cachePagaMRepository.deleteFromDevolucionCompra(compraSae.FolioDevolucion);
                     }else
                     {
                         cachePagaMRepository.updateAsCancel(folioDevolucionLocal);

@@ -66,7 +66,8 @@ namespace Model.Services
                     // deleted.
                     if(isDeleted)
                     {
-                        cachePagaMRepository.deleteFromCompra(folioCompraLocal);
+                        // The cache is deleted by its local document (DOCTO), not by the central reference.
+                        cachePagaMRepository.deleteFromCompra(compraSae.Folio);
                     }else
                     {
                         cachePagaMRepository.updateAsCancel(folioCompraLocal);

@@ -495,8 +495,11 @@ namespace SqlServerStandIn
                     int b = r.ReadByte();
                     if (b == 0x80 || b == 0xFF) break;
                     string pn = Encoding.Unicode.GetString(r.ReadBytes(b * 2));
-                    r.ReadByte();
+                    int status = r.ReadByte();
                     values.Add(new KeyValuePair<string, object>(pn, ParamReader.Read(r)));
+                    // A parameter whose Value is null (not DBNull) comes with the default flag: SQL Server refuses it.
+                    if ((status & 0x02) != 0)
+                        throw new SqlErr(8178, "The parameterized query expects the parameter '" + pn + "', which was not supplied.");
                 }
                 if (!proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || values.Count == 0)
                     throw new SqlErr(2812, "Could not find stored procedure '" + proc + "'.");

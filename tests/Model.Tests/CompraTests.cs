@@ -306,25 +306,97 @@ namespace Model.Tests
                 Assert.True(compras.save(compra), compras.LOG_ERRORES);
                 CompraRemoteServices.getInstance().save(compras.PagaMInserted);
                 string refer = "C3-" + compra.Folio.Trim();
-                Dump(L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+                var central = db.Rows("SELECT * FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0 AND NUM_CPTO=1", DatabaseFixture.P("@p0", refer))[0];
+                Assert.Equal(7, Convert.ToInt32(central["NUM_CARGO"]));
+                Assert.Equal(58.0, Convert.ToDouble(central["IMPORTE"]), 2);
+                Assert.Equal(1f, Num("SELECT Replicado FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", refer));
 
                 Assert.True(compras.cancel(compra), compras.LOG_ERRORES);
                 CompraRemoteServices.getInstance().cancel(compra);
-                Dump(L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0", refer));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", refer));
 
-                // Direct return (no purchase behind it): a PAGA_M credit, copied as "D3-<folio>".
+                // Direct return (no purchase behind it): a PAGA_M credit (concept 12), copied as "D3-<folio>".
                 var devolucion = Devolucion("Directa", new AltaCompraDevolucionSae_Partida { Producto = "CMR-A", Cantidad = 1, CostoPorUnidad = 10, PrecioUnitario = 10, Esquema = 81, UnidadMedida = "pz", NumeroAlmacen = 1 });
                 CompraDevolucionService devoluciones = CompraDevolucionService.getInstance();
                 Assert.True(devoluciones.save(devolucion), devoluciones.LOG_ERRORES);
+                Assert.Equal(-1f, Num("SELECT SIGNO FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12", devolucion.FolioDevolucion));
                 CompraDevolucionRemoteServices.getInstance().save(devoluciones.PagaMInserted);
-                Dump(S + "PAGA_M01", L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+                string referD = "D3-" + devolucion.FolioDevolucion.Trim();
+                Assert.Equal(10f, Num("SELECT IMPORTE FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0 AND NUM_CPTO=12", referD), 2);
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", referD));
+
                 Assert.True(devoluciones.cancel(devolucion), devoluciones.LOG_ERRORES);
+                Assert.True(devoluciones.IsCancelDirecta);
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12", devolucion.FolioDevolucion));
                 CompraDevolucionRemoteServices.getInstance().cancel(devolucion);
-                Dump(S + "PAGA_M01", L + "PAGA_M01", DatabaseFixture.Erp + ".dbo.CachePAGA_M");
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0", referD));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", referD));
             }
             finally
             {
                 db.Exec(config, DatabaseFixture.P("@s", antes["EsSucursal"]), DatabaseFixture.P("@n", antes["NumeroCargo"]), DatabaseFixture.P("@a", antes["AlmacenDefault"]));
+            }
+        }
+
+        [Fact]
+        public void PurchaseReturnBeyondStockWritesNothingAndACancelledReturnIsNotCancelledTwice()
+        {
+            Articulo("CMD-X");
+            var compra = CompraGuardada(Partida("CMD-X", 4, 10));   // stock 12
+            db.Exec("UPDATE " + S + "INVE01 SET EXIST=1 WHERE CVE_ART='CMD-X'");
+            float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'");
+            var linea = AltaCompraDevolucionSae_Partida.FromPartidaCompra((AltaCompraSae_Partida)compra.Partidas[0], compra.Folio);
+            linea.Esquema = 81;
+            var devolucion = Devolucion("Compra", linea);
+            devolucion.ReferenciaProveedor = "NC-ROLL";
+            CompraDevolucionService service = CompraDevolucionService.getInstance();
+            Assert.False(service.save(devolucion));
+            Assert.Contains("negativo", service.LOG_ERRORES);
+            Assert.Equal(folio, Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "COMPD01 WHERE SU_REFER='NC-ROLL'"));
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_DET01 WHERE NO_FACTURA='NC-ROLL'"));
+            Assert.Equal(1f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-X'"));
+
+            db.Exec("UPDATE " + S + "INVE01 SET EXIST=12 WHERE CVE_ART='CMD-X'");
+            Assert.True(service.save(devolucion), service.LOG_ERRORES);
+            var leida = DevolucionGuardada(devolucion.FolioDevolucion);
+            Assert.True(service.cancel(leida), service.LOG_ERRORES);
+            Assert.False(service.cancel(leida));
+            Assert.Contains("cancelado previamente", service.LOG_ERRORES);
+            Assert.Equal(12f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-X'"));
+        }
+
+        [Fact]
+        public void CentralPayableIsOnlyForBranchesAndIsMarkedCancelledWhenTheCentralDeleteFails()
+        {
+            const string L = DatabaseFixture.LinkedSae + ".dbo.";
+            Articulo("CMR-X");
+            var compra = Compra(Partida("CMR-X", 1, 20));
+            CompraServices compras = CompraServices.getInstance();
+            Assert.True(compras.save(compra), compras.LOG_ERRORES);
+            string refer = "C3-" + compra.Folio.Trim();
+
+            // Not a branch: nothing is copied.
+            CompraRemoteServices.getInstance().save(compras.PagaMInserted);
+            Assert.Equal(0f, Num("SELECT COUNT(*) FROM CachePAGA_M WHERE DOCTO=@p0 AND NUM_CPTO=1", compra.Folio));
+
+            string config = "UPDATE datos_empresa SET EsSucursal=@s, AlmacenDefault=@a";
+            var antes = db.Rows("SELECT EsSucursal, AlmacenDefault FROM datos_empresa")[0];
+            db.Exec(config, DatabaseFixture.P("@s", 1), DatabaseFixture.P("@a", 3));
+            try
+            {
+                CompraRemoteServices.getInstance().save(compras.PagaMInserted);
+                // The central row is gone (e.g. removed there), so the central delete fails.
+                db.Exec("DELETE FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0", DatabaseFixture.P("@p0", refer));
+                CompraRemoteServices.getInstance().cancel(compra);
+                var cache = db.Rows("SELECT Cancelado FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", DatabaseFixture.P("@p0", refer));
+                Assert.Single(cache);
+                Assert.Equal(1, Convert.ToInt32(cache[0]["Cancelado"]));
+            }
+            finally
+            {
+                db.Exec(config, DatabaseFixture.P("@s", antes["EsSucursal"]), DatabaseFixture.P("@a", antes["AlmacenDefault"]));
             }
         }
     }

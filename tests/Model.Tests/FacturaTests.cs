@@ -107,11 +107,11 @@ namespace Model.Tests
                 Assert.Equal("    2", Value("SELECT CVE_ACTIVIDAD FROM " + Sae + "BITA01 WHERE CVE_BITA = @p0", header["CVE_BITA"]));
                 var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal(3.0, Convert.ToDouble(linea["CANT"]));
-                var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p", DatabaseFixture.P("@p", folio)).Single();
+                var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'F'", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
                 Assert.Equal(51, Convert.ToInt32(kardex["CVE_CPTO"]));
                 Assert.Equal(7.0, Convert.ToDouble(kardex["EXISTENCIA"]));
-                Assert.Equal(174.0, Convert.ToDouble(Value("SELECT IMPORTE FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0", folio)), 2);
+                Assert.Equal(174.0, Convert.ToDouble(Value("SELECT IMPORTE FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C1'", folio)), 2);
                 Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A1'")));
@@ -127,11 +127,11 @@ namespace Model.Tests
                 Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
 
                 Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p0", folio));
-                Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0", folio)));
+                Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C1'", folio)));
                 Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A1'")));
-                var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND SIGNO = 1", DatabaseFixture.P("@p", folio)).Single();
+                var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'F' AND SIGNO = 1", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
                 Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
                 Assert.Equal(0.0, Convert.ToDouble(Value("SELECT CANT_MES1 FROM EstVentasRefacciones WHERE CVE_ART = 'FAC-A1'")));
@@ -166,14 +166,11 @@ namespace Model.Tests
         public void InvoiceReturnIsSavedAndCancelled()
         {
             ClienteSae cliente = Seed("FAC-C2", "FAC-A2");
-            FacturaEmitida("FAC-F2", "FAC-C2", "FAC-A2");
-            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Factura");
-            foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy("FAC-F2"))
-            {
-                var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(AltaFacturaSae_Partida.FromPartidaFactF(par), "FAC-F2");
-                partida.Esquema = par.CVE_ESQ;
-                devolucion.Partidas.Add(partida);
-            }
+            cliente.SALDO = 274;
+            db.Exec("UPDATE " + Sae + "CLIE01 SET SALDO = 274 WHERE CLAVE = 'FAC-C2'");
+            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Directa");
+            var devuelta = new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A2", Cantidad = 3, PrecioUnitario = 50, Costo = 20, Iva = 16, Esquema = 9101, TipoProd = "P", Unidad = "pz", NumeroAlmacen = 1 };
+            devolucion.Partidas.Add(devuelta);
 
             FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
             Assert.True(services.save(devolucion, usuario), services.LOG_ERRORES);
@@ -182,38 +179,225 @@ namespace Model.Tests
             Assert.Equal(Convert.ToInt32(folio.Trim()), Convert.ToInt32(Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'")));
             var header = db.Rows("SELECT * FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
             Assert.Equal("E", header["STATUS"]);
-            Assert.Equal("F", header["TIP_DOC_E"]);
             Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
+            Assert.Equal("Producto danado", Value("SELECT STR_OBS FROM " + Sae + "OBS_DOCF01 WHERE CVE_OBS = @p0", header["CVE_OBS"]));
             var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
-            var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p", DatabaseFixture.P("@p", folio)).Single();
+            var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D'", DatabaseFixture.P("@p", folio)).Single();
             Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
             Assert.Equal(2, Convert.ToInt32(kardex["CVE_CPTO"]));
             Assert.Equal(13.0, Convert.ToDouble(kardex["EXISTENCIA"]));
             Assert.Equal(13.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
-            var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_DET01 WHERE DOCTO = @p", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal("FAC-F2", abono["REFER"]);
+            var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p AND CVE_CLIE = 'FAC-C2'", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal(8, Convert.ToInt32(abono["NUM_CPTO"]));
             Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
             Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
             Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
-            Assert.Equal(2L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "DOCTOSIGF01 WHERE CVE_DOC IN (@p0, 'FAC-F2') AND CVE_DOC_E IN (@p0, 'FAC-F2')", folio)));
-            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = 'FAC-F2'")));
-            var factura = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F2'").Single();
-            Assert.Equal("T", factura["ENLAZADO"]);
-            Assert.Equal("D", factura["TIP_DOC_E"]);
 
             // Cancel, with the return as the front end loads it back.
             cliente.SALDO = 100;
-            AltaFacturaDevolucionSae cancelar = Devolucion(cliente, "Factura");
+            AltaFacturaDevolucionSae cancelar = Devolucion(cliente, "Directa");
             cancelar.Folio = folio;
             foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
             Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
 
             Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C2'", folio)));
             Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
-            var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND CVE_CPTO = 56", DatabaseFixture.P("@p", folio)).Single();
+            var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D' AND CVE_CPTO = 56", DatabaseFixture.P("@p", folio)).Single();
             Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
+            Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
             Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
             Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
+
+            // A cancelled return cannot be cancelled again.
+            Assert.False(services.cancel(cancelar, usuario));
+            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+        }
+
+        [Fact]
+        public void ReturnAgainstAnInvoiceCreditsItAndMarksItReturned()
+        {
+            ClienteSae cliente = Seed("FAC-C3", "FAC-A3");
+            FacturaEmitida("FAC-F3", "FAC-C3", "FAC-A3");
+            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Factura");
+            foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy("FAC-F3"))
+            {
+                var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(AltaFacturaSae_Partida.FromPartidaFactF(par), "FAC-F3");
+                partida.Esquema = par.CVE_ESQ;
+                devolucion.Partidas.Add(partida);
+            }
+
+            FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
+            Assert.True(services.save(devolucion, usuario), services.LOG_ERRORES);
+
+            string folio = devolucion.Folio;
+            Assert.Equal("F", Value("SELECT TIP_DOC_E FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
+            var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_DET01 WHERE DOCTO = @p", DatabaseFixture.P("@p", folio)).Single();
+            Assert.Equal("FAC-F3", abono["REFER"]);
+            Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C3'", folio)));
+            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C3'")), 2);
+            var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'D' AND CVE_DOC = @p) OR CVE_DOC = 'FAC-F3' ORDER BY ANT_SIG", DatabaseFixture.P("@p", folio));
+            Assert.Equal(new[] { "A", "S" }, enlaces.Select(e => e["ANT_SIG"].ToString()));
+            Assert.Equal(new[] { "FAC-F3", folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
+            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = 'FAC-F3'")));
+            var factura = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F3'").Single();
+            Assert.Equal("T", factura["ENLAZADO"]);
+            Assert.Equal("D", factura["TIP_DOC_E"]);
+        }
+
+        private static AltaFacturaSae_Partida Enlazada(string articulo, float cantidad, float esperada, string folio)
+        {
+            AltaFacturaSae_Partida partida = Partida(articulo, cantidad);
+            partida.IsBindingToDocument = true;
+            partida.CantidadEsperada = esperada;
+            partida.FolioEnlazado = folio;
+            partida.NumPartida = 1;
+            return partida;
+        }
+
+        [Fact]
+        public void InvoiceFromAQuoteOrRemissionMarksItAndCancelFreesTheRemission()
+        {
+            ClienteSae cliente = Seed("FAC-C4", "FAC-A4");
+            db.Exec("INSERT INTO " + Sae + "FACTC01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO) VALUES ('C', 'FAC-Q4', 'FAC-C4', 'E', 'O')");
+            db.Exec("INSERT INTO " + Sae + "PAR_FACTC01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXS) VALUES ('FAC-Q4', 1, 'FAC-A4', 5, 5)");
+            db.Exec("INSERT INTO " + Sae + "FACTR01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO) VALUES ('R', 'FAC-R4', 'FAC-C4', 'E', 'O')");
+            db.Exec("INSERT INTO " + Sae + "PAR_FACTR01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXS) VALUES ('FAC-R4', 1, 'FAC-A4', 2, 2)");
+            string url = AppConfig.UrlFtp;
+            try
+            {
+                AppConfig.UrlFtp = Ftp();
+                FacturaServices services = FacturaServices.getInstance();
+
+                // 3 of the quote's 5: the quote is partly invoiced and the stock goes down.
+                AltaFacturaSae deCotizacion = Factura(cliente, Enlazada("FAC-A4", 3, 5, "FAC-Q4"));
+                deCotizacion.TipoFactura = "Cotizacion";
+                Assert.True(services.save(deCotizacion, usuario), services.LOG_ERRORES);
+                Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTC01 WHERE CVE_DOC = 'FAC-Q4'")));
+                var cotizacion = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTC01 WHERE CVE_DOC = 'FAC-Q4'").Single();
+                Assert.Equal("P", cotizacion["ENLAZADO"]);
+                Assert.Equal("F", cotizacion["TIP_DOC_E"]);
+                Assert.Equal("C", Value("SELECT TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p0", deCotizacion.Folio));
+                var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'F' AND CVE_DOC = @p) OR CVE_DOC = 'FAC-Q4' ORDER BY ANT_SIG", DatabaseFixture.P("@p", deCotizacion.Folio));
+                Assert.Equal(new[] { "FAC-Q4", deCotizacion.Folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
+                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
+
+                // The whole remission: its stock already left, so only the remission is marked.
+                AltaFacturaSae deRemision = Factura(cliente, Enlazada("FAC-A4", 2, 2, "FAC-R4"));
+                deRemision.TipoFactura = "Remision";
+                Assert.True(services.save(deRemision, usuario), services.LOG_ERRORES);
+                Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
+                Assert.Equal("T", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
+                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
+                Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE REFER = @p0 AND TIPO_DOC = 'F'", deRemision.Folio)));
+
+                // Cancelling it gives the remission its pending quantity back and leaves the stock alone.
+                cliente.SALDO = Convert.ToSingle(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C4'"));
+                AltaFacturaSae cancelar = Factura(cliente);
+                cancelar.Folio = deRemision.Folio;
+                foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(deRemision.Folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
+                Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
+                Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
+                Assert.Equal("O", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
+                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
+            }
+            finally
+            {
+                AppConfig.UrlFtp = url;
+            }
+        }
+
+        /// <summary>Folio, counters, stock, balance and the customer's documents: what a rejected invoice must leave as it was.</summary>
+        private string Estado(string cliente, string articulo)
+        {
+            return string.Join("|", Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'F'"), Value("SELECT SUM(ULT_CVE) FROM " + Sae + "TBLCONTROL01"),
+                Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = @p0", articulo), Value("SELECT EXIST FROM " + Sae + "MULT01 WHERE CVE_ART = @p0", articulo),
+                Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = @p0", cliente), Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = @p0", cliente),
+                Value("SELECT COUNT(*) FROM " + Sae + "FACTF01 WHERE CVE_CLPV = @p0", cliente), Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE CVE_CLIE = @p0", cliente),
+                Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE CVE_ART = @p0", articulo));
+        }
+
+        [Fact]
+        public void RejectedInvoiceKeepsNothing()
+        {
+            ClienteSae cliente = Seed("FAC-C5", "FAC-A5");
+            db.Exec("UPDATE " + Sae + "MULT01 SET EXIST = 1 WHERE CVE_ART = 'FAC-A5'");
+            db.Exec("INSERT INTO " + Sae + "FACTC01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO) VALUES ('C', 'FAC-Q5', 'FAC-C5', 'E', 'O')");
+            string url = AppConfig.UrlFtp;
+            string antes = Estado("FAC-C5", "FAC-A5");
+            FacturaServices services = FacturaServices.getInstance();
+            try
+            {
+                AppConfig.UrlFtp = "ftp://127.0.0.1:1/CEDIS/";
+                Assert.False(services.save(Factura(cliente), usuario));
+                Assert.Contains("No existen partidas", services.LOG_ERRORES);
+                Assert.False(services.save(Factura(cliente, Partida("FAC-A5", 11)), usuario));
+                Assert.Contains("negativo", services.LOG_ERRORES);
+                AltaFacturaSae deMas = Factura(cliente, Enlazada("FAC-A5", 3, 2, "FAC-Q5"));
+                deMas.TipoFactura = "Cotizacion";
+                Assert.False(services.save(deMas, usuario));
+                Assert.Contains("excede", services.LOG_ERRORES);
+                // The central server cannot be reached: the upload is part of the transaction.
+                Assert.False(services.save(Factura(cliente, Partida("FAC-A5", 2)), usuario));
+                Assert.Contains("Ftp no disponible", services.LOG_ERRORES);
+
+                db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 1");
+                Assert.False(services.save(Factura(cliente, Partida("FAC-A5", 2)), usuario));
+                Assert.Contains("suficientes existencias", services.LOG_ERRORES);
+            }
+            finally
+            {
+                AppConfig.UrlFtp = url;
+                db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
+            }
+            Assert.Equal(antes, Estado("FAC-C5", "FAC-A5"));
+        }
+
+        [Fact]
+        public void InvoiceCancelIsRefusedWhenCancelledReturnedOrPaid()
+        {
+            ClienteSae cliente = Seed("FAC-C6", "FAC-A6");
+            FacturaEmitida("FAC-F6C", "FAC-C6", "FAC-A6");
+            FacturaEmitida("FAC-F6D", "FAC-C6", "FAC-A6");
+            FacturaEmitida("FAC-F6P", "FAC-C6", "FAC-A6");
+            db.Exec("UPDATE " + Sae + "FACTF01 SET STATUS = 'C' WHERE CVE_DOC = 'FAC-F6C'");
+            db.Exec("UPDATE " + Sae + "FACTF01 SET ENLAZADO = 'P', TIP_DOC_E = 'D' WHERE CVE_DOC = 'FAC-F6D'");
+            db.Exec("INSERT INTO " + Sae + "CUEN_DET01 (CVE_CLIE, REFER, NUM_CPTO, DOCTO, IMPORTE) VALUES ('FAC-C6', 'FAC-F6P', 10, 'PAGO', 50)");
+            cliente.SALDO = 274;
+            string control = Value("SELECT SUM(ULT_CVE) FROM " + Sae + "TBLCONTROL01").ToString();
+            FacturaServices services = FacturaServices.getInstance();
+            foreach (string folio in new[] { "FAC-F6C", "FAC-F6D", "FAC-F6P" })
+            {
+                AltaFacturaSae cancelar = Factura(cliente);
+                cancelar.Folio = folio;
+                foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
+                Assert.False(services.Cancel(cancelar, usuario), folio);
+            }
+            Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F6C'"));
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "FACTF01 WHERE CVE_DOC IN ('FAC-F6D', 'FAC-F6P') AND STATUS = 'C'")));
+            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A6'")));
+            Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C6'")), 2);
+            Assert.Equal(control, Value("SELECT SUM(ULT_CVE) FROM " + Sae + "TBLCONTROL01").ToString());
+        }
+
+        [Fact]
+        public void ReturnWithAFailingLineKeepsNothing()
+        {
+            ClienteSae cliente = Seed("FAC-C7", "FAC-A7");
+            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Directa");
+            devolucion.Partidas.Add(new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A7", Cantidad = 2, PrecioUnitario = 50, Esquema = 9101, TipoProd = "P", Unidad = "pz" });
+            devolucion.Partidas.Add(new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A7", Cantidad = 1, PrecioUnitario = 50, Esquema = 9199, TipoProd = "P", Unidad = "pz" });
+            object folio = Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'");
+
+            FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
+            Assert.False(services.save(devolucion, usuario));
+
+            Assert.Equal(folio, Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'"));
+            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A7'")));
+            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C7'")), 2);
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE CVE_ART = 'FAC-A7'")));
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE CVE_CLIE = 'FAC-C7'")));
         }
     }
 }

@@ -207,11 +207,11 @@ namespace Model.Tests
             Assert.Equal(8f, Convert.ToSingle(partidas[0]["TOTIMP4"]), 2);
             Assert.Equal("color rojo", db.Scalar("SELECT STR_OBS FROM " + S + "OBS_DOCF01 WHERE CVE_OBS=@p0", DatabaseFixture.P("@p0", partidas[0]["CVE_OBS"])));
 
-            // The quote is read back by its folio, with its customer.
-            var leida = new SqlAltaCotizacionSaeRepository().getByFolioDocumento(cve);
+            // The quote is listed as pending for its customer, with its lines.
+            var leida = Assert.Single(new SqlAltaCotizacionSaeRepository().getByClaveCliente("COTCLI1"));
             Assert.Equal(cve, leida.Folio);
             Assert.Equal("Abarrotes Luna", leida.NombreCliente);
-            Assert.Equal("PED-7", leida.SuPedido);
+            Assert.Equal(2, leida.Partidas.Count);
 
             // A quote with no lines is refused before any folio is taken.
             Assert.False(service.save(Cotizacion(), null));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using Model.Concrete;
 using Model.Entities;
@@ -78,7 +77,7 @@ namespace Model.Tests
         public void OneFailingProductRollsBackTheWholeBatch()
         {
             ProductoServices service = ProductoServices.getInstance();
-            // Warehouse 99 has no stock table, so the second product cannot be written there.
+            // Warehouse 99 has no stock table, so the product cannot be written there.
             bool saved = service.save(new Usuario { Name = "prod" }, new List<Producto> { NewProducto("PRDB1", 10) }, Almacenes(16, 99));
 
             Assert.False(saved);
@@ -96,7 +95,7 @@ namespace Model.Tests
             Assert.Equal("7", db.Scalar("SELECT Folio FROM HistorialRegistros WHERE ClaveForanea = 'PRDB2'"));
             Assert.Equal(1, Count(LinkedErp + "INVEERP26", "CVE_ART", "PRDB2"));
         }
-    
+
         /// <summary>A product of INVE01 with its public (1) and box (5) prices and supplier and category keys.</summary>
         private void InsertInve(string clave)
         {

@@ -31,7 +31,7 @@ namespace Model.Tests
             if (ftpFixture != db)
             {
                 ftpRoot = Path.Combine(db.DataDir, "ftp");
-                foreach (string folder in new[] { "Entradas/7", "Salidas/7", "COMPD", "VentaBriletec/21" })
+                foreach (string folder in new[] { "Entradas/7", "Salidas/7", "COMPC", "COMPD", "FACTR", "FACTF", "FACTD", "VentaBriletec/21" })
                     Directory.CreateDirectory(Path.Combine(ftpRoot, "CEDIS", "Transferencia", folder));
                 ftpPort = DatabaseFixture.FreePort();
                 db.Start("/usr/bin/python3", string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d \"{1}\" -u FTP_USER -P FTP_PASSWORD", ftpPort, ftpRoot), null, ftpPort);
@@ -46,7 +46,7 @@ namespace Model.Tests
         {
             AppConfig.UrlFtp = url;
             // The readers leave their downloaded copies in the application folder.
-            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "Venta901.xml", "Venta902.xml" })
+            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "3CompC601.xml", "3FactR602.xml", "3FactF603.xml", "3FactD604.xml", "Venta901.xml", "Venta902.xml" })
                 File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name));
             db.Exec("UPDATE datos_empresa SET SucursalActual=@a, Sucursal1=@s1, Sucursal2=@s2, Sucursal3=@s3",
                 DatabaseFixture.P("@a", sucursales["SucursalActual"]), DatabaseFixture.P("@s1", sucursales["Sucursal1"]),
@@ -114,6 +114,80 @@ namespace Model.Tests
             Assert.Equal(4.0, Existencia("TRF-D2"));
             Assert.Equal(2L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM MINVEERP WHERE REFER='TRFD1'")));
             Assert.False(File.Exists(Remote("COMPD/3CompD501.xml")));
+        }
+
+        [Fact]
+        public void ReceivedPurchasesRemissionsInvoicesAndInvoiceReturnsAreImported()
+        {
+            // One document of each type, written and uploaded as a branch's service does.
+            var docs = new[] { Tuple.Create("COMPC", "TRFI1", 601, 3f), Tuple.Create("FACTR", "TRFI2", 602, 2f), Tuple.Create("FACTF", "TRFI3", 603, 1f), Tuple.Create("FACTD", "TRFI4", 604, 4f) };
+            var tablas = new Dictionary<string, string[]> { { "COMPC", new[] { "COMPC", "UUID", "PAR_COMPC" } }, { "FACTR", new[] { "FACTR", "RUUID", "PAR_FACTR" } },
+                { "FACTF", new[] { "FACTFERP", "FUUID", "PAR_FACTFERP" } }, { "FACTD", new[] { "FACTDERP", "DUUID", "PAR_FACTDERP" } } };
+            var uuids = new Dictionary<string, string>();
+            foreach (var d in docs)
+            {
+                Existencia("TRF-" + d.Item2, 10);
+                foreach (string t in new[] { tablas[d.Item1][0], tablas[d.Item1][2] })
+                    db.Exec("DELETE FROM " + t + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2));
+                db.Exec("DELETE FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", d.Item2));
+                var kardex = new KardexSae7 { CVE_ART = "TRF-" + d.Item2, ALMACEN = 12, CVE_CPTO = 1, REFER = d.Item2, CANT = d.Item4, SIGNO = 1 };
+                string path = null, folder = null;
+                switch (d.Item1)
+                {
+                    case "COMPC":
+                        var compra = new XmlCompC { Header = new COMPC { FECHA_DOC = Dia, FECHA_REC = Dia, FECHA_PAG = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "PROV1", NUM_ALMA = 12 } };
+                        compra.Partidas.Add(new PAR_COMPC { CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
+                        compra.Minves.Add(kardex);
+                        compra.setUUID("3");
+                        uuids[d.Item1] = compra.UUID;
+                        Assert.True(new XmlCompCRepository().save(compra, out path));
+                        folder = PathsFtp.getPathCompraService();
+                        break;
+                    case "FACTR":
+                        var remision = new XmlFactR { Header = new FACTR { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
+                        remision.Partidas.Add(new PAR_FACTR { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
+                        remision.Minves.Add(kardex);
+                        remision.setUUID("3");
+                        uuids[d.Item1] = remision.UUID;
+                        Assert.True(new XmlFactRRepository().save(remision, out path));
+                        folder = PathsFtp.getPathRemisionService();
+                        break;
+                    case "FACTF":
+                        var factura = new XmlFactF { Header = new FACTF { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
+                        factura.Partidas.Add(new PAR_FACTF { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
+                        factura.Minves.Add(kardex);
+                        factura.setUUID("3");
+                        uuids[d.Item1] = factura.UUID;
+                        Assert.True(new XmlFactFRepository().save(factura, out path));
+                        folder = PathsFtp.getPathFacturaService();
+                        break;
+                    default:
+                        var devolucion = new XmlFactD { Header = new FACTD { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
+                        devolucion.Partidas.Add(new PAR_FACTD { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
+                        devolucion.Minves.Add(kardex);
+                        devolucion.setUUID("3");
+                        uuids[d.Item1] = devolucion.UUID;
+                        Assert.True(new XmlFactDRepository().save(devolucion, out path));
+                        folder = PathsFtp.getPathFacturaDevolucionService("3");
+                        break;
+                }
+                Assert.True(new FtpDocumentoRepository().upload(path, folder));
+                File.Delete(path);
+            }
+
+            Assert.True(RecepcionTransferenciaServices.getInstance().import());
+
+            foreach (var d in docs)
+            {
+                string[] t = tablas[d.Item1];
+                Assert.Equal(uuids[d.Item1], db.Scalar("SELECT " + t[1] + " FROM " + t[0] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2)));
+                Assert.Equal("1" + uuids[d.Item1] + ":TRF-" + d.Item2 + ":" + d.Item4 + ":1", db.Rows("SELECT * FROM " + t[2] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2))
+                    .Select(r => r["PAR_UUID"] + ":" + r["CVE_ART"] + ":" + r["CANT"] + ":" + r["APL_MAN_IMP"]).Single());
+                Assert.Equal(1L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", d.Item2))));
+                Assert.False(File.Exists(Remote(d.Item1 + "/3" + d.Item1.Substring(0, 1) + d.Item1.Substring(1, 3).ToLower() + d.Item1.Substring(4) + d.Item3 + ".xml")));
+            }
+            // Purchases and invoice returns add to the stock; remissions and invoices take from it.
+            Assert.Equal(new[] { 13.0, 8.0, 9.0, 14.0 }, docs.Select(d => Existencia("TRF-" + d.Item2)));
         }
 
         [Fact]
