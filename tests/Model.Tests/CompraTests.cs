@@ -50,21 +50,6 @@ namespace Model.Tests
             return Convert.ToSingle(db.Scalar(sql, ps.ToArray()) ?? 0f);
         }
 
-        private void Dump(params string[] tables)
-        {
-            var sb = new System.Text.StringBuilder();
-            foreach (string t in tables)
-            {
-                sb.AppendLine("== " + t);
-                foreach (var r in db.Rows("SELECT * FROM " + (t.Contains(".") ? t : S + t)))
-                {
-                    foreach (var kv in r) if (kv.Value != DBNull.Value) sb.Append(kv.Key + "=" + kv.Value + "; ");
-                    sb.AppendLine();
-                }
-            }
-            System.IO.File.AppendAllText("/tmp/jcompras/dump.txt", sb.ToString());
-        }
-
         [Fact]
         public void PurchaseIsSavedAndCancelled()
         {
@@ -168,26 +153,21 @@ namespace Model.Tests
         public void PurchaseCancelIsRefusedWhilePaidOrStockIsGoneOrAlreadyCancelled()
         {
             Articulo("CMP-X");
-            var compra = Compra(Partida("CMP-X", 5, 10));
+            var leida = CompraGuardada(Partida("CMP-X", 5, 10));
             CompraServices service = CompraServices.getInstance();
-            Assert.True(service.save(compra), service.LOG_ERRORES);
-            var leida = new AltaCompraSae();
-            leida.copyFrom(new Model.ConcreteSae7.SqlCOMPCRepository().getComprasBy("CMPPROV").First(c => c.CVE_DOC == compra.Folio), compra.Proveedor);
-            foreach (PAR_COMPC par in new Model.Concrete.SqlPAR_COMPCRepository().getBy(compra.Folio))
-                leida.Partidas.Add(AltaCompraSae_Partida.FromPartidaCOMPC(par));
 
             // A payment already applied to the purchase.
-            db.Exec("INSERT INTO " + S + "PAGA_DET01 (CVE_PROV, REFER, NUM_CPTO, DOCTO, IMPORTE) VALUES ('CMPPROV', @p0, 10, 'PAGO-CMP', 20)", DatabaseFixture.P("@p0", compra.Folio));
+            db.Exec("INSERT INTO " + S + "PAGA_DET01 (CVE_PROV, REFER, NUM_CPTO, DOCTO, IMPORTE) VALUES ('CMPPROV', @p0, 10, 'PAGO-CMP', 20)", DatabaseFixture.P("@p0", leida.Folio));
             Assert.False(service.cancel(leida));
             Assert.Contains("cuentas por pagar", service.LOG_ERRORES);
             db.Exec("DELETE FROM " + S + "PAGA_DET01 WHERE DOCTO='PAGO-CMP'");
 
-            // Part of the bought stock has been sold: 13 on hand, 10 left, cancelling 5 would go below zero.
+            // Most of the stock has been sold since (13 -> 3): taking the 5 bought back out would go below zero.
             db.Exec("UPDATE " + S + "INVE01 SET EXIST=3 WHERE CVE_ART='CMP-X'");
             Assert.False(service.cancel(leida));
             Assert.Contains("negativo", service.LOG_ERRORES);
-            Assert.Equal("E", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
-            Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", compra.Folio));
+            Assert.Equal("E", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", leida.Folio)));
+            Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", leida.Folio));
             Assert.Equal(3f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-X'"));
 
             db.Exec("UPDATE " + S + "INVE01 SET EXIST=13 WHERE CVE_ART='CMP-X'");

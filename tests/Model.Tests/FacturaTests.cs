@@ -11,7 +11,7 @@ using Xunit;
 namespace Model.Tests
 {
     [Collection("db")]
-    public class FacturaTests
+    public class FacturaTests : IDisposable
     {
         private const string Sae = DatabaseFixture.Sae + ".dbo.";
         private static readonly object ftpLock = new object();
@@ -19,16 +19,24 @@ namespace Model.Tests
         private static string ftpUrl, ftpDir;
         private readonly DatabaseFixture db;
         private readonly Usuario usuario = new Usuario { Id = 7, Name = "Cajero" };
+        private readonly string urlFtp = AppConfig.UrlFtp;
 
         public FacturaTests(DatabaseFixture db)
         {
             this.db = db;
+            // No upload may reach the default address; tests that upload point this at their own server.
+            AppConfig.UrlFtp = "ftp://127.0.0.1:1/CEDIS/";
             // Counters and folio series the documents take their keys from; shared, so only added when missing.
             foreach (int id in new[] { 32, 44, 55, 56, 58, 62 })
                 db.Exec("INSERT INTO " + Sae + "TBLCONTROL01 (ID_TABLA, ULT_CVE) SELECT @id, 0 WHERE NOT EXISTS (SELECT 1 FROM " + Sae + "TBLCONTROL01 WHERE ID_TABLA = @id)", DatabaseFixture.P("@id", id));
             foreach (string tipo in new[] { "F", "D" })
                 db.Exec("INSERT INTO " + Sae + "FOLIOSF01 (TIP_DOC, SERIE, ULT_DOC) SELECT @t, 'STAND.', 0 WHERE NOT EXISTS (SELECT 1 FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = @t AND SERIE = 'STAND.')", DatabaseFixture.P("@t", tipo));
             db.Exec("INSERT INTO " + Sae + "IMPU01 (CVE_ESQIMPU, IMPUESTO1, IMPUESTO2, IMPUESTO3, IMPUESTO4, IMP1APLICA, IMP2APLICA, IMP3APLICA, IMP4APLICA) SELECT 9101, 0, 0, 0, 16, 6, 6, 6, 6 WHERE NOT EXISTS (SELECT 1 FROM " + Sae + "IMPU01 WHERE CVE_ESQIMPU = 9101)");
+        }
+
+        public void Dispose()
+        {
+            AppConfig.UrlFtp = urlFtp;
         }
 
         /// <summary>Customer (SAE and ERP, balance 100, 30 days) and article (stock 10 in INVE and warehouse 1).</summary>
@@ -87,7 +95,6 @@ namespace Model.Tests
         public void InvoiceIsSavedAndCancelled()
         {
             ClienteSae cliente = Seed("FAC-C1", "FAC-A1");
-            string url = AppConfig.UrlFtp;
             try
             {
                 AppConfig.UrlFtp = Ftp();
@@ -139,7 +146,6 @@ namespace Model.Tests
             }
             finally
             {
-                AppConfig.UrlFtp = url;
                 db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
             }
         }
@@ -264,48 +270,40 @@ namespace Model.Tests
             db.Exec("INSERT INTO " + Sae + "PAR_FACTC01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXS) VALUES ('FAC-Q4', 1, 'FAC-A4', 5, 5)");
             db.Exec("INSERT INTO " + Sae + "FACTR01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO) VALUES ('R', 'FAC-R4', 'FAC-C4', 'E', 'O')");
             db.Exec("INSERT INTO " + Sae + "PAR_FACTR01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXS) VALUES ('FAC-R4', 1, 'FAC-A4', 2, 2)");
-            string url = AppConfig.UrlFtp;
-            try
-            {
-                AppConfig.UrlFtp = Ftp();
-                FacturaServices services = FacturaServices.getInstance();
+            AppConfig.UrlFtp = Ftp();
+            FacturaServices services = FacturaServices.getInstance();
 
-                // 3 of the quote's 5: the quote is partly invoiced and the stock goes down.
-                AltaFacturaSae deCotizacion = Factura(cliente, Enlazada("FAC-A4", 3, 5, "FAC-Q4"));
-                deCotizacion.TipoFactura = "Cotizacion";
-                Assert.True(services.save(deCotizacion, usuario), services.LOG_ERRORES);
-                Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTC01 WHERE CVE_DOC = 'FAC-Q4'")));
-                var cotizacion = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTC01 WHERE CVE_DOC = 'FAC-Q4'").Single();
-                Assert.Equal("P", cotizacion["ENLAZADO"]);
-                Assert.Equal("F", cotizacion["TIP_DOC_E"]);
-                Assert.Equal("C", Value("SELECT TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p0", deCotizacion.Folio));
-                var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'F' AND CVE_DOC = @p) OR CVE_DOC = 'FAC-Q4' ORDER BY ANT_SIG", DatabaseFixture.P("@p", deCotizacion.Folio));
-                Assert.Equal(new[] { "FAC-Q4", deCotizacion.Folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
-                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
+            // 3 of the quote's 5: the quote is partly invoiced and the stock goes down.
+            AltaFacturaSae deCotizacion = Factura(cliente, Enlazada("FAC-A4", 3, 5, "FAC-Q4"));
+            deCotizacion.TipoFactura = "Cotizacion";
+            Assert.True(services.save(deCotizacion, usuario), services.LOG_ERRORES);
+            Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTC01 WHERE CVE_DOC = 'FAC-Q4'")));
+            var cotizacion = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTC01 WHERE CVE_DOC = 'FAC-Q4'").Single();
+            Assert.Equal("P", cotizacion["ENLAZADO"]);
+            Assert.Equal("F", cotizacion["TIP_DOC_E"]);
+            Assert.Equal("C", Value("SELECT TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p0", deCotizacion.Folio));
+            var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'F' AND CVE_DOC = @p) OR CVE_DOC = 'FAC-Q4' ORDER BY ANT_SIG", DatabaseFixture.P("@p", deCotizacion.Folio));
+            Assert.Equal(new[] { "FAC-Q4", deCotizacion.Folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
+            Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
 
-                // The whole remission: its stock already left, so only the remission is marked.
-                AltaFacturaSae deRemision = Factura(cliente, Enlazada("FAC-A4", 2, 2, "FAC-R4"));
-                deRemision.TipoFactura = "Remision";
-                Assert.True(services.save(deRemision, usuario), services.LOG_ERRORES);
-                Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
-                Assert.Equal("T", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
-                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
-                Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE REFER = @p0 AND TIPO_DOC = 'F'", deRemision.Folio)));
+            // The whole remission: its stock already left, so only the remission is marked.
+            AltaFacturaSae deRemision = Factura(cliente, Enlazada("FAC-A4", 2, 2, "FAC-R4"));
+            deRemision.TipoFactura = "Remision";
+            Assert.True(services.save(deRemision, usuario), services.LOG_ERRORES);
+            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
+            Assert.Equal("T", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
+            Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE REFER = @p0 AND TIPO_DOC = 'F'", deRemision.Folio)));
 
-                // Cancelling it gives the remission its pending quantity back and leaves the stock alone.
-                cliente.SALDO = Convert.ToSingle(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C4'"));
-                AltaFacturaSae cancelar = Factura(cliente);
-                cancelar.Folio = deRemision.Folio;
-                foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(deRemision.Folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
-                Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
-                Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
-                Assert.Equal("O", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
-                Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
-            }
-            finally
-            {
-                AppConfig.UrlFtp = url;
-            }
+            // Cancelling it gives the remission its pending quantity back and leaves the stock alone.
+            cliente.SALDO = Convert.ToSingle(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C4'"));
+            AltaFacturaSae cancelar = Factura(cliente);
+            cancelar.Folio = deRemision.Folio;
+            foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(deRemision.Folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
+            Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
+            Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));
+            Assert.Equal("O", Value("SELECT ENLAZADO FROM " + Sae + "FACTR01 WHERE CVE_DOC = 'FAC-R4'"));
+            Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A4'")));
         }
 
         /// <summary>Folio, counters, stock, balance and the customer's documents: what a rejected invoice must leave as it was.</summary>
@@ -324,12 +322,10 @@ namespace Model.Tests
             ClienteSae cliente = Seed("FAC-C5", "FAC-A5");
             db.Exec("UPDATE " + Sae + "MULT01 SET EXIST = 1 WHERE CVE_ART = 'FAC-A5'");
             db.Exec("INSERT INTO " + Sae + "FACTC01 (TIP_DOC, CVE_DOC, CVE_CLPV, STATUS, ENLAZADO) VALUES ('C', 'FAC-Q5', 'FAC-C5', 'E', 'O')");
-            string url = AppConfig.UrlFtp;
             string antes = Estado("FAC-C5", "FAC-A5");
-            FacturaServices services = FacturaServices.getInstance();
             try
             {
-                AppConfig.UrlFtp = "ftp://127.0.0.1:1/CEDIS/";
+                FacturaServices services = FacturaServices.getInstance();
                 Assert.False(services.save(Factura(cliente), usuario));
                 Assert.Contains("No existen partidas", services.LOG_ERRORES);
                 Assert.False(services.save(Factura(cliente, Partida("FAC-A5", 11)), usuario));
@@ -348,7 +344,6 @@ namespace Model.Tests
             }
             finally
             {
-                AppConfig.UrlFtp = url;
                 db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
             }
             Assert.Equal(antes, Estado("FAC-C5", "FAC-A5"));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using Model.Concrete;
 using Model.Entities;
@@ -12,7 +13,8 @@ namespace Model.Tests
     {
         private readonly DatabaseFixture db;
         private const string Sae = DatabaseFixture.Sae + ".dbo.";
-        private static readonly DateTime Dia = new DateTime(2001, 3, 10);
+        // The kardex period, March 2001 (no other test class writes movements then).
+        private static readonly DateTime Dia = new DateTime(2001, 3, 10), Desde = new DateTime(2001, 3, 1), Hasta = new DateTime(2001, 3, 31);
         private static bool cargado;
 
         public ReporteTests(DatabaseFixture db)
@@ -39,7 +41,7 @@ namespace Model.Tests
             };
             foreach (object[] a in articulos)
             {
-                Func<System.Data.SqlClient.SqlParameter[]> p = () => new[] { DatabaseFixture.P("@k", a[0]), DatabaseFixture.P("@l", a[1]), DatabaseFixture.P("@e", a[2]), DatabaseFixture.P("@u", a[3]),
+                Func<SqlParameter[]> p = () => new[] { DatabaseFixture.P("@k", a[0]), DatabaseFixture.P("@l", a[1]), DatabaseFixture.P("@e", a[2]), DatabaseFixture.P("@u", a[3]),
                                 DatabaseFixture.P("@c", a[4]), DatabaseFixture.P("@p", a[5]), DatabaseFixture.P("@q", a[6]), DatabaseFixture.P("@t", a[7]), DatabaseFixture.P("@d", a[8]) };
                 db.Exec("INSERT INTO " + Sae + "INVE01 (CVE_ART, DESCR, LIN_PROD, EXIST, ULT_COSTO, COSTO_PROM, CVE_ESQIMPU, TIPO_ELE, STATUS) VALUES (@k, @d, @l, @e, @u, @c, @q, @t, 'A')", p());
                 db.Exec("INSERT INTO INVEERP (CVE_ART, DESCR, LIN_PROD, EXIST, ULT_COSTO, COSTO_PROM, CVE_ESQIMPU, TIPO_ELE, CVE_PROV, CVE_PROVCAT) VALUES (@k, @d, @l, @e, @u, @c, @q, @t, 'P1', 'C1')", p());
@@ -81,8 +83,6 @@ namespace Model.Tests
             config.CostoFaltClpv = "998";
             return config;
         }
-
-        private static readonly DateTime Desde = new DateTime(2001, 3, 1), Hasta = new DateTime(2001, 3, 31);
 
         [Fact]
         public void KardexReportNetsMovementsPerArticleAndTotals()

@@ -46,7 +46,7 @@ namespace Model.Tests
         {
             AppConfig.UrlFtp = url;
             // The readers leave their downloaded copies in the application folder.
-            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "3CompC601.xml", "3FactR602.xml", "3FactF603.xml", "3FactD604.xml", "Venta901.xml", "Venta902.xml" })
+            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "3CompC140601.xml", "3FactR140602.xml", "3FactF140603.xml", "3FactD140604.xml", "Venta901.xml", "Venta902.xml" })
                 File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name));
             db.Exec("UPDATE datos_empresa SET SucursalActual=@a, Sucursal1=@s1, Sucursal2=@s2, Sucursal3=@s3",
                 DatabaseFixture.P("@a", sucursales["SucursalActual"]), DatabaseFixture.P("@s1", sucursales["Sucursal1"]),
@@ -119,75 +119,87 @@ namespace Model.Tests
         [Fact]
         public void ReceivedPurchasesRemissionsInvoicesAndInvoiceReturnsAreImported()
         {
-            // One document of each type, written and uploaded as a branch's service does.
-            var docs = new[] { Tuple.Create("COMPC", "TRFI1", 601, 3f), Tuple.Create("FACTR", "TRFI2", 602, 2f), Tuple.Create("FACTF", "TRFI3", 603, 1f), Tuple.Create("FACTD", "TRFI4", 604, 4f) };
-            var tablas = new Dictionary<string, string[]> { { "COMPC", new[] { "COMPC", "UUID", "PAR_COMPC" } }, { "FACTR", new[] { "FACTR", "RUUID", "PAR_FACTR" } },
-                { "FACTF", new[] { "FACTFERP", "FUUID", "PAR_FACTFERP" } }, { "FACTD", new[] { "FACTDERP", "DUUID", "PAR_FACTDERP" } } };
-            var uuids = new Dictionary<string, string>();
-            foreach (var d in docs)
+            // One document of each type, built by the branch services' factories, then written and
+            // uploaded as those services do. Folio 14060n, article TRF-In, 10 in stock.
+            var cliente = new ClienteSae { CLAVE = "CLI1", RFC = "XAXX010101000" };
+            var vendedor = new VEND { CVE_VEND = "1" };
+            var control = new TblControlFACTF();
+            var uuids = new List<string>();
+            for (int n = 1; n <= 4; n++)
             {
-                Existencia("TRF-" + d.Item2, 10);
-                foreach (string t in new[] { tablas[d.Item1][0], tablas[d.Item1][2] })
-                    db.Exec("DELETE FROM " + t + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2));
-                db.Exec("DELETE FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", d.Item2));
-                var kardex = new KardexSae7 { CVE_ART = "TRF-" + d.Item2, ALMACEN = 12, CVE_CPTO = 1, REFER = d.Item2, CANT = d.Item4, SIGNO = 1 };
-                string path = null, folder = null;
-                switch (d.Item1)
-                {
-                    case "COMPC":
-                        var compra = new XmlCompC { Header = new COMPC { FECHA_DOC = Dia, FECHA_REC = Dia, FECHA_PAG = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "PROV1", NUM_ALMA = 12 } };
-                        compra.Partidas.Add(new PAR_COMPC { CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
-                        compra.Minves.Add(kardex);
-                        compra.setUUID("3");
-                        uuids[d.Item1] = compra.UUID;
-                        Assert.True(new XmlCompCRepository().save(compra, out path));
-                        folder = PathsFtp.getPathCompraService();
-                        break;
-                    case "FACTR":
-                        var remision = new XmlFactR { Header = new FACTR { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
-                        remision.Partidas.Add(new PAR_FACTR { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
-                        remision.Minves.Add(kardex);
-                        remision.setUUID("3");
-                        uuids[d.Item1] = remision.UUID;
-                        Assert.True(new XmlFactRRepository().save(remision, out path));
-                        folder = PathsFtp.getPathRemisionService();
-                        break;
-                    case "FACTF":
-                        var factura = new XmlFactF { Header = new FACTF { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
-                        factura.Partidas.Add(new PAR_FACTF { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
-                        factura.Minves.Add(kardex);
-                        factura.setUUID("3");
-                        uuids[d.Item1] = factura.UUID;
-                        Assert.True(new XmlFactFRepository().save(factura, out path));
-                        folder = PathsFtp.getPathFacturaService();
-                        break;
-                    default:
-                        var devolucion = new XmlFactD { Header = new FACTD { FECHA_DOC = Dia, FECHA_ENT = Dia, FECHA_VEN = Dia, FECHAELAB = Dia, CVE_DOC = d.Item2, FOLIO = d.Item3, CVE_CLPV = "CLI1", NUM_ALMA = 12 } };
-                        devolucion.Partidas.Add(new PAR_FACTD { VERSION_SINC = Dia, CVE_DOC = d.Item2, NUM_PAR = 1, CVE_ART = "TRF-" + d.Item2, CANT = d.Item4, NUM_ALM = 12, UNI_VENTA = "pz", APL_MAN_IMP = 1, APL_MAN_IEPS = "C" });
-                        devolucion.Minves.Add(kardex);
-                        devolucion.setUUID("3");
-                        uuids[d.Item1] = devolucion.UUID;
-                        Assert.True(new XmlFactDRepository().save(devolucion, out path));
-                        folder = PathsFtp.getPathFacturaDevolucionService("3");
-                        break;
-                }
-                Assert.True(new FtpDocumentoRepository().upload(path, folder));
-                File.Delete(path);
+                Existencia("TRF-I" + n, 10);
+                foreach (string t in new[] { "COMPC", "PAR_COMPC", "FACTR", "PAR_FACTR", "FACTFERP", "PAR_FACTFERP", "FACTDERP", "PAR_FACTDERP" })
+                    db.Exec("DELETE FROM " + t + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", "14060" + n));
+                db.Exec("DELETE FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", "14060" + n));
             }
+            var compraSae = new AltaCompraSae { Folio = "140601", ClaveProveedor = "PROV1" };
+            var compra = new XmlCompC { Header = FactoryCompraServices.getCompC(compraSae, 12) };
+            compra.Partidas.Add(FactoryCompraServices.getParCompc(new AltaCompraSae_Partida { FolioCompra = "140601", IndexPartida = 1, Producto = "TRF-I1", Cantidad = 3, UnidadMedida = "pz", TipoProducto = "P" }, new IMPU(), 12));
+            compra.Minves.Add(Kardex("140601", "TRF-I1", 3));
+            compra.setUUID("3");
+            uuids.Add(compra.UUID);
+            Subir(new XmlCompCRepository().save, compra, PathsFtp.getPathCompraService());
+
+            var remisionSae = new AltaFacturaRemisionSae { Folio = "140602", NumeroAlmacen = 12, TipoVenta = new TipoVenta { Clave = 1 } };
+            remisionSae.setCliente(cliente);
+            remisionSae.setVendedor(vendedor);
+            var remision = new XmlFactR { Header = FactoryFacturaRemisionService.getFACTR(remisionSae, control, 0, Dia) };
+            remision.Partidas.Add(FactoryFacturaRemisionService.getPartFactR(remisionSae, new AltaFacturaRemisionSae_Partida { NumPartida = 1, Producto = "TRF-I2", Cantidad = 2, Unidad = "pz", TipoProd = "P" }, null, new IMPU(), 0, 1, 12));
+            remision.Minves.Add(Kardex("140602", "TRF-I2", 2));
+            remision.setUUID("3");
+            uuids.Add(remision.UUID);
+            Subir(new XmlFactRRepository().save, remision, PathsFtp.getPathRemisionService());
+
+            var facturaSae = new AltaFacturaSae { Folio = "140603", NumeroAlmacen = 12, TipoVenta = new TipoVenta { Clave = 1 }, TipoFactura = "Factura" };
+            facturaSae.setCliente(cliente);
+            facturaSae.setVendedor(vendedor);
+            var factura = new XmlFactF { Header = FactoryFacturaService.getFACTF(facturaSae, control, 0, Dia) };
+            factura.Partidas.Add(FactoryFacturaService.getPartFactF(facturaSae, new AltaFacturaSae_Partida { IndexPartida = 1, Producto = "TRF-I3", Cantidad = 1, Unidad = "pz", TipoProd = "P", NumeroAlmacen = 12 }, null, 0, 1, new IMPU()));
+            factura.Minves.Add(Kardex("140603", "TRF-I3", 1));
+            factura.setUUID("3");
+            uuids.Add(factura.UUID);
+            Subir(new XmlFactFRepository().save, factura, PathsFtp.getPathFacturaService());
+
+            var devolucionSae = new AltaFacturaDevolucionSae { Folio = "140604", TipoVenta = new TipoVenta { Clave = 1 }, TipoFactura = "Factura" };
+            devolucionSae.setCliente(cliente);
+            devolucionSae.setVendedor(vendedor);
+            var devolucion = new XmlFactD { Header = FactoryFacturaDevolucionService.getFACTD(devolucionSae, control, 0, 12) };
+            devolucion.Partidas.Add(FactoryFacturaDevolucionService.getPartFactD(devolucionSae, new AltaFacturaDevolucionSae_Partida { IndexPartida = 1, Producto = "TRF-I4", Cantidad = 4, Unidad = "pz", TipoProd = "P" }, null, new IMPU(), 0, 1, 12));
+            devolucion.Minves.Add(Kardex("140604", "TRF-I4", 4));
+            devolucion.setUUID("3");
+            uuids.Add(devolucion.UUID);
+            Subir(new XmlFactDRepository().save, devolucion, PathsFtp.getPathFacturaDevolucionService("3"));
 
             Assert.True(RecepcionTransferenciaServices.getInstance().import());
 
-            foreach (var d in docs)
+            var tablas = new[] { new[] { "COMPC", "UUID", "CompC" }, new[] { "FACTR", "RUUID", "FactR" }, new[] { "FACTFERP", "FUUID", "FactF" }, new[] { "FACTDERP", "DUUID", "FactD" } };
+            for (int i = 0; i < 4; i++)
             {
-                string[] t = tablas[d.Item1];
-                Assert.Equal(uuids[d.Item1], db.Scalar("SELECT " + t[1] + " FROM " + t[0] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2)));
-                Assert.Equal("1" + uuids[d.Item1] + ":TRF-" + d.Item2 + ":" + d.Item4 + ":1", db.Rows("SELECT * FROM " + t[2] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", d.Item2))
-                    .Select(r => r["PAR_UUID"] + ":" + r["CVE_ART"] + ":" + r["CANT"] + ":" + r["APL_MAN_IMP"]).Single());
-                Assert.Equal(1L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", d.Item2))));
-                Assert.False(File.Exists(Remote(d.Item1 + "/3" + d.Item1.Substring(0, 1) + d.Item1.Substring(1, 3).ToLower() + d.Item1.Substring(4) + d.Item3 + ".xml")));
+                string folio = "14060" + (i + 1), uuid = uuids[i];
+                string[] t = tablas[i];
+                Assert.Equal(uuid, db.Scalar("SELECT " + t[1] + " FROM " + t[0] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", folio)));
+                Assert.Equal("1" + uuid + ":TRF-I" + (i + 1) + ":12", db.Rows("SELECT * FROM PAR_" + t[0] + " WHERE CVE_DOC=@d", DatabaseFixture.P("@d", folio))
+                    .Select(r => r["PAR_UUID"] + ":" + r["CVE_ART"] + ":" + r["NUM_ALM"]).Single());
+                Assert.Equal(1L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", folio))));
+                Assert.False(File.Exists(Remote(t[0].Substring(0, 5) + "/3" + t[2] + folio + ".xml")));
             }
             // Purchases and invoice returns add to the stock; remissions and invoices take from it.
-            Assert.Equal(new[] { 13.0, 8.0, 9.0, 14.0 }, docs.Select(d => Existencia("TRF-" + d.Item2)));
+            Assert.Equal(new[] { 13.0, 8.0, 9.0, 14.0 }, new[] { 1, 2, 3, 4 }.Select(n => Existencia("TRF-I" + n)));
+        }
+
+        private delegate bool Escritor<T>(T xml, out string path);
+
+        private void Subir<T>(Escritor<T> save, T xml, string folder)
+        {
+            string path;
+            Assert.True(save(xml, out path));
+            Assert.True(new FtpDocumentoRepository().upload(path, folder));
+            File.Delete(path);
+        }
+
+        private static KardexSae7 Kardex(string folio, string clave, float cant)
+        {
+            return new KardexSae7 { CVE_ART = clave, ALMACEN = 12, CVE_CPTO = 1, REFER = folio, CANT = cant, SIGNO = 1 };
         }
 
         [Fact]
