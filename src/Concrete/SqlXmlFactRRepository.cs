@@ -189,9 +189,7 @@ namespace Model.Concrete
                 parameters.Add(new System.Data.SqlClient.SqlParameter("@IMPRIMIR", partida.IMPRIMIR));
 
                 parameters.Add(new System.Data.SqlClient.SqlParameter("@MAN_IEPS", partida.MAN_IEPS));
-                // @APL_MAN_IMP gets the value of APL_MAN_IEPS, just as @APL_MAN_IEPS does below,
-                // so both columns receive the same value.
-                parameters.Add(new System.Data.SqlClient.SqlParameter("@APL_MAN_IMP", partida.APL_MAN_IEPS == null ? (object)DBNull.Value : partida.APL_MAN_IEPS));
+                parameters.Add(new System.Data.SqlClient.SqlParameter("@APL_MAN_IMP", partida.APL_MAN_IMP));
                 parameters.Add(new System.Data.SqlClient.SqlParameter("@CUOTA_IEPS", partida.CUOTA_IEPS));
                 parameters.Add(new System.Data.SqlClient.SqlParameter("@APL_MAN_IEPS", partida.APL_MAN_IEPS == null ? (object)DBNull.Value : partida.APL_MAN_IEPS));
                 parameters.Add(new System.Data.SqlClient.SqlParameter("@MTO_PORC", partida.MTO_PORC));

@@ -181,7 +181,6 @@ namespace Model.Services
                     if (partida.TipoProd.Equals("P") && facturaSae.TipoFactura != "Remision")
                     {
                         //Actualiza el ultimo movimiento de kardex, para favor de hacerlo tambien en la base de datos de SAE
-                        tblControl.UltimoFolioKardex -= 1;
                         tblControl.UltimoMovimientoKardex += 1;
                         numMov = tblControl.UltimoMovimientoKardex;
 

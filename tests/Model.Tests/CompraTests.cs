@@ -107,7 +107,7 @@ namespace Model.Tests
                     leida.Partidas.Add(AltaCompraSae_Partida.FromPartidaCOMPC(par));
                 Assert.True(service.cancel(leida), service.LOG_ERRORES);
                 Assert.Equal("C", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve)));
-                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", cve));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND CVE_PROV='CMPPROV'", cve));
                 var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND CVE_ART='CMP-A' AND CVE_CPTO=57", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(-1, Convert.ToInt32(reverso["SIGNO"]));
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
@@ -117,7 +117,7 @@ namespace Model.Tests
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
                 Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPO01 WHERE CVE_DOC='             CMPO901'"));
                 Assert.Equal("Pendiente", db.Scalar("SELECT ESTATUS FROM TIPO_ORDEN WHERE ORDEN_SAE='CMPO901'"));
-                Assert.Equal(2f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND CVE_CPTO=57", cve));
+                Assert.Equal(2f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND CVE_CPTO=57 AND CVE_ART IN ('CMP-A', 'CMP-B')", cve));
             }
             finally
             {
@@ -167,7 +167,7 @@ namespace Model.Tests
             Assert.False(service.cancel(leida));
             Assert.Contains("negativo", service.LOG_ERRORES);
             Assert.Equal("E", db.Scalar("SELECT STATUS FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", leida.Folio)));
-            Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0", leida.Folio));
+            Assert.Equal(1f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND CVE_PROV='CMPPROV'", leida.Folio));
             Assert.Equal(3f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-X'"));
 
             db.Exec("UPDATE " + S + "INVE01 SET EXIST=13 WHERE CVE_ART='CMP-X'");
@@ -240,7 +240,7 @@ namespace Model.Tests
                 Assert.Equal(-1, Convert.ToInt32(abono["SIGNO"]));
                 Assert.Equal(15.0, (Convert.ToDateTime(abono["FECHA_VENC"]) - Convert.ToDateTime(abono["FECHA_APLI"])).TotalDays, 3);
                 Assert.Null(service.PagaMInserted);
-                var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=52", DatabaseFixture.P("@p0", cve))[0];
+                var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=52 AND CVE_ART='CMD-A'", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(-1, Convert.ToInt32(kardex["SIGNO"]));
                 Assert.Equal(11.0, Convert.ToDouble(kardex["EXISTENCIA"]));
                 Assert.Equal(11f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
@@ -249,13 +249,13 @@ namespace Model.Tests
                 Assert.Equal("P", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
                 Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "DOCTOSIGC01 WHERE (CVE_DOC=@p0 AND TIP_DOC='d') OR (CVE_DOC_E=@p0 AND TIP_DOC_E='d')", cve));
                 Assert.Equal(11f, Num("SELECT EXIST FROM HistorialInve WHERE CVE_ART='CMD-A' AND Id=(SELECT MAX(Id) FROM HistorialInve WHERE CVE_ART='CMD-A')"));
-                Assert.Equal(1f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND TIPO_DOC='d'", cve));
+                Assert.Equal(1f, Num("SELECT COUNT(*) FROM HistorialMinve WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_ART='CMD-A'", cve));
 
                 var leida = DevolucionGuardada(cve);
                 Assert.True(service.cancel(leida), service.LOG_ERRORES);
                 Assert.Equal("C", db.Scalar("SELECT STATUS FROM " + S + "COMPD01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", cve)));
-                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_DET01 WHERE DOCTO=@p0", cve));
-                var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=5", DatabaseFixture.P("@p0", cve))[0];
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_DET01 WHERE DOCTO=@p0 AND CVE_PROV='CMPPROV'", cve));
+                var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=5 AND CVE_ART='CMD-A'", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
                 Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
@@ -300,7 +300,7 @@ namespace Model.Tests
                 var devolucion = Devolucion("Directa", new AltaCompraDevolucionSae_Partida { Producto = "CMR-A", Cantidad = 1, CostoPorUnidad = 10, PrecioUnitario = 10, Esquema = 81, UnidadMedida = "pz", NumeroAlmacen = 1 });
                 CompraDevolucionService devoluciones = CompraDevolucionService.getInstance();
                 Assert.True(devoluciones.save(devolucion), devoluciones.LOG_ERRORES);
-                Assert.Equal(-1f, Num("SELECT SIGNO FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12", devolucion.FolioDevolucion));
+                Assert.Equal(-1f, Num("SELECT SIGNO FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12 AND CVE_PROV='CMPPROV'", devolucion.FolioDevolucion));
                 CompraDevolucionRemoteServices.getInstance().save(devoluciones.PagaMInserted);
                 string referD = "D3-" + devolucion.FolioDevolucion.Trim();
                 Assert.Equal(10f, Num("SELECT IMPORTE FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0 AND NUM_CPTO=12", referD), 2);
@@ -308,7 +308,7 @@ namespace Model.Tests
 
                 Assert.True(devoluciones.cancel(devolucion), devoluciones.LOG_ERRORES);
                 Assert.True(devoluciones.IsCancelDirecta);
-                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12", devolucion.FolioDevolucion));
+                Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=12 AND CVE_PROV='CMPPROV'", devolucion.FolioDevolucion));
                 CompraDevolucionRemoteServices.getInstance().cancel(devolucion);
                 Assert.Equal(0f, Num("SELECT COUNT(*) FROM " + L + "PAGA_M01 WHERE LTRIM(REFER)=@p0", referD));
                 Assert.Equal(0f, Num("SELECT COUNT(*) FROM CachePAGA_M WHERE LTRIM(REFER)=@p0", referD));

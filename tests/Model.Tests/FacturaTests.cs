@@ -118,6 +118,7 @@ namespace Model.Tests
                 Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
                 Assert.Equal(51, Convert.ToInt32(kardex["CVE_CPTO"]));
                 Assert.Equal(7.0, Convert.ToDouble(kardex["EXISTENCIA"]));
+                Assert.Equal(Value("SELECT ULT_CVE FROM " + Sae + "TBLCONTROL01 WHERE ID_TABLA = 32").ToString(), kardex["CVE_FOLIO"]);
                 Assert.Equal(174.0, Convert.ToDouble(Value("SELECT IMPORTE FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C1'", folio)), 2);
                 Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C1'")), 2);
@@ -127,9 +128,7 @@ namespace Model.Tests
                 Assert.Single(Directory.GetFiles(Path.Combine(ftpDir, "Transferencia", "FACTF"), "*FactF" + folio.Trim() + ".xml"));
 
                 // Cancel, with the invoice as the front end loads it back.
-                cliente.SALDO = 274;
-                AltaFacturaSae cancelar = Factura(cliente);
-                cancelar.Folio = folio;
+                AltaFacturaSae cancelar = new SqlAltaFacturaSaeRepository().getByFolioDocumento(folio);
                 foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
                 Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
 
@@ -226,10 +225,12 @@ namespace Model.Tests
             ClienteSae cliente = Seed("FAC-C3", "FAC-A3");
             FacturaEmitida("FAC-F3", "FAC-C3", "FAC-A3");
             AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Factura");
-            foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy("FAC-F3"))
+            // The customer's open invoice with its lines, as the front end offers it; the lines do not carry the tax scheme.
+            AltaFacturaSae factura = new SqlAltaFacturaSaeRepository().getByClaveCliente("FAC-C3").Single();
+            foreach (AltaFacturaSae_Partida linea in factura.Partidas)
             {
-                var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(AltaFacturaSae_Partida.FromPartidaFactF(par), "FAC-F3");
-                partida.Esquema = par.CVE_ESQ;
+                var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(linea, factura.Folio);
+                partida.Esquema = 9101;
                 devolucion.Partidas.Add(partida);
             }
 
@@ -247,9 +248,9 @@ namespace Model.Tests
             Assert.Equal(new[] { "A", "S" }, enlaces.Select(e => e["ANT_SIG"].ToString()));
             Assert.Equal(new[] { "FAC-F3", folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
             Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = 'FAC-F3'")));
-            var factura = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F3'").Single();
-            Assert.Equal("T", factura["ENLAZADO"]);
-            Assert.Equal("D", factura["TIP_DOC_E"]);
+            var marcada = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F3'").Single();
+            Assert.Equal("T", marcada["ENLAZADO"]);
+            Assert.Equal("D", marcada["TIP_DOC_E"]);
         }
 
         private static AltaFacturaSae_Partida Enlazada(string articulo, float cantidad, float esperada, string folio)
@@ -296,9 +297,7 @@ namespace Model.Tests
             Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "MINVE01 WHERE REFER = @p0 AND TIPO_DOC = 'F'", deRemision.Folio)));
 
             // Cancelling it gives the remission its pending quantity back and leaves the stock alone.
-            cliente.SALDO = Convert.ToSingle(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C4'"));
-            AltaFacturaSae cancelar = Factura(cliente);
-            cancelar.Folio = deRemision.Folio;
+            AltaFacturaSae cancelar = new SqlAltaFacturaSaeRepository().getByFolioDocumento(deRemision.Folio);
             foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(deRemision.Folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
             Assert.True(services.Cancel(cancelar, usuario), services.LOG_ERRORES);
             Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTR01 WHERE CVE_DOC = 'FAC-R4'")));

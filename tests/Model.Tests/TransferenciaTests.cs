@@ -183,6 +183,8 @@ namespace Model.Tests
                 Assert.Equal(1L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM MINVEERP WHERE REFER=@d", DatabaseFixture.P("@d", folio))));
                 Assert.False(File.Exists(Remote(t[0].Substring(0, 5) + "/3" + t[2] + folio + ".xml")));
             }
+            // The remission line's APL_MAN_IMP is its own (0), not its APL_MAN_IEPS (null).
+            Assert.Equal((object)0, db.Scalar("SELECT APL_MAN_IMP FROM PAR_FACTR WHERE CVE_DOC='140602'"));
             // Purchases and invoice returns add to the stock; remissions and invoices take from it.
             Assert.Equal(new[] { 13.0, 8.0, 9.0, 14.0 }, new[] { 1, 2, 3, 4 }.Select(n => Existencia("TRF-I" + n)));
         }
