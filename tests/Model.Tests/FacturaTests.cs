@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Model.Concrete;
@@ -40,12 +39,12 @@ namespace Model.Tests
         }
 
         /// <summary>Customer (SAE and ERP, balance 100, 30 days) and article (stock 10 in INVE and warehouse 1).</summary>
-        private ClienteSae Seed(string cliente, string articulo, float existencia = 10)
+        private ClienteSae Seed(string cliente, string articulo)
         {
             db.Exec("INSERT INTO " + Sae + "CLIE01 (CLAVE, STATUS, NOMBRE, RFC, SALDO) VALUES (@c, 'A', 'Cliente Factura', 'XAXX010101000', 100)", DatabaseFixture.P("@c", cliente));
             db.Exec("INSERT INTO CATALOGO_CLIENTES (CLAVE, NOMBRE, DIASCRED, SALDO) VALUES (@c, 'Cliente Factura', 30, 100)", DatabaseFixture.P("@c", cliente));
-            db.Exec("INSERT INTO " + Sae + "INVE01 (CVE_ART, DESCR, EXIST, COSTO_PROM, CVE_ESQIMPU) VALUES (@a, 'Articulo', @e, 20, 9101)", DatabaseFixture.P("@a", articulo), DatabaseFixture.P("@e", existencia));
-            db.Exec("INSERT INTO " + Sae + "MULT01 (CVE_ART, CVE_ALM, STATUS, EXIST) VALUES (@a, 1, 'A', @e)", DatabaseFixture.P("@a", articulo), DatabaseFixture.P("@e", existencia));
+            db.Exec("INSERT INTO " + Sae + "INVE01 (CVE_ART, DESCR, EXIST, COSTO_PROM, CVE_ESQIMPU) VALUES (@a, 'Articulo', 10, 20, 9101)", DatabaseFixture.P("@a", articulo));
+            db.Exec("INSERT INTO " + Sae + "MULT01 (CVE_ART, CVE_ALM, STATUS, EXIST) VALUES (@a, 1, 'A', 10)", DatabaseFixture.P("@a", articulo));
             return new ClienteSae { CLAVE = cliente, NOMBRE = "Cliente Factura", RFC = "XAXX010101000", SALDO = 100 };
         }
 
@@ -199,8 +198,7 @@ namespace Model.Tests
             Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
 
             // Cancel, with the return as the front end loads it back.
-            cliente.SALDO = 100;
-            AltaFacturaDevolucionSae cancelar = Devolucion(cliente, "Directa");
+            AltaFacturaDevolucionSae cancelar = Devolucion(new SqlClienteSaeRepository().getClienteByClave("FAC-C2"), "Directa");
             cancelar.Folio = folio;
             foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
             Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
@@ -351,22 +349,21 @@ namespace Model.Tests
         [Fact]
         public void InvoiceCancelIsRefusedWhenCancelledReturnedOrPaid()
         {
-            ClienteSae cliente = Seed("FAC-C6", "FAC-A6");
+            Seed("FAC-C6", "FAC-A6");
             FacturaEmitida("FAC-F6C", "FAC-C6", "FAC-A6");
             FacturaEmitida("FAC-F6D", "FAC-C6", "FAC-A6");
             FacturaEmitida("FAC-F6P", "FAC-C6", "FAC-A6");
             db.Exec("UPDATE " + Sae + "FACTF01 SET STATUS = 'C' WHERE CVE_DOC = 'FAC-F6C'");
             db.Exec("UPDATE " + Sae + "FACTF01 SET ENLAZADO = 'P', TIP_DOC_E = 'D' WHERE CVE_DOC = 'FAC-F6D'");
             db.Exec("INSERT INTO " + Sae + "CUEN_DET01 (CVE_CLIE, REFER, NUM_CPTO, DOCTO, IMPORTE) VALUES ('FAC-C6', 'FAC-F6P', 10, 'PAGO', 50)");
-            cliente.SALDO = 274;
             string control = Value("SELECT SUM(ULT_CVE) FROM " + Sae + "TBLCONTROL01").ToString();
             FacturaServices services = FacturaServices.getInstance();
-            foreach (string folio in new[] { "FAC-F6C", "FAC-F6D", "FAC-F6P" })
+            foreach (var caso in new[] { ("FAC-F6C", "cancelado previamente"), ("FAC-F6D", "Factura con devoluciones"), ("FAC-F6P", "cargos o abonos") })
             {
-                AltaFacturaSae cancelar = Factura(cliente);
-                cancelar.Folio = folio;
-                foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
-                Assert.False(services.Cancel(cancelar, usuario), folio);
+                AltaFacturaSae cancelar = new SqlAltaFacturaSaeRepository().getByFolioDocumento(caso.Item1);
+                foreach (PAR_FACTF par in new SqlPAR_FACTFRepository().getBy(caso.Item1)) cancelar.Partidas.Add(AltaFacturaSae_Partida.FromPartidaFactF(par));
+                Assert.False(services.Cancel(cancelar, usuario), caso.Item1);
+                Assert.Contains(caso.Item2, services.LOG_ERRORES);
             }
             Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F6C'"));
             Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "FACTF01 WHERE CVE_DOC IN ('FAC-F6D', 'FAC-F6P') AND STATUS = 'C'")));
