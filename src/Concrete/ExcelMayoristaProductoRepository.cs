@@ -66,9 +66,8 @@ namespace Model.Concrete
             return productos;
         }
 
-        /// <summary>
-        /// Nothing is stored, and the method always returns false.
-        /// </summary>
+        // The workbook is only read: save, deleteAllBy, exist and update change or find nothing and
+        // always return false.
         public bool save(MayoristaProducto producto)
         {
             bool result = false;
@@ -76,9 +75,6 @@ namespace Model.Concrete
             return result;
         }
 
-        /// <summary>
-        /// Nothing is deleted, and the method always returns false.
-        /// </summary>
         public bool deleteAllBy(int mayoristaId)
         {
             bool result = false;
@@ -86,9 +82,6 @@ namespace Model.Concrete
             return result;
         }
 
-        /// <summary>
-        /// The workbook is not searched, and the method always returns false.
-        /// </summary>
         public bool exist(MayoristaProducto producto)
         {
             bool result = false;
@@ -96,9 +89,6 @@ namespace Model.Concrete
             return result;
         }
 
-        /// <summary>
-        /// Nothing is stored, and the method always returns false.
-        /// </summary>
         public bool update(MayoristaProducto producto)
         {
             bool result = false;

@@ -91,9 +91,7 @@ namespace Model.Concrete
             return productos;
         }
 
-        /// <summary>
-        /// Nothing is stored, and the method always returns false.
-        /// </summary>
+        // The workbook is only read: save and deleteAllBy change nothing and always return false.
         public bool save(MayoristaProveedorProducto producto)
         {
             bool result = false;
@@ -101,9 +99,6 @@ namespace Model.Concrete
             return result;
         }
 
-        /// <summary>
-        /// Nothing is deleted, and the method always returns false.
-        /// </summary>
         public bool deleteAllBy(int mayoristaId)
         {
             bool result = false;

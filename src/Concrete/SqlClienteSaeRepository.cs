@@ -14,18 +14,15 @@ namespace Model.Concrete
     /// sides, since SAE stores them padded on the left. ClienteSae's CRUZAMIENTO and CRUZAMIENTO2
     /// are the columns CRUZAMIENTOS and CRUZAMIENTOS2.
     /// </summary>
-    public class SqlClienteSaeRepository : IClienteSaeRepository
+    public class SqlClienteSaeRepository : SqlClaveSaeRepository, IClienteSaeRepository
     {
-        private ISqlConnectionDB connectionSql;
-
-        public SqlClienteSaeRepository(ISqlConnectionDB connectionSql = null)
+        public SqlClienteSaeRepository(ISqlConnectionDB connectionSql = null) : base(connectionSql)
         {
-            if (connectionSql == null)
-            {
-                connectionSql = new SqlConnectionDB();
-            }
+        }
 
-            this.connectionSql = connectionSql;
+        protected override string getTable()
+        {
+            return FormatTableDatabase.getTableSae("CLIE");
         }
 
         /// <summary>
@@ -34,7 +31,7 @@ namespace Model.Concrete
         public ClienteSae getClienteByClave(string clave)
         {
             ClienteSae cliente = null;
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("SELECT TOP 1 * FROM {0} WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
 
             var parameters = new List<IDataParameter>
@@ -57,7 +54,7 @@ namespace Model.Concrete
         public IEnumerable<ClienteSae> getClientes()
         {
             List<ClienteSae> clientes = new List<ClienteSae>();
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("SELECT * FROM {0}", table);
 
             connectionSql.query(query, (dataReader) =>
@@ -72,21 +69,7 @@ namespace Model.Concrete
 
         public bool existClave(string clave)
         {
-            int count = 0;
-            string table = FormatTableDatabase.getTableSae("CLIE");
-            string query = string.Format("SELECT COUNT(*) AS count FROM {0} WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
-
-            var parameters = new List<IDataParameter>
-            {
-                new SqlParameter("@CLAVE", clave ?? "")
-            };
-
-            connectionSql.query(query, (dataReader) =>
-            {
-                count = dataReader.parseToInt("count");
-            }, parameters);
-
-            return count > 0;
+            return existsClave(clave);
         }
 
         /// <summary>
@@ -96,85 +79,11 @@ namespace Model.Concrete
         public bool save(ClienteSae cliente)
         {
             cliente.CLAVE = MyHelpers.setFormatClaveSae(cliente.CLAVE, 10);
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("INSERT INTO {0}(CLAVE,STATUS,NOMBRE,RFC,CALLE,NUMINT,NUMEXT,CRUZAMIENTOS,CRUZAMIENTOS2,COLONIA,CODIGO,LOCALIDAD,MUNICIPIO,ESTADO,PAIS,NACIONALIDAD,REFERDIR,TELEFONO,CLASIFIC,FAX,PAG_WEB,CURP,CVE_ZONA,IMPRIR,MAIL,NIVELSEC,ENVIOSILEN,EMAILPRED,DIAREV,DIAPAGO,CON_CREDITO,DIASCRED,LIMCRED,SALDO,LISTA_PREC,CVE_BITA,ULT_PAGOD,ULT_PAGOM,ULT_PAGOF,DESCUENTO,ULT_VENTAD,ULT_COMPM,FCH_ULTCOM,VENTAS,CVE_VEND,CVE_OBS,TIPO_EMPRESA,MATRIZ,PROSPECTO,CALLE_ENVIO,NUMINT_ENVIO,NUMEXT_ENVIO,CRUZAMIENTOS_ENVIO,CRUZAMIENTOS_ENVIO2,COLONIA_ENVIO,LOCALIDAD_ENVIO,MUNICIPIO_ENVIO,ESTADO_ENVIO,PAIS_ENVIO,CODIGO_ENVIO,CVE_ZONA_ENVIO,REFERENCIA_ENVIO,CUENTA_CONTABLE,ADDENDAF,ADDENDAD,NAMESPACE,METODODEPAGO,NUMCTAPAGO) ", table);
             query += "VALUES(@CLAVE,@STATUS,@NOMBRE,@RFC,@CALLE,@NUMINT,@NUMEXT,@CRUZAMIENTOS,@CRUZAMIENTOS2,@COLONIA,@CODIGO,@LOCALIDAD,@MUNICIPIO,@ESTADO,@PAIS,@NACIONALIDAD,@REFERDIR,@TELEFONO,@CLASIFIC,@FAX,@PAG_WEB,@CURP,@CVE_ZONA,@IMPRIR,@MAIL,@NIVELSEC,@ENVIOSILEN,@EMAILPRED,@DIAREV,@DIAPAGO,@CON_CREDITO,@DIASCRED,@LIMCRED,@SALDO,@LISTA_PREC,@CVE_BITA,@ULT_PAGOD,@ULT_PAGOM,@ULT_PAGOF,@DESCUENTO,@ULT_VENTAD,@ULT_COMPM,@FCH_ULTCOM,@VENTAS,@CVE_VEND,@CVE_OBS,@TIPO_EMPRESA,@MATRIZ,@PROSPECTO,@CALLE_ENVIO,@NUMINT_ENVIO,@NUMEXT_ENVIO,@CRUZAMIENTOS_ENVIO,@CRUZAMIENTOS_ENVIO2,@COLONIA_ENVIO,@LOCALIDAD_ENVIO,@MUNICIPIO_ENVIO,@ESTADO_ENVIO,@PAIS_ENVIO,@CODIGO_ENVIO,@CVE_ZONA_ENVIO,@REFERENCIA_ENVIO,@CUENTA_CONTABLE,@ADDENDAF,@ADDENDAD,@NAMESPACE,@METODODEPAGO,@NUMCTAPAGO)";
 
-            var parameters = new List<IDataParameter>
-            {
-                new SqlParameter("@CLAVE", cliente.CLAVE),
-                new SqlParameter("@STATUS", cliente.STATUS),
-                new SqlParameter("@NOMBRE", cliente.NOMBRE),
-                new SqlParameter("@RFC", cliente.RFC),
-                new SqlParameter("@CALLE", cliente.CALLE),
-                new SqlParameter("@NUMINT", cliente.NUMINT),
-                new SqlParameter("@NUMEXT", cliente.NUMEXT),
-                new SqlParameter("@CRUZAMIENTOS", cliente.CRUZAMIENTO),
-                new SqlParameter("@CRUZAMIENTOS2", cliente.CRUZAMIENTO2),
-                new SqlParameter("@COLONIA", cliente.COLONIA),
-                new SqlParameter("@CODIGO", cliente.CODIGO),
-                new SqlParameter("@LOCALIDAD", cliente.LOCALIDAD),
-                new SqlParameter("@MUNICIPIO", cliente.MUNICIPIO),
-                new SqlParameter("@ESTADO", cliente.ESTADO),
-                new SqlParameter("@PAIS", cliente.PAIS),
-                new SqlParameter("@NACIONALIDAD", cliente.NACIONALIDAD),
-                new SqlParameter("@REFERDIR", cliente.REFERDIR),
-                new SqlParameter("@TELEFONO", cliente.TELEFONO),
-                new SqlParameter("@CLASIFIC", cliente.CLASIFIC),
-                new SqlParameter("@FAX", cliente.FAX),
-                new SqlParameter("@PAG_WEB", cliente.PAG_WEB),
-                new SqlParameter("@CURP", cliente.CURP),
-                new SqlParameter("@CVE_ZONA", cliente.CVE_ZONA),
-                new SqlParameter("@IMPRIR", cliente.IMPRIR),
-                new SqlParameter("@MAIL", cliente.MAIL),
-                new SqlParameter("@NIVELSEC", cliente.NIVELSEC),
-                new SqlParameter("@ENVIOSILEN", cliente.ENVIOSILEN),
-                new SqlParameter("@EMAILPRED", cliente.EMAILPRED),
-                new SqlParameter("@DIAREV", cliente.DIAREV),
-                new SqlParameter("@DIAPAGO", cliente.DIAPAGO),
-                new SqlParameter("@CON_CREDITO", cliente.CON_CREDITO),
-                new SqlParameter("@DIASCRED", cliente.DIASCRED),
-                new SqlParameter("@LIMCRED", cliente.LIMCRED),
-                new SqlParameter("@SALDO", cliente.SALDO),
-                new SqlParameter("@LISTA_PREC", cliente.LISTA_PREC),
-                new SqlParameter("@CVE_BITA", cliente.CVE_BITA),
-                new SqlParameter("@ULT_PAGOD", cliente.ULT_PAGOD),
-                new SqlParameter("@ULT_PAGOM", cliente.ULT_PAGOM),
-                cliente.ULT_PAGOF == DateTime.MinValue
-                    ? new SqlParameter("@ULT_PAGOF", DBNull.Value)
-                    : new SqlParameter("@ULT_PAGOF", cliente.ULT_PAGOF),
-                new SqlParameter("@DESCUENTO", cliente.DESCUENTO),
-                new SqlParameter("@ULT_VENTAD", cliente.ULT_VENTAD),
-                new SqlParameter("@ULT_COMPM", cliente.ULT_COMPM),
-                cliente.FCH_ULTCOM == DateTime.MinValue
-                    ? new SqlParameter("@FCH_ULTCOM", DBNull.Value)
-                    : new SqlParameter("@FCH_ULTCOM", cliente.FCH_ULTCOM),
-                new SqlParameter("@VENTAS", cliente.VENTAS),
-                new SqlParameter("@CVE_VEND", cliente.CVE_VEND),
-                new SqlParameter("@CVE_OBS", cliente.CVE_OBS),
-                new SqlParameter("@TIPO_EMPRESA", cliente.TIPO_EMPRESA),
-                new SqlParameter("@MATRIZ", cliente.MATRIZ),
-                new SqlParameter("@PROSPECTO", cliente.PROSPECTO),
-                new SqlParameter("@CALLE_ENVIO", cliente.CALLE_ENVIO),
-                new SqlParameter("@NUMINT_ENVIO", cliente.NUMINT_ENVIO),
-                new SqlParameter("@NUMEXT_ENVIO", cliente.NUMEXT_ENVIO),
-                new SqlParameter("@CRUZAMIENTOS_ENVIO", cliente.CRUZAMIENTOS_ENVIO),
-                new SqlParameter("@CRUZAMIENTOS_ENVIO2", cliente.CRUZAMIENTOS_ENVIO2),
-                new SqlParameter("@COLONIA_ENVIO", cliente.COLONIA_ENVIO),
-                new SqlParameter("@LOCALIDAD_ENVIO", cliente.LOCALIDAD_ENVIO),
-                new SqlParameter("@MUNICIPIO_ENVIO", cliente.MUNICIPIO_ENVIO),
-                new SqlParameter("@ESTADO_ENVIO", cliente.ESTADO_ENVIO),
-                new SqlParameter("@PAIS_ENVIO", cliente.PAIS_ENVIO),
-                new SqlParameter("@CODIGO_ENVIO", cliente.CODIGO_ENVIO),
-                new SqlParameter("@CVE_ZONA_ENVIO", cliente.CVE_ZONA_ENVIO),
-                new SqlParameter("@REFERENCIA_ENVIO", cliente.REFERENCIA_ENVIO),
-                new SqlParameter("@CUENTA_CONTABLE", cliente.CUENTA_CONTABLE),
-                new SqlParameter("@ADDENDAF", cliente.ADDENDAF),
-                new SqlParameter("@ADDENDAD", cliente.ADDENDAD),
-                new SqlParameter("@NAMESPACE", cliente.NAMESPACE),
-                new SqlParameter("@METODODEPAGO", cliente.METODODEPAGO),
-                new SqlParameter("@NUMCTAPAGO", cliente.NUMCTAPAGO)
-            };
+            var parameters = getParameters(cliente);
 
             int rows = connectionSql.nonQuery(query, parameters);
             return rows >= 1;
@@ -185,109 +94,19 @@ namespace Model.Concrete
         /// </summary>
         public bool update(ClienteSae cliente)
         {
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("UPDATE {0} SET STATUS=@STATUS,NOMBRE=@NOMBRE,RFC=@RFC,CALLE=@CALLE,NUMINT=@NUMINT,NUMEXT=@NUMEXT,CRUZAMIENTOS=@CRUZAMIENTOS,CRUZAMIENTOS2=@CRUZAMIENTOS2,COLONIA=@COLONIA,CODIGO=@CODIGO,LOCALIDAD=@LOCALIDAD,MUNICIPIO=@MUNICIPIO,ESTADO=@ESTADO,PAIS=@PAIS,NACIONALIDAD=@NACIONALIDAD,REFERDIR=@REFERDIR,TELEFONO=@TELEFONO,CLASIFIC=@CLASIFIC,FAX=@FAX,PAG_WEB=@PAG_WEB,CURP=@CURP,CVE_ZONA=@CVE_ZONA,IMPRIR=@IMPRIR,MAIL=@MAIL,NIVELSEC=@NIVELSEC,ENVIOSILEN=@ENVIOSILEN,EMAILPRED=@EMAILPRED,DIAREV=@DIAREV,DIAPAGO=@DIAPAGO,CON_CREDITO=@CON_CREDITO,DIASCRED=@DIASCRED,LIMCRED=@LIMCRED,SALDO=@SALDO,LISTA_PREC=@LISTA_PREC,CVE_BITA=@CVE_BITA,ULT_PAGOD=@ULT_PAGOD,ULT_PAGOM=@ULT_PAGOM,ULT_PAGOF=@ULT_PAGOF,DESCUENTO=@DESCUENTO,ULT_VENTAD=@ULT_VENTAD,ULT_COMPM=@ULT_COMPM,FCH_ULTCOM=@FCH_ULTCOM,VENTAS=@VENTAS,CVE_VEND=@CVE_VEND,CVE_OBS=@CVE_OBS,TIPO_EMPRESA=@TIPO_EMPRESA,MATRIZ=@MATRIZ,PROSPECTO=@PROSPECTO,CALLE_ENVIO=@CALLE_ENVIO,NUMINT_ENVIO=@NUMINT_ENVIO,NUMEXT_ENVIO=@NUMEXT_ENVIO,CRUZAMIENTOS_ENVIO=@CRUZAMIENTOS_ENVIO,CRUZAMIENTOS_ENVIO2=@CRUZAMIENTOS_ENVIO2,COLONIA_ENVIO=@COLONIA_ENVIO,LOCALIDAD_ENVIO=@LOCALIDAD_ENVIO,MUNICIPIO_ENVIO=@MUNICIPIO_ENVIO,ESTADO_ENVIO=@ESTADO_ENVIO,PAIS_ENVIO=@PAIS_ENVIO,CODIGO_ENVIO=@CODIGO_ENVIO,CVE_ZONA_ENVIO=@CVE_ZONA_ENVIO,REFERENCIA_ENVIO=@REFERENCIA_ENVIO,CUENTA_CONTABLE=@CUENTA_CONTABLE,ADDENDAF=@ADDENDAF,ADDENDAD=@ADDENDAD,NAMESPACE=@NAMESPACE,METODODEPAGO=@METODODEPAGO,NUMCTAPAGO=@NUMCTAPAGO ", table);
             query += "WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)";
 
-            var parameters = new List<IDataParameter>
-            {
-                new SqlParameter("@CLAVE", cliente.CLAVE),
-                new SqlParameter("@STATUS", cliente.STATUS),
-                new SqlParameter("@NOMBRE", cliente.NOMBRE),
-                new SqlParameter("@RFC", cliente.RFC),
-                new SqlParameter("@CALLE", cliente.CALLE),
-                new SqlParameter("@NUMINT", cliente.NUMINT),
-                new SqlParameter("@NUMEXT", cliente.NUMEXT),
-                new SqlParameter("@CRUZAMIENTOS", cliente.CRUZAMIENTO),
-                new SqlParameter("@CRUZAMIENTOS2", cliente.CRUZAMIENTO2),
-                new SqlParameter("@COLONIA", cliente.COLONIA),
-                new SqlParameter("@CODIGO", cliente.CODIGO),
-                new SqlParameter("@LOCALIDAD", cliente.LOCALIDAD),
-                new SqlParameter("@MUNICIPIO", cliente.MUNICIPIO),
-                new SqlParameter("@ESTADO", cliente.ESTADO),
-                new SqlParameter("@PAIS", cliente.PAIS),
-                new SqlParameter("@NACIONALIDAD", cliente.NACIONALIDAD),
-                new SqlParameter("@REFERDIR", cliente.REFERDIR),
-                new SqlParameter("@TELEFONO", cliente.TELEFONO),
-                new SqlParameter("@CLASIFIC", cliente.CLASIFIC),
-                new SqlParameter("@FAX", cliente.FAX),
-                new SqlParameter("@PAG_WEB", cliente.PAG_WEB),
-                new SqlParameter("@CURP", cliente.CURP),
-                new SqlParameter("@CVE_ZONA", cliente.CVE_ZONA),
-                new SqlParameter("@IMPRIR", cliente.IMPRIR),
-                new SqlParameter("@MAIL", cliente.MAIL),
-                new SqlParameter("@NIVELSEC", cliente.NIVELSEC),
-                new SqlParameter("@ENVIOSILEN", cliente.ENVIOSILEN),
-                new SqlParameter("@EMAILPRED", cliente.EMAILPRED),
-                new SqlParameter("@DIAREV", cliente.DIAREV),
-                new SqlParameter("@DIAPAGO", cliente.DIAPAGO),
-                new SqlParameter("@CON_CREDITO", cliente.CON_CREDITO),
-                new SqlParameter("@DIASCRED", cliente.DIASCRED),
-                new SqlParameter("@LIMCRED", cliente.LIMCRED),
-                new SqlParameter("@SALDO", cliente.SALDO),
-                new SqlParameter("@LISTA_PREC", cliente.LISTA_PREC),
-                new SqlParameter("@CVE_BITA", cliente.CVE_BITA),
-                new SqlParameter("@ULT_PAGOD", cliente.ULT_PAGOD),
-                new SqlParameter("@ULT_PAGOM", cliente.ULT_PAGOM),
-                cliente.ULT_PAGOF == DateTime.MinValue
-                    ? new SqlParameter("@ULT_PAGOF", DBNull.Value)
-                    : new SqlParameter("@ULT_PAGOF", cliente.ULT_PAGOF),
-                new SqlParameter("@DESCUENTO", cliente.DESCUENTO),
-                new SqlParameter("@ULT_VENTAD", cliente.ULT_VENTAD),
-                new SqlParameter("@ULT_COMPM", cliente.ULT_COMPM),
-                cliente.FCH_ULTCOM == DateTime.MinValue
-                    ? new SqlParameter("@FCH_ULTCOM", DBNull.Value)
-                    : new SqlParameter("@FCH_ULTCOM", cliente.FCH_ULTCOM),
-                new SqlParameter("@VENTAS", cliente.VENTAS),
-                new SqlParameter("@CVE_VEND", cliente.CVE_VEND),
-                new SqlParameter("@CVE_OBS", cliente.CVE_OBS),
-                new SqlParameter("@TIPO_EMPRESA", cliente.TIPO_EMPRESA),
-                new SqlParameter("@MATRIZ", cliente.MATRIZ),
-                new SqlParameter("@PROSPECTO", cliente.PROSPECTO),
-                new SqlParameter("@CALLE_ENVIO", cliente.CALLE_ENVIO),
-                new SqlParameter("@NUMINT_ENVIO", cliente.NUMINT_ENVIO),
-                new SqlParameter("@NUMEXT_ENVIO", cliente.NUMEXT_ENVIO),
-                new SqlParameter("@CRUZAMIENTOS_ENVIO", cliente.CRUZAMIENTOS_ENVIO),
-                new SqlParameter("@CRUZAMIENTOS_ENVIO2", cliente.CRUZAMIENTOS_ENVIO2),
-                new SqlParameter("@COLONIA_ENVIO", cliente.COLONIA_ENVIO),
-                new SqlParameter("@LOCALIDAD_ENVIO", cliente.LOCALIDAD_ENVIO),
-                new SqlParameter("@MUNICIPIO_ENVIO", cliente.MUNICIPIO_ENVIO),
-                new SqlParameter("@ESTADO_ENVIO", cliente.ESTADO_ENVIO),
-                new SqlParameter("@PAIS_ENVIO", cliente.PAIS_ENVIO),
-                new SqlParameter("@CODIGO_ENVIO", cliente.CODIGO_ENVIO),
-                new SqlParameter("@CVE_ZONA_ENVIO", cliente.CVE_ZONA_ENVIO),
-                new SqlParameter("@REFERENCIA_ENVIO", cliente.REFERENCIA_ENVIO),
-                new SqlParameter("@CUENTA_CONTABLE", cliente.CUENTA_CONTABLE),
-                new SqlParameter("@ADDENDAF", cliente.ADDENDAF),
-                new SqlParameter("@ADDENDAD", cliente.ADDENDAD),
-                new SqlParameter("@NAMESPACE", cliente.NAMESPACE),
-                new SqlParameter("@METODODEPAGO", cliente.METODODEPAGO),
-                new SqlParameter("@NUMCTAPAGO", cliente.NUMCTAPAGO)
-            };
+            var parameters = getParameters(cliente);
 
             int rows = connectionSql.nonQuery(query, parameters);
             return rows >= 1;
         }
 
-        /// <summary>
-        /// Keys that are not numbers once trimmed are skipped; 0 when there is none.
-        /// </summary>
         public int lastClaveCliente()
         {
-            int last = 0;
-            string table = FormatTableDatabase.getTableSae("CLIE");
-            string query = string.Format("SELECT CLAVE FROM {0}", table);
-
-            connectionSql.query(query, (dataReader) =>
-            {
-                int clave;
-                if (int.TryParse(dataReader.parseToString("CLAVE").Trim(), out clave) && clave > last)
-                {
-                    last = clave;
-                }
-            }, null);
-
-            return last;
+            return lastNumericClave();
         }
 
         /// <summary>
@@ -296,7 +115,7 @@ namespace Model.Concrete
         public string getMatriz(string rfc)
         {
             string matriz = "";
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("SELECT TOP 1 CLAVE FROM {0} WHERE RFC = @RFC AND TIPO_EMPRESA = @TIPO_EMPRESA", table);
 
             var parameters = new List<IDataParameter>
@@ -313,26 +132,9 @@ namespace Model.Concrete
             return matriz;
         }
 
-        /// <summary>
-        /// field is a column name and goes into the SQL text (bracketed); value is a parameter.
-        /// </summary>
         public bool containsValueInField(string field, string value)
         {
-            int count = 0;
-            string table = FormatTableDatabase.getTableSae("CLIE");
-            string query = string.Format("SELECT COUNT(*) AS count FROM {0} WHERE [{1}] = @VALUE", table, field.Replace("]", "]]"));
-
-            var parameters = new List<IDataParameter>
-            {
-                new SqlParameter("@VALUE", value ?? "")
-            };
-
-            connectionSql.query(query, (dataReader) =>
-            {
-                count = dataReader.parseToInt("count");
-            }, parameters);
-
-            return count > 0;
+            return existsValueInField(field, value);
         }
 
         /// <summary>
@@ -340,7 +142,7 @@ namespace Model.Concrete
         /// </summary>
         public bool updateSaldo(string claveCliente, float nuevoSaldoCliente)
         {
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("UPDATE {0} SET SALDO = @SALDO WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
 
             var parameters = new List<IDataParameter>
@@ -359,7 +161,7 @@ namespace Model.Concrete
         public float getSaldo(string claveCliente)
         {
             float saldo = 0;
-            string table = FormatTableDatabase.getTableSae("CLIE");
+            string table = getTable();
             string query = string.Format("SELECT SALDO FROM {0} WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
 
             var parameters = new List<IDataParameter>
@@ -373,6 +175,88 @@ namespace Model.Concrete
             }, parameters);
 
             return saldo;
+        }
+
+        /// <summary>
+        /// One parameter per column, shared by save and update.
+        /// </summary>
+        private List<IDataParameter> getParameters(ClienteSae cliente)
+        {
+            return new List<IDataParameter>
+            {
+                new SqlParameter("@CLAVE", cliente.CLAVE),
+                new SqlParameter("@STATUS", cliente.STATUS),
+                new SqlParameter("@NOMBRE", cliente.NOMBRE),
+                new SqlParameter("@RFC", cliente.RFC),
+                new SqlParameter("@CALLE", cliente.CALLE),
+                new SqlParameter("@NUMINT", cliente.NUMINT),
+                new SqlParameter("@NUMEXT", cliente.NUMEXT),
+                new SqlParameter("@CRUZAMIENTOS", cliente.CRUZAMIENTO),
+                new SqlParameter("@CRUZAMIENTOS2", cliente.CRUZAMIENTO2),
+                new SqlParameter("@COLONIA", cliente.COLONIA),
+                new SqlParameter("@CODIGO", cliente.CODIGO),
+                new SqlParameter("@LOCALIDAD", cliente.LOCALIDAD),
+                new SqlParameter("@MUNICIPIO", cliente.MUNICIPIO),
+                new SqlParameter("@ESTADO", cliente.ESTADO),
+                new SqlParameter("@PAIS", cliente.PAIS),
+                new SqlParameter("@NACIONALIDAD", cliente.NACIONALIDAD),
+                new SqlParameter("@REFERDIR", cliente.REFERDIR),
+                new SqlParameter("@TELEFONO", cliente.TELEFONO),
+                new SqlParameter("@CLASIFIC", cliente.CLASIFIC),
+                new SqlParameter("@FAX", cliente.FAX),
+                new SqlParameter("@PAG_WEB", cliente.PAG_WEB),
+                new SqlParameter("@CURP", cliente.CURP),
+                new SqlParameter("@CVE_ZONA", cliente.CVE_ZONA),
+                new SqlParameter("@IMPRIR", cliente.IMPRIR),
+                new SqlParameter("@MAIL", cliente.MAIL),
+                new SqlParameter("@NIVELSEC", cliente.NIVELSEC),
+                new SqlParameter("@ENVIOSILEN", cliente.ENVIOSILEN),
+                new SqlParameter("@EMAILPRED", cliente.EMAILPRED),
+                new SqlParameter("@DIAREV", cliente.DIAREV),
+                new SqlParameter("@DIAPAGO", cliente.DIAPAGO),
+                new SqlParameter("@CON_CREDITO", cliente.CON_CREDITO),
+                new SqlParameter("@DIASCRED", cliente.DIASCRED),
+                new SqlParameter("@LIMCRED", cliente.LIMCRED),
+                new SqlParameter("@SALDO", cliente.SALDO),
+                new SqlParameter("@LISTA_PREC", cliente.LISTA_PREC),
+                new SqlParameter("@CVE_BITA", cliente.CVE_BITA),
+                new SqlParameter("@ULT_PAGOD", cliente.ULT_PAGOD),
+                new SqlParameter("@ULT_PAGOM", cliente.ULT_PAGOM),
+                cliente.ULT_PAGOF == DateTime.MinValue
+                    ? new SqlParameter("@ULT_PAGOF", DBNull.Value)
+                    : new SqlParameter("@ULT_PAGOF", cliente.ULT_PAGOF),
+                new SqlParameter("@DESCUENTO", cliente.DESCUENTO),
+                new SqlParameter("@ULT_VENTAD", cliente.ULT_VENTAD),
+                new SqlParameter("@ULT_COMPM", cliente.ULT_COMPM),
+                cliente.FCH_ULTCOM == DateTime.MinValue
+                    ? new SqlParameter("@FCH_ULTCOM", DBNull.Value)
+                    : new SqlParameter("@FCH_ULTCOM", cliente.FCH_ULTCOM),
+                new SqlParameter("@VENTAS", cliente.VENTAS),
+                new SqlParameter("@CVE_VEND", cliente.CVE_VEND),
+                new SqlParameter("@CVE_OBS", cliente.CVE_OBS),
+                new SqlParameter("@TIPO_EMPRESA", cliente.TIPO_EMPRESA),
+                new SqlParameter("@MATRIZ", cliente.MATRIZ),
+                new SqlParameter("@PROSPECTO", cliente.PROSPECTO),
+                new SqlParameter("@CALLE_ENVIO", cliente.CALLE_ENVIO),
+                new SqlParameter("@NUMINT_ENVIO", cliente.NUMINT_ENVIO),
+                new SqlParameter("@NUMEXT_ENVIO", cliente.NUMEXT_ENVIO),
+                new SqlParameter("@CRUZAMIENTOS_ENVIO", cliente.CRUZAMIENTOS_ENVIO),
+                new SqlParameter("@CRUZAMIENTOS_ENVIO2", cliente.CRUZAMIENTOS_ENVIO2),
+                new SqlParameter("@COLONIA_ENVIO", cliente.COLONIA_ENVIO),
+                new SqlParameter("@LOCALIDAD_ENVIO", cliente.LOCALIDAD_ENVIO),
+                new SqlParameter("@MUNICIPIO_ENVIO", cliente.MUNICIPIO_ENVIO),
+                new SqlParameter("@ESTADO_ENVIO", cliente.ESTADO_ENVIO),
+                new SqlParameter("@PAIS_ENVIO", cliente.PAIS_ENVIO),
+                new SqlParameter("@CODIGO_ENVIO", cliente.CODIGO_ENVIO),
+                new SqlParameter("@CVE_ZONA_ENVIO", cliente.CVE_ZONA_ENVIO),
+                new SqlParameter("@REFERENCIA_ENVIO", cliente.REFERENCIA_ENVIO),
+                new SqlParameter("@CUENTA_CONTABLE", cliente.CUENTA_CONTABLE),
+                new SqlParameter("@ADDENDAF", cliente.ADDENDAF),
+                new SqlParameter("@ADDENDAD", cliente.ADDENDAD),
+                new SqlParameter("@NAMESPACE", cliente.NAMESPACE),
+                new SqlParameter("@METODODEPAGO", cliente.METODODEPAGO),
+                new SqlParameter("@NUMCTAPAGO", cliente.NUMCTAPAGO)
+            };
         }
 
         private void readCliente(ClienteSae cliente, IDataReader dataReader)

@@ -1,7 +1,6 @@
 using Model.Abstract;
 using Model.Entities;
 using Model.Helpers;
-using Model.Shared;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -12,24 +11,21 @@ namespace Model.Concrete
     /// Reads suppliers from the SAE table PROV as the purchase documents use them (key, RFC, name,
     /// credit days). Keys are compared with leading spaces trimmed on both sides.
     /// </summary>
-    public class SqlProveedorRepository : IProveedorRepository
+    public class SqlProveedorRepository : SqlClaveSaeRepository, IProveedorRepository
     {
-        private ISqlConnectionDB connectionSql;
-
-        public SqlProveedorRepository(ISqlConnectionDB connectionSql = null)
+        public SqlProveedorRepository(ISqlConnectionDB connectionSql = null) : base(connectionSql)
         {
-            if (connectionSql == null)
-            {
-                connectionSql = new SqlConnectionDB();
-            }
+        }
 
-            this.connectionSql = connectionSql;
+        protected override string getTable()
+        {
+            return FormatTableDatabase.getTableSae("PROV");
         }
 
         public IEnumerable<Proveedor> getProveedores()
         {
             List<Proveedor> proveedores = new List<Proveedor>();
-            string table = FormatTableDatabase.getTableSae("PROV");
+            string table = getTable();
             string query = string.Format("SELECT CLAVE,RFC,NOMBRE,DIASCRED FROM {0}", table);
 
             connectionSql.query(query, (dataReader) =>
@@ -49,7 +45,7 @@ namespace Model.Concrete
         public Proveedor getBy(string clave)
         {
             Proveedor proveedor = new Proveedor();
-            string table = FormatTableDatabase.getTableSae("PROV");
+            string table = getTable();
             string query = string.Format("SELECT TOP 1 CLAVE,RFC,NOMBRE,DIASCRED FROM {0} WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
 
             var parameters = new List<IDataParameter>
@@ -67,21 +63,7 @@ namespace Model.Concrete
 
         public bool exist(string clave)
         {
-            int count = 0;
-            string table = FormatTableDatabase.getTableSae("PROV");
-            string query = string.Format("SELECT COUNT(*) AS count FROM {0} WHERE LTRIM(CLAVE) = LTRIM(@CLAVE)", table);
-
-            var parameters = new List<IDataParameter>
-            {
-                new SqlParameter("@CLAVE", clave ?? "")
-            };
-
-            connectionSql.query(query, (dataReader) =>
-            {
-                count = dataReader.parseToInt("count");
-            }, parameters);
-
-            return count > 0;
+            return existsClave(clave);
         }
 
         private void readProveedor(Proveedor proveedor, IDataReader dataReader)

@@ -1,12 +1,5 @@
 using Model.Abstract;
-using Model.Concrete;
 using Model.Entities;
-using Model.Helpers;
-using Model.Shared;
-using System;
-using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 
 namespace Model.ConcreteSae7
 {
@@ -14,20 +7,19 @@ namespace Model.ConcreteSae7
     /// Last folio of a sales document series in the SAE FOLIOSF table: the row of TIP_DOC (the
     /// TipoDocumento's letter) in the standard series 'STAND.', whose documents carry no series prefix.
     /// </summary>
-    public class SqlFOLIOSFRepository : IFOLIOSFRepository
+    public class SqlFOLIOSFRepository : SqlFolioSaeRepository, IFOLIOSFRepository
     {
-        private ISqlConnectionDB connectionSql;
-
         public TipoDocumentoFolioFactura TipoDocumento { get; set; }
 
         public SqlFOLIOSFRepository(TipoDocumentoFolioFactura tipoDocumento, ISqlConnectionDB connectionSql = null)
+            : base("FOLIOSF", " AND SERIE='STAND.'", connectionSql)
         {
-            if (connectionSql == null)
-            {
-                connectionSql = new SqlConnectionDB();
-            }
-            this.connectionSql = connectionSql;
             this.TipoDocumento = tipoDocumento;
+        }
+
+        protected override char getTipDoc()
+        {
+            return (char)TipoDocumento;
         }
 
         /// <summary>
@@ -36,33 +28,8 @@ namespace Model.ConcreteSae7
         public FOLIOSF getUltimoFolio()
         {
             FOLIOSF folio = new FOLIOSF();
-            string query = string.Format("SELECT ULT_DOC FROM {0} WHERE TIP_DOC=@TIP_DOC AND SERIE='STAND.'", FormatTableDatabase.getTableSae("FOLIOSF"));
-            connectionSql.query(query, (dataReader) =>
-            {
-                folio.ULT_DOC = MyHelpers.parseToInt(dataReader, "ULT_DOC");
-            }, getParameters());
+            folio.ULT_DOC = getUltDoc();
             return folio;
-        }
-
-        /// <summary>
-        /// Stores numeroFolio as the last folio of the series and Fecha as its date; false when the
-        /// series has no row.
-        /// </summary>
-        public bool updateFolio(int numeroFolio, DateTime Fecha)
-        {
-            string query = string.Format("UPDATE {0} SET ULT_DOC=@ULT_DOC,FECH_ULT_DOC=@FECH_ULT_DOC WHERE TIP_DOC=@TIP_DOC AND SERIE='STAND.'", FormatTableDatabase.getTableSae("FOLIOSF"));
-            List<IDataParameter> parameters = getParameters();
-            parameters.Add(new SqlParameter("@ULT_DOC", numeroFolio));
-            parameters.Add(new SqlParameter("@FECH_ULT_DOC", Fecha));
-            int affected = connectionSql.nonQuery(query, parameters);
-            return affected >= 1;
-        }
-
-        private List<IDataParameter> getParameters()
-        {
-            List<IDataParameter> parameters = new List<IDataParameter>();
-            parameters.Add(new SqlParameter("@TIP_DOC", ((char)TipoDocumento).ToString()));
-            return parameters;
         }
     }
 }

@@ -44,39 +44,7 @@ namespace Model.ConcreteSae7
             try
             {
                 string query = querySave();
-                List<IDataParameter> parameters = new List<IDataParameter>();
-                parameters.Add(new SqlParameter("@CVE_ART", (object)kardex.CVE_ART ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@ALMACEN", kardex.ALMACEN));
-                parameters.Add(new SqlParameter("@NUM_MOV", kardex.NUM_MOV));
-                parameters.Add(new SqlParameter("@CVE_CPTO", kardex.CVE_CPTO));
-                parameters.Add(new SqlParameter("@FECHA_DOCU", kardex.FECHA_DOCU));
-                parameters.Add(new SqlParameter("@TIPO_DOC", (object)kardex.TIPO_DOC ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@REFER", (object)kardex.REFER ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@CLAVE_CLPV", (object)kardex.CLAVE_CLPV ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@VEND", (object)kardex.VEND ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@CANT", kardex.CANT));
-                parameters.Add(new SqlParameter("@CANT_COST", kardex.CANT_COST));
-                parameters.Add(new SqlParameter("@PRECIO", kardex.PRECIO));
-                parameters.Add(new SqlParameter("@COSTO", kardex.COSTO));
-                parameters.Add(new SqlParameter("@AFEC_COI", (object)kardex.AFEC_COI ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@CVE_OBS", (object)kardex.CVE_OBS ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@REG_SERIE", kardex.REG_SERIE));
-                parameters.Add(new SqlParameter("@UNI_VENTA", (object)kardex.UNI_VENTA ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@E_LTPD", kardex.E_LTPD));
-                parameters.Add(new SqlParameter("@EXIST_G", kardex.EXIST_G));
-                parameters.Add(new SqlParameter("@EXISTENCIA", kardex.EXISTENCIA));
-                parameters.Add(new SqlParameter("@TIPO_PROD", (object)kardex.TIPO_PROD ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@FACTOR_CON", kardex.FACTOR_CON));
-                parameters.Add(new SqlParameter("@FECHAELAB", kardex.FECHAELAB));
-                parameters.Add(new SqlParameter("@CTLPOL", (object)kardex.CTLPOL ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@CVE_FOLIO", (object)kardex.CVE_FOLIO ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@SIGNO", kardex.SIGNO));
-                parameters.Add(new SqlParameter("@COSTEADO", (object)kardex.COSTEADO ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@COSTO_PROM_INI", kardex.COSTO_PROM_INI));
-                parameters.Add(new SqlParameter("@COSTO_PROM_FIN", kardex.COSTO_PROM_FIN));
-                parameters.Add(new SqlParameter("@COSTO_PROM_GRAL", kardex.COSTO_PROM_GRAL));
-                parameters.Add(new SqlParameter("@DESDE_INVE", (object)kardex.DESDE_INVE ?? DBNull.Value));
-                parameters.Add(new SqlParameter("@MOV_ENLAZADO", kardex.MOV_ENLAZADO));
+                List<IDataParameter> parameters = getParameters(kardex, false);
                 int affected = connectionSql.nonQuery(query, parameters);
                 result = affected >= 1;
             }
@@ -112,14 +80,69 @@ namespace Model.ConcreteSae7
 
         private string querySave()
         {
+            return queryInsert(getTable());
+        }
+
+        /// <summary>
+        /// INSERT of every MINVE column but Id into table, one parameter per column (getParameters);
+        /// also used for the ERP's copy HistorialMinve.
+        /// </summary>
+        internal static string queryInsert(string table)
+        {
             string columns = "CVE_ART,ALMACEN,NUM_MOV,CVE_CPTO,FECHA_DOCU,TIPO_DOC,REFER,CLAVE_CLPV,VEND,CANT,CANT_COST,PRECIO,COSTO," +
                 "AFEC_COI,CVE_OBS,REG_SERIE,UNI_VENTA,E_LTPD,EXIST_G,EXISTENCIA,TIPO_PROD,FACTOR_CON,FECHAELAB,CTLPOL,CVE_FOLIO," +
                 "SIGNO,COSTEADO,COSTO_PROM_INI,COSTO_PROM_FIN,COSTO_PROM_GRAL,DESDE_INVE,MOV_ENLAZADO";
-            string query = string.Format("INSERT INTO {0}({1}) VALUES(@{2})", getTable(), columns, columns.Replace(",", ",@"));
+            string query = string.Format("INSERT INTO {0}({1}) VALUES(@{2})", table, columns, columns.Replace(",", ",@"));
             return query;
         }
 
-        private KardexSae7 readKardex(IDataReader dataReader)
+        /// <summary>
+        /// With minDateAsNull, a DateTime.MinValue date (no date) goes as NULL; without it, as it is.
+        /// </summary>
+        internal static List<IDataParameter> getParameters(KardexSae7 kardex, bool minDateAsNull)
+        {
+            List<IDataParameter> parameters = new List<IDataParameter>();
+            parameters.Add(new SqlParameter("@CVE_ART", (object)kardex.CVE_ART ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@ALMACEN", kardex.ALMACEN));
+            parameters.Add(new SqlParameter("@NUM_MOV", kardex.NUM_MOV));
+            parameters.Add(new SqlParameter("@CVE_CPTO", kardex.CVE_CPTO));
+            parameters.Add(new SqlParameter("@FECHA_DOCU", date(kardex.FECHA_DOCU, minDateAsNull)));
+            parameters.Add(new SqlParameter("@TIPO_DOC", (object)kardex.TIPO_DOC ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@REFER", (object)kardex.REFER ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@CLAVE_CLPV", (object)kardex.CLAVE_CLPV ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@VEND", (object)kardex.VEND ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@CANT", kardex.CANT));
+            parameters.Add(new SqlParameter("@CANT_COST", kardex.CANT_COST));
+            parameters.Add(new SqlParameter("@PRECIO", kardex.PRECIO));
+            parameters.Add(new SqlParameter("@COSTO", kardex.COSTO));
+            parameters.Add(new SqlParameter("@AFEC_COI", (object)kardex.AFEC_COI ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@CVE_OBS", (object)kardex.CVE_OBS ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@REG_SERIE", kardex.REG_SERIE));
+            parameters.Add(new SqlParameter("@UNI_VENTA", (object)kardex.UNI_VENTA ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@E_LTPD", kardex.E_LTPD));
+            parameters.Add(new SqlParameter("@EXIST_G", kardex.EXIST_G));
+            parameters.Add(new SqlParameter("@EXISTENCIA", kardex.EXISTENCIA));
+            parameters.Add(new SqlParameter("@TIPO_PROD", (object)kardex.TIPO_PROD ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@FACTOR_CON", kardex.FACTOR_CON));
+            parameters.Add(new SqlParameter("@FECHAELAB", date(kardex.FECHAELAB, minDateAsNull)));
+            parameters.Add(new SqlParameter("@CTLPOL", (object)kardex.CTLPOL ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@CVE_FOLIO", (object)kardex.CVE_FOLIO ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@SIGNO", kardex.SIGNO));
+            parameters.Add(new SqlParameter("@COSTEADO", (object)kardex.COSTEADO ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@COSTO_PROM_INI", kardex.COSTO_PROM_INI));
+            parameters.Add(new SqlParameter("@COSTO_PROM_FIN", kardex.COSTO_PROM_FIN));
+            parameters.Add(new SqlParameter("@COSTO_PROM_GRAL", kardex.COSTO_PROM_GRAL));
+            parameters.Add(new SqlParameter("@DESDE_INVE", (object)kardex.DESDE_INVE ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@MOV_ENLAZADO", kardex.MOV_ENLAZADO));
+            return parameters;
+        }
+
+        private static object date(DateTime value, bool minDateAsNull)
+        {
+            return minDateAsNull && value == DateTime.MinValue ? DBNull.Value : (object)value;
+        }
+
+        internal static KardexSae7 readKardex(IDataReader dataReader)
         {
             KardexSae7 kardex = new KardexSae7();
             kardex.Id = MyHelpers.parseToInt(dataReader, "Id");
