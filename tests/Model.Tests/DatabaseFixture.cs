@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -26,6 +27,8 @@ namespace Model.Tests
 
         public DatabaseFixture()
         {
+            // The library runs under the front end's culture: dates go to SQL Server as day-first text.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = new CultureInfo("es-MX");
             Directory.CreateDirectory(DataDir);
             Port = FreePort();
             string db = Path.Combine(Root, "src", "Database");
