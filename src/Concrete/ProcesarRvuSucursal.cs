@@ -114,7 +114,8 @@ namespace Model.Concrete
                ).Sum();
                 item.SUC_Cto_Falt = sumaCostoFlete_Sucursal - sumaCostoFleteNegativos_Sucural;
             }
-            // The total row, with the sums of every figure, is appended last.
+            // The total row is appended last; it holds the sums of the six figures (SUC_Cto_Vta, SUC_Cto_Md,
+            // SUC_Cto_Ci, SUC_Cto_Falt, SUC_Vta_Neta, SUC_Cant) and nothing else.
             RegistroRVUConsolidado_Sucursal registroTotal = getRegistroTotal(resultado);
             resultado.Add(registroTotal);
             return resultado;

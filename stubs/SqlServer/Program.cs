@@ -220,13 +220,10 @@ namespace SqlServerStandIn
                 var tsql = new TSql { CurrentDb = name };
                 var batches = Regex.Split(File.ReadAllText(script), @"^\s*GO\s*;?\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
                 var stmts = batches.SelectMany(b => TSql.Split(TSql.Tokenize(b))).ToList();
-                foreach (var st in stmts) tsql.CollectDefault(st);
                 Exec(c.Handle, "BEGIN");
                 foreach (var st in stmts)
                 {
-                    string sql;
-                    try { sql = tsql.Rewrite(st); }
-                    catch (SqlErr e) { Console.Error.WriteLine("script " + name + ": skipped: " + e.Message); continue; }
+                    string sql = tsql.Rewrite(st);
                     if (sql == null) continue;
                     try { Run(c.Handle, sql, null); }
                     catch (SqlErr e) { throw new Exception(e.Message + " in: " + sql); }

@@ -1,3 +1,5 @@
+// Part of the SQL Server stand-in (stubs/SqlServer), not SQL Server: the T-SQL tokenizer and the
+// rewriting of the library's statements and schema scripts into SQLite SQL.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,7 +39,6 @@ namespace SqlServerStandIn
         public string CurrentDb;
         public Dictionary<string, string> ParamNames;   // lower-case name -> name as the client sent it
         public HashSet<string> NumericParams;            // lower-case names of parameters with numeric values
-        public Dictionary<string, List<Tok>> Defaults = new Dictionary<string, List<Tok>>();  // "table|col" -> default (scripts)
 
         public const string Now = "strftime('%Y-%m-%d %H:%M:%f','now','localtime')";
 
@@ -102,7 +103,7 @@ namespace SqlServerStandIn
         }
 
         static readonly string[] Starters = { "SELECT", "INSERT", "UPDATE", "DELETE", "TRUNCATE", "CREATE", "ALTER", "DROP",
-            "SET", "USE", "EXEC", "EXECUTE", "DECLARE", "IF", "PRINT", "GRANT", "BEGIN", "COMMIT", "ROLLBACK", "WITH" };
+            "SET", "USE", "EXEC", "EXECUTE", "DECLARE", "IF", "BEGIN", "COMMIT", "ROLLBACK", "WITH" };
 
         /// <summary>Splits a batch into statements: at ';' and where a new statement keyword starts at depth 0.</summary>
         public static List<List<Tok>> Split(List<Tok> toks)
@@ -110,19 +111,15 @@ namespace SqlServerStandIn
             var res = new List<List<Tok>>();
             var cur = new List<Tok>();
             int depth = 0;
-            bool swallow = false;   // CREATE PROC/VIEW/... takes the rest of the batch
             for (int i = 0; i < toks.Count; i++)
             {
                 var t = toks[i];
-                if (!swallow && depth == 0 && t.Op(";")) { if (cur.Count > 0) res.Add(cur); cur = new List<Tok>(); continue; }
-                if (!swallow && depth == 0 && cur.Count > 0 && t.K == K.Word && Starters.Any(t.Is) && StartsNew(cur, t))
+                if (depth == 0 && t.Op(";")) { if (cur.Count > 0) res.Add(cur); cur = new List<Tok>(); continue; }
+                if (depth == 0 && cur.Count > 0 && t.K == K.Word && Starters.Any(t.Is) && StartsNew(cur, t))
                 { res.Add(cur); cur = new List<Tok>(); }
                 if (t.Op("(")) depth++;
                 if (t.Op(")")) depth--;
                 cur.Add(t);
-                if (cur.Count == 2 && (cur[0].Is("CREATE") || cur[0].Is("ALTER")) &&
-                    (t.Is("PROC") || t.Is("PROCEDURE") || t.Is("FUNCTION") || t.Is("TRIGGER") || t.Is("VIEW")))
-                    swallow = true;
             }
             if (cur.Count > 0) res.Add(cur);
             return res;
@@ -137,7 +134,7 @@ namespace SqlServerStandIn
             if (t.Is("SET") && (first.Is("UPDATE") || prev.Is("DELETE") || prev.Is("UPDATE"))) return false;
             if (t.Is("SELECT"))
             {
-                if (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT")) return false;
+                if (prev.Is("UNION") || prev.Is("ALL")) return false;
                 if (first.Is("INSERT") && !cur.Any(x => x.Is("VALUES"))) return false;
                 if (first.Is("CREATE") || first.Is("WITH")) return false;
             }
@@ -188,16 +185,10 @@ namespace SqlServerStandIn
         {
             var t = new List<Tok>(st);
             var first = t[0];
-            if (first.Is("SET") || first.Is("USE") || first.Is("PRINT") || first.Is("GRANT") || first.Is("DENY")) return null;
+            if (first.Is("SET") || first.Is("USE")) return null;
             if (first.Is("BEGIN") && t.Count > 1 && (t[1].Is("TRAN") || t[1].Is("TRANSACTION"))) return "BEGIN";
             if (first.Is("COMMIT")) return "COMMIT";
             if (first.Is("ROLLBACK")) return "ROLLBACK";
-            if (first.Is("CREATE") && t.Count > 1 && (t[1].Is("INDEX") || t[1].Is("UNIQUE") || t[1].Is("CLUSTERED") || t[1].Is("NONCLUSTERED")
-                || t[1].Is("PROC") || t[1].Is("PROCEDURE") || t[1].Is("FUNCTION") || t[1].Is("TRIGGER") || t[1].Is("SCHEMA")
-                || t[1].Is("DATABASE") || t[1].Is("LOGIN") || t[1].Is("USER") || t[1].Is("TYPE") || t[1].Is("SYNONYM")))
-                return null;
-            if (first.Is("ALTER") && t.Count > 1 && t[1].Is("TABLE") && !t.Any(x => x.Is("COLUMN")) && t.Any(x => x.Is("CONSTRAINT") || x.Is("CHECK") || x.Is("NOCHECK")))
-                return null;
             if (first.Is("EXEC") || first.Is("EXECUTE") || first.Is("DECLARE") || first.Is("IF"))
                 throw new SqlErr(2812, "The stand-in does not run " + first.T.ToUpperInvariant() + " statements.");
 
@@ -263,7 +254,7 @@ namespace SqlServerStandIn
                 bool call = i + 1 < t.Count && t[i + 1].Op("(");
                 if (x.K == K.Str) { var d = NormalizeDate(x.T); if (d != x.T) t[i] = new Tok(K.Str, d); }
                 else if (x.Is("ISNULL") && call) t[i] = new Tok(K.Word, "IFNULL");
-                else if ((x.Is("GETDATE") || x.Is("SYSDATETIME")) && call && i + 2 < t.Count && t[i + 2].Op(")"))
+                else if (x.Is("GETDATE") && call && i + 2 < t.Count && t[i + 2].Op(")"))
                 { t.RemoveRange(i, 3); t.Insert(i, new Tok(K.Raw, Now)); }
                 else if (x.Is("COLLATE") && i + 1 < t.Count) t[i + 1] = new Tok(K.Word, "SQLSRV");
                 else if (x.Is("TRUNCATE") && i + 1 < t.Count && t[i + 1].Is("TABLE")) { t[i] = new Tok(K.Word, "DELETE"); t[i + 1] = new Tok(K.Word, "FROM"); }
@@ -392,7 +383,6 @@ namespace SqlServerStandIn
             while (open < t.Count && !t[open].Op("(")) open++;
             int close = Close(t, open);
             var name = t.GetRange(2, open - 2);
-            string table = name[name.Count - 1].Table ?? name[name.Count - 1].T;
             var defs = new List<List<Tok>>();
             var cur = new List<Tok>();
             int d = 0;
@@ -427,7 +417,7 @@ namespace SqlServerStandIn
                     outDefs.Add(Join(c));
                     continue;
                 }
-                outDefs.Add(ColumnDef(table, def));
+                outDefs.Add(ColumnDef(def));
             }
             return "CREATE TABLE " + Join(name) + " (" + string.Join(", ", outDefs) + ")";
         }
@@ -436,7 +426,7 @@ namespace SqlServerStandIn
             def[0].Is("CONSTRAINT") && def.Count > 2 && (def[2].Is("PRIMARY") || def[2].Is("UNIQUE") || def[2].Is("FOREIGN") || def[2].Is("CHECK"))
             || def[0].Is("PRIMARY") || def[0].Is("UNIQUE") || def[0].Is("FOREIGN") || def[0].Is("CHECK") || def[0].Is("INDEX");
 
-        string ColumnDef(string table, List<Tok> def)
+        string ColumnDef(List<Tok> def)
         {
             var col = def[0];
             if (def.Count > 1 && def[1].Is("AS")) return Join(def);   // computed column
@@ -452,7 +442,7 @@ namespace SqlServerStandIn
             string lt = type.ToLowerInvariant();
             bool text = lt.Contains("char") || lt.Contains("text") || lt == "sysname";
             var rest = new List<string>();
-            bool identity = false, hasDefault = false;
+            bool identity = false;
             while (i < def.Count)
             {
                 var x = def[i];
@@ -463,7 +453,6 @@ namespace SqlServerStandIn
                 if (x.Is("CONSTRAINT")) { rest.Add("CONSTRAINT " + def[i + 1].Sql()); i += 2; continue; }
                 if (x.Is("DEFAULT"))
                 {
-                    hasDefault = true;
                     int e = i + 1;
                     if (def[e].Op("(")) e = Close(def, e);
                     else if (def[e].Op("-") || def[e].Op("+")) e++;
@@ -483,11 +472,6 @@ namespace SqlServerStandIn
                 i++;
             }
             if (identity) return col.Sql() + " INTEGER PRIMARY KEY AUTOINCREMENT";
-            if (!hasDefault && Defaults.TryGetValue((table + "|" + col.T).ToLowerInvariant(), out var dv))
-            {
-                string e = string.Join(" ", dv.Select(y => y.Sql()));
-                rest.Add("DEFAULT " + (dv[0].Op("(") ? e : "(" + e + ")"));
-            }
             return col.Sql() + " " + type + args + (text ? " COLLATE SQLSRV" : "") + (rest.Count > 0 ? " " + string.Join(" ", rest) : "");
         }
 
@@ -497,19 +481,6 @@ namespace SqlServerStandIn
             var t = new List<Tok>(st);
             Names(t);
             return at < t.Count ? t[at] : new Tok(K.Word, "");
-        }
-
-        /// <summary>Scripts: ALTER TABLE T ADD [CONSTRAINT c] DEFAULT expr FOR col, kept for the CREATE TABLE of T.</summary>
-        public void CollectDefault(List<Tok> st)
-        {
-            if (st.Count < 6 || !st[0].Is("ALTER") || !st[1].Is("TABLE")) return;
-            var t = new List<Tok>(st);
-            Names(t);
-            Functions(t);
-            int def = t.FindIndex(x => x.Is("DEFAULT")), f = t.FindLastIndex(x => x.Is("FOR"));
-            if (def < 0 || f < def || f + 1 >= t.Count) return;
-            string table = t[2].Table ?? t[2].T;
-            Defaults[(table + "|" + t[f + 1].T).ToLowerInvariant()] = t.GetRange(def + 1, f - def - 1);
         }
     }
 

@@ -1,3 +1,5 @@
+// Part of the SQL Server stand-in (stubs/SqlServer), not SQL Server: the TDS 7.4 packets and tokens
+// it reads from and writes to System.Data.SqlClient.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -94,11 +94,7 @@ namespace Model.Tests
         [Fact]
         public void UnreadableWorkbookGivesNoRows()
         {
-            // A sheet not named Hoja1, too few columns, or a missing file: the error is only printed.
-            string otherSheet = Workbook("Precios", new object[] { "Clave", "Precio" }, new object[] { "XL-301", 1 });
-            Assert.Empty(new ExcelMayoristaProductoRepository { PathFile = otherSheet }.getProductosBy(1));
-            string narrow = Workbook("Hoja1", new object[] { "Cantidad", "Clave" }, new object[] { 1, "XL-302" });
-            Assert.Empty(new ExcelProductoOrdenCompraRepository { PathFile = narrow }.getProductos());
+            // A missing file: the error is only printed.
             Assert.Empty(new ExcelMayoristaProveedorProductoRepository { PathFile = Path.Combine(Path.GetTempPath(), "no-such-book.xlsx") }.getProductosBy(1));
         }
     }

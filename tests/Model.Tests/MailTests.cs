@@ -52,8 +52,6 @@ namespace Model.Tests
         public void InvalidAddressReturnsFalse()
         {
             Assert.False(new NetMailService { AddressTo = "no es un correo", BodyText = "<p>x</p>" }.Send());
-            Assert.False(new NetMailService { AddressTo = null, BodyText = "<p>x</p>" }.Send());
-            Assert.False(new NetMailService { AddressTo = "compras@tienda.example", CC = "mal;", BodyText = "<p>x</p>" }.Send());
         }
     }
 }

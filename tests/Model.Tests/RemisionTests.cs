@@ -152,9 +152,9 @@ namespace Model.Tests
             var header = new RemisionHeader
             {
                 TipoDoc = "R", CveDoc = "900101", CvClpv = "REMC1", Status = "E", CveVend = "REMV1", CvePedi = "PED-7",
-                FechaDoc = new DateTime(2031, 5, 20), FechaEnt = new DateTime(2031, 5, 20), FechaVen = new DateTime(2031, 5, 20),
+                FechaDoc = new DateTime(2031, 3, 4), FechaEnt = new DateTime(2031, 3, 4), FechaVen = new DateTime(2031, 3, 4),
                 CanTotal = 115.456f, ImpTot4 = 18.47f, Condicion = "CREDITO", NumAlma = 1, ActCxc = "S", ActCoi = "N", Enlazado = "O", TipDocE = "O",
-                NumMoneda = 1, TipCamb = 1, NumPagos = 1, FechaElab = new DateTime(2031, 5, 20, 10, 30, 0), Rfc = "XAXX010101000", Escfd = "N",
+                NumMoneda = 1, TipCamb = 1, NumPagos = 1, FechaElab = new DateTime(2031, 3, 4, 10, 30, 0), Rfc = "XAXX010101000", Escfd = "N",
                 Serie = "", AutoAnio = "", Contado = "N", Bloq = "N", FormaEnvio = "I", Importe = 133.926f, MetodoPago = "", NumCtaPago = ""
             };
 
@@ -167,7 +167,7 @@ namespace Model.Tests
             Assert.Equal("PED-7", remision.SuPedido);
             Assert.Equal(115.46f, remision.Subtotal, 2);
             Assert.Equal(133.93f, remision.Importe, 2);
-            Assert.Equal(new DateTime(2031, 5, 20), remision.FechaElaboracion);
+            Assert.Equal(new DateTime(2031, 3, 4), remision.FechaElaboracion);
         }
 
         [Fact]
