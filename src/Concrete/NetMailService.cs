@@ -73,7 +73,7 @@ namespace Model.Concrete
                 // addresses.
                 foreach (string item in CC.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    mail.To.Add(item);
+                    mail.CC.Add(item);
                 }
             }
         }

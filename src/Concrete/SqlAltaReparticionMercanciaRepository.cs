@@ -130,11 +130,11 @@ namespace Model.Concrete
 
         /// <summary>
         /// Returns the highest Id in the table. If the table is empty the callback never runs and
-        /// the result is 1.
+        /// the result is 0.
         /// </summary>
         public int getLastId()
         {
-            int id = 1;
+            int id = 0;
             string query = queryLastId();
 
             connectionSql.query(query, dataReader =>

@@ -624,9 +624,9 @@ namespace Model.Concrete
             cliente.MATRIZ = dataReader.parseToString("MATRIZ");
             cliente.PROSPECTO = dataReader.parseToString("PROSPECTO");
             cliente.CON_CREDITO = dataReader.parseToString("CON_CREDITO");
-            // LIMCRED is read as an int, so any fractional part stored in the column is not kept
-            // on the entity.
-            cliente.LIMCRED = dataReader.parseToInt("LIMCRED");
+            // LIMCRED is read as a float and truncated to the entity's int, so any fractional part
+            // stored in the column is not kept on the entity.
+            cliente.LIMCRED = (int)dataReader.parseToFloat("LIMCRED");
             cliente.DIASCRED = dataReader.parseToInt("DIASCRED");
             cliente.credito_autorizado = dataReader.parseToString("credito_autorizado");
             cliente.FACTURA_DEFAULT = dataReader.parseToString("FACTURA_DEFAULT");

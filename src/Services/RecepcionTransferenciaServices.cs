@@ -10,7 +10,7 @@ namespace Model.Services
 {
     /// <summary>
     /// Imports documents fetched from the remote XML repositories into the local database through
-    /// one shared transaction, then removes the imported files from FTP.
+    /// one shared transaction, then, once committed, removes the imported files from FTP.
     /// </summary>
     public class RecepcionTransferenciaServices
     {
@@ -29,6 +29,7 @@ namespace Model.Services
         private XmlFactFRepository factFRepository;
         private XmlFactDRepository factDRepository;
         private FtpDocumentoRepository ftpRepository;
+        private List<Tuple<string, string>> archivosImportados = new List<Tuple<string, string>>();
 
         /// <summary>
         /// All injected repositories are expected to share the same sharedTransaction, so one
@@ -56,12 +57,14 @@ namespace Model.Services
         /// <summary>
         /// Returns true only if every save succeeded. The finally block always ends the
         /// transaction: commit on success, rollback otherwise, then close and reopen so the service
-        /// can be used again.
+        /// can be used again. The imported files are deleted from FTP only after the commit, so a
+        /// rollback leaves every file to be retried.
         /// </summary>
         public bool import()
         {
             bool isOk = true;
             string messageError = "";
+            archivosImportados.Clear();
 
             try
             {
@@ -85,6 +88,7 @@ namespace Model.Services
                 if (isOk)
                 {
                     sharedTransaction.commit();
+                    archivosImportados.ForEach(f => ftpRepository.Delete(f.Item1, f.Item2));
                     sharedTransaction.close();
                     // Reopening after close leaves the connection ready for the next import on
                     // this same instance.
@@ -115,8 +119,8 @@ namespace Model.Services
                 isOk = isOk && saveKardex(xml.Minves);
             }
 
-            // Remote files are deleted only after every document saved, so a failed run leaves all
-            // files on FTP to be retried. Deletion happens before the commit in import, though.
+            // Remote files are only listed here once every document saved; import deletes them
+            // after the commit, so a failed run leaves all files on FTP to be retried.
             if (isOk)
             {
                 foreach (XmlCompC xml in list)
@@ -124,7 +128,7 @@ namespace Model.Services
                     // The remote file name is branch number + type tag + folio + ".xml". For
                     // example, branch "3" and folio 120 give "3CompC120.xml" in
                     // Transferencia/COMPC/.
-                    ftpRepository.Delete(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "CompC", xml.Header.FOLIO, ".xml"), "Transferencia/COMPC/");
+                    archivosImportados.Add(Tuple.Create(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "CompC", xml.Header.FOLIO, ".xml"), "Transferencia/COMPC/"));
                 }
             }
             return isOk;
@@ -148,7 +152,7 @@ namespace Model.Services
             {
                 foreach (XmlCompD xml in list)
                 {
-                    ftpRepository.Delete(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "CompD", xml.Header.FOLIO, ".xml"), "Transferencia/COMPD/");
+                    archivosImportados.Add(Tuple.Create(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "CompD", xml.Header.FOLIO, ".xml"), "Transferencia/COMPD/"));
                 }
             }
             return isOk;
@@ -172,7 +176,7 @@ namespace Model.Services
             {
                 foreach (XmlFactR xml in list)
                 {
-                    ftpRepository.Delete(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactR", xml.Header.FOLIO, ".xml"), "Transferencia/FACTR/");
+                    archivosImportados.Add(Tuple.Create(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactR", xml.Header.FOLIO, ".xml"), "Transferencia/FACTR/"));
                 }
             }
             return isOk;
@@ -196,7 +200,7 @@ namespace Model.Services
             {
                 foreach (XmlFactF xml in list)
                 {
-                    ftpRepository.Delete(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactF", xml.Header.FOLIO, ".xml"), "Transferencia/FACTF/");
+                    archivosImportados.Add(Tuple.Create(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactF", xml.Header.FOLIO, ".xml"), "Transferencia/FACTF/"));
                 }
             }
             return isOk;
@@ -220,7 +224,7 @@ namespace Model.Services
             {
                 foreach (XmlFactD xml in list)
                 {
-                    ftpRepository.Delete(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactD", xml.Header.FOLIO, ".xml"), "Transferencia/FACTD/");
+                    archivosImportados.Add(Tuple.Create(String.Format("{0}{1}{2}{3}", xml.NumeroSucursal, "FactD", xml.Header.FOLIO, ".xml"), "Transferencia/FACTD/"));
                 }
             }
             return isOk;

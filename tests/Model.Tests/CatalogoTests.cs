@@ -58,17 +58,18 @@ namespace Model.Tests
         [Fact]
         public void SaeCustomerIsImported()
         {
-            var sae = new ClienteSae { CLAVE = "  CATC2", NOMBRE = "Abarrotes Importados", CRUZAMIENTO = "Calle 10", DIASCRED = 30, LIMCRED = 5000, SALDO = 12, ULT_PAGOF = DateTime.MinValue, FCH_ULTCOM = new DateTime(2024, 3, 5) };
+            var sae = new ClienteSae { CLAVE = "  CATC2", NOMBRE = "Abarrotes Importados", CRUZAMIENTO = "Calle 10", DIASCRED = 30, LIMCRED = 15000.5f, SALDO = 12, ULT_PAGOF = DateTime.MinValue, FCH_ULTCOM = new DateTime(2024, 3, 5) };
 
             Assert.True(new SqlClienteErpRepository().import(sae));
 
             var row = db.Rows("SELECT * FROM CATALOGO_CLIENTES WHERE CLAVE = '  CATC2'").Single();
             Assert.Equal("Abarrotes Importados", row["NOMBRE"]);
             Assert.Equal("Calle 10", row["CRUZAMIENTOS"]);
-            Assert.Equal(5000.0, Convert.ToDouble(row["LIMCRED"]));
+            Assert.Equal(15000.5, Convert.ToDouble(row["LIMCRED"]));
             Assert.Equal(DBNull.Value, row["ULT_PAGOF"]);
             Assert.Equal(new DateTime(2024, 3, 5), Convert.ToDateTime(row["FCH_ULTCOM"]));
             Assert.Equal(30, new SqlClienteErpRepository().getDiasCredito("CATC2"));
+            Assert.Equal(15000, new SqlClienteErpRepository().getClienteByClave("CATC2").LIMCRED);
         }
 
         [Fact]

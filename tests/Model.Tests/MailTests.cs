@@ -36,6 +36,7 @@ namespace Model.Tests
                 Assert.Contains("compras@tienda.example", rcpt);
                 Assert.Contains("gerencia@tienda.example", rcpt);
                 Assert.Contains("almacen@tienda.example", rcpt);
+                Assert.Contains("Cc: gerencia@tienda.example, almacen@tienda.example", message);
                 Assert.Contains("X-MailFrom: sender@mail.example", message);
                 Assert.Contains("Subject: Sylania Erp", message);
                 Assert.Contains("Content-Type: text/html", message);

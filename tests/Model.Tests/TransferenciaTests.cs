@@ -46,7 +46,7 @@ namespace Model.Tests
         {
             AppConfig.UrlFtp = url;
             // The readers leave their downloaded copies in the application folder.
-            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "3CompC140601.xml", "3FactR140602.xml", "3FactF140603.xml", "3FactD140604.xml", "Venta901.xml", "Venta902.xml" })
+            foreach (string name in new[] { "Salida0.xml", "3CompD501.xml", "3CompD502.xml", "3CompC140601.xml", "3FactR140602.xml", "3FactF140603.xml", "3FactD140604.xml", "3CompC88004.xml", "Venta901.xml", "Venta902.xml" })
                 File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name));
             db.Exec("UPDATE datos_empresa SET SucursalActual=@a, Sucursal1=@s1, Sucursal2=@s2, Sucursal3=@s3",
                 DatabaseFixture.P("@a", sucursales["SucursalActual"]), DatabaseFixture.P("@s1", sucursales["Sucursal1"]),
@@ -209,18 +209,28 @@ namespace Model.Tests
         {
             Existencia("TRF-D3", 10);
             db.Exec("DELETE FROM INVEERP12 WHERE CVE_ART='TRF-D9'");
+            // A good purchase is imported first, then the return with an unknown article fails.
+            db.Exec("DELETE FROM COMPC WHERE CVE_DOC='88004'");
+            var compra = new XmlCompC { Header = FactoryCompraServices.getCompC(new AltaCompraSae { Folio = "88004", ClaveProveedor = "PROV1" }, 12) };
+            compra.Partidas.Add(FactoryCompraServices.getParCompc(new AltaCompraSae_Partida { FolioCompra = "88004", IndexPartida = 1, Producto = "TRF-D3", Cantidad = 2, UnidadMedida = "pz", TipoProducto = "P" }, new IMPU(), 12));
+            compra.Minves.Add(Kardex("88004", "TRF-D3", 2));
+            compra.setUUID("3");
+            Subir(new XmlCompCRepository().save, compra, PathsFtp.getPathCompraService());
             Devolucion("TRFD2", 502, Tuple.Create("TRF-D3", 3f), Tuple.Create("TRF-D9", 1f));
             try
             {
                 Assert.False(RecepcionTransferenciaServices.getInstance().import());
 
+                Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM COMPC WHERE CVE_DOC='88004'")));
                 Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM COMPDERP WHERE CVE_DOC='TRFD2'")));
                 Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM PAR_COMPDERP WHERE CVE_DOC='TRFD2'")));
                 Assert.Equal(10.0, Existencia("TRF-D3"));
+                Assert.True(File.Exists(Remote("COMPC/3CompC88004.xml")));
                 Assert.True(File.Exists(Remote("COMPD/3CompD502.xml")));
             }
             finally
             {
+                File.Delete(Remote("COMPC/3CompC88004.xml"));
                 File.Delete(Remote("COMPD/3CompD502.xml"));
             }
         }

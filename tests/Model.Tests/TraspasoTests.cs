@@ -204,10 +204,15 @@ namespace Model.Tests
         {
             ReparticionMercanciaService service = ReparticionMercanciaService.getInstance();
             AltaReparticionMercancia reparticion = Reparticion("TRA-P1");
+            db.Exec("TRUNCATE TABLE Reparticiones");
+            db.Exec("TRUNCATE TABLE Reparticiones_Productos");
 
             Assert.True(service.save(reparticion), service.LOG_ERRORES);
+            AltaReparticionMercancia segunda = Reparticion("TRA-P5");
+            Assert.True(service.save(segunda), service.LOG_ERRORES);
 
-            Assert.Matches(@"^RM-\d+$", reparticion.Folio);
+            Assert.Equal("RM-1", reparticion.Folio);
+            Assert.Equal("RM-2", segunda.Folio);
             var cabecera = db.Rows("SELECT * FROM Reparticiones WHERE Id = @id", DatabaseFixture.P("@id", reparticion.Id)).Single();
             Assert.Equal(reparticion.Folio, cabecera["Folio"]);
             Assert.Equal("OC-7", cabecera["OrdenSae"]);
