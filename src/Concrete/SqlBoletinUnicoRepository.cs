@@ -101,6 +101,10 @@ namespace Model.Concrete
                 producto.AplicaSucursal16 = dataReader.parseToBool("AplicaSuc16", false);
                 producto.AplicaSucursal23 = dataReader.parseToBool("AplicaSuc23", false); ;
                 producto.AplicaSucursal26 = dataReader.parseToBool("AplicaSuc26", false);
+                producto.PrecioNormal = dataReader.parseToFloat("PrecioNormal");
+                producto.Preciaso = dataReader.parseToFloat("Preciaso");
+                producto.AnunciarComo = dataReader.parseToString("AnunciarComo");
+                producto.Observaciones = dataReader.parseToString("Observaciones");
 
                 productos.Add(producto);
             });

@@ -693,7 +693,7 @@ GO
 
 -- Products. Must share no column with MINVE01, PAR_COMPx01 or PAR_FACTx01 beyond CVE_ART/CVE_OBS/STATUS/UUID: the code joins them with unqualified names.
 CREATE TABLE INVE01 (
-    CVE_ART varchar(30),
+    CVE_ART varchar(30) PRIMARY KEY,
     DESCR varchar(255),
     LIN_PROD varchar(20),
     CON_SERIE varchar(1),
@@ -794,7 +794,8 @@ CREATE TABLE MULT01 (
     STOCK_MAX float,
     COMP_X_REC float,
     UUID varchar(50),
-    VERSION_SINC datetime
+    VERSION_SINC datetime,
+    PRIMARY KEY (CVE_ART, CVE_ALM)
 );
 GO
 
@@ -1270,7 +1271,8 @@ GO
 CREATE TABLE PRECIO_X_PROD01 (
     CVE_ART varchar(30),
     CVE_PRECIO int,
-    PRECIO float
+    PRECIO float,
+    PRIMARY KEY (CVE_ART, CVE_PRECIO)
 );
 GO
 
@@ -1346,7 +1348,8 @@ CREATE TABLE PRVPROD01 (
     CVE_ART varchar(30),
     CVE_PROV varchar(10),
     COSTO float,
-    T_ENTREGA int
+    T_ENTREGA int,
+    PRIMARY KEY (CVE_ART, CVE_PROV)
 );
 GO
 

@@ -75,8 +75,11 @@ namespace Model.Services
                 DateTime? date = dateServerRepository.getDate();
                 int numeroSucursal = getNumeroSucursal();                
 
+                // The local save puts the new local Id into boletin.Id; the central bulletin is
+                // marked by its own Id, and only after the local save succeeds.
+                int idCentral = boletin.Id;
                 isSave = isSave && localRepository.save(boletin, date.Value);
-                // The remote bulletin is marked as processed only after the local save succeeds.
+                boletin.Id = idCentral;
                 isSave = isSave && remoteRepository.updateAsProcesado(boletin, numeroSucursal);
             }
             catch (Exception ex)

@@ -71,6 +71,13 @@ namespace Model.Tests
             // The new-product record keeps the units as the INVE row has them.
             Assert.Equal("pz", db.Scalar("SELECT UNI_MED FROM inve_altas WHERE CLV_ART = 'PRDA1'"));
             Assert.Equal("caja", db.Scalar("SELECT UNI_ALT FROM inve_altas WHERE CLV_ART = 'PRDA1'"));
+
+            // A batch with a key that already exists is refused and nothing of it stays.
+            Assert.False(service.save(usuario, new List<Producto> { NewProducto("PRDA3", 30), NewProducto("PRDA1", 99) }, Almacenes(16, 23)));
+            Assert.Equal(0, Count(Sae + "INVE01", "CVE_ART", "PRDA3"));
+            Assert.Equal(1, Count(Sae + "INVE01", "CVE_ART", "PRDA1"));
+            Assert.Equal(2, Count(Sae + "MULT01", "CVE_ART", "PRDA1"));
+            Assert.Equal(10.0, Convert.ToDouble(db.Scalar("SELECT PRECIO FROM " + Sae + "PRECIO_X_PROD01 WHERE CVE_ART = 'PRDA1' AND CVE_PRECIO = 1")));
         }
 
         [Fact]
@@ -204,6 +211,7 @@ namespace Model.Tests
             Assert.Equal(2, Convert.ToInt32(db.Scalar("SELECT COUNT(*) FROM " + LinkedErp + "Boletines B JOIN " + LinkedErp + "Boletines_Productos P ON P.BoletinId = B.Id WHERE B.UUID = @u AND B.AplicaSucursal16 = 1", DatabaseFixture.P("@u", boletin.UUID))));
             BoletinUnico creado = service.getBoletinesCreados().Single(b => b.UUID == boletin.UUID);
             Assert.Equal(new[] { "PRDE1", "PRDE2" }, creado.Productos.Select(p => p.CVE_ART).OrderBy(c => c));
+            Assert.Equal(15f, creado.Productos[0].Preciaso);
 
             // A bulletin with no branch or no products is refused and nothing is written.
             BoletinUnico sinSucursal = NewBoletin("PRDE3");
@@ -233,6 +241,8 @@ namespace Model.Tests
         public void CentralBulletinIsReceivedOnce()
         {
             string uuid = Guid.NewGuid().ToString();
+            // One more local bulletin, so the local Id of the received one differs from its central Id.
+            db.Exec("INSERT INTO Boletines (Folio, UUID, FechaElaboracion, AplicaSucursal16, AplicaSucursal23, AplicaSucursal26) VALUES ('BUPL1', @u, '2024-05-01', 0, 0, 0)", DatabaseFixture.P("@u", Guid.NewGuid().ToString()));
             db.Exec("INSERT INTO " + LinkedErp + "Boletines (Folio, UUID, FechaElaboracion, AplicaSucursal16, AplicaSucursal23, AplicaSucursal26) VALUES ('BUPC1', @u, '2024-05-01', 1, 0, 1)", DatabaseFixture.P("@u", uuid));
             int remoteId = Convert.ToInt32(db.Scalar("SELECT Id FROM " + LinkedErp + "Boletines WHERE UUID = @u", DatabaseFixture.P("@u", uuid)));
             db.Exec("INSERT INTO " + LinkedErp + "Boletines_Productos (BoletinId, CVE_ART, DESCR, AplicaSuc16, AplicaSuc23, AplicaSuc26, FechaInicio, FechaFin, PrecioNormal, Preciaso, AnunciarComo, Observaciones) " +
@@ -250,6 +260,7 @@ namespace Model.Tests
 
                 Dictionary<string, object> local = Assert.Single(db.Rows("SELECT * FROM Boletines WHERE UUID = @u", DatabaseFixture.P("@u", uuid)));
                 Assert.Equal("BUPC1", local["Folio"]);
+                Assert.NotEqual(remoteId, Convert.ToInt32(local["Id"]));
                 Dictionary<string, object> producto = Assert.Single(db.Rows("SELECT * FROM Boletines_Productos WHERE BoletinId = @id", DatabaseFixture.P("@id", local["Id"])));
                 Assert.Equal("PRDF1", producto["CVE_ART"]);
                 Assert.Equal(15.0, Convert.ToDouble(producto["Preciaso"]));
