@@ -195,8 +195,8 @@ namespace Model.Concrete
             SqlConnectionDB cnn=new SqlConnectionDB();
 
             cnn.query(query,(IDataReader dataReader)=>{
-                // Only the columns up to TOT_PARTIDA are read. The IEPS, manual-tax, CVE_ESQ and
-                // DESCR_ART fields that save writes stay at their defaults here.
+                // Only the columns up to TOT_PARTIDA and CVE_ESQ are read. The IEPS, manual-tax
+                // and DESCR_ART fields that save writes stay at their defaults here.
                 PAR_COMPC compc=new PAR_COMPC();
                 compc.CVE_DOC=MyHelpers.parseToString(dataReader,"CVE_DOC");
                 compc.NUM_PAR=MyHelpers.parseToInt(dataReader,"NUM_PAR");
@@ -232,6 +232,7 @@ namespace Model.Concrete
                 compc.MINDIRECTO=MyHelpers.parseToFloat(dataReader,"MINDIRECTO");
                 compc.NUM_MOV=MyHelpers.parseToInt(dataReader,"NUM_MOV");
                 compc.TOT_PARTIDA=MyHelpers.parseToFloat(dataReader,"TOT_PARTIDA");
+                compc.CVE_ESQ=MyHelpers.parseToInt(dataReader,"CVE_ESQ");
 
                 partidas.Add(compc);
             },parameters);

@@ -409,6 +409,7 @@ namespace Model.Services
                 .getConfiguracion()
                 .ConfiguracionMultialmacen;
 
+                bool almacenActivado = configuracionMultialmacen.IsMultialmacenActivado;
                 int numAlmacenPorDefecto = configuracionMultialmacen.AlmacenDefault;
 
                 DateTime? dateOfServer = dateServerRepository.getDate();
@@ -489,6 +490,13 @@ namespace Model.Services
 
                         isSave = isSave && historialMinveRepository.save(kardex);
 
+                        // The warehouse row follows INVE as in save; a missing row is skipped.
+                        MULT RecordMULT = almacenActivado ? multRepository.getBy(partida.Producto, partida.NumeroAlmacen) : null;
+                        if (RecordMULT != null)
+                        {
+                            RecordMULT.EXIST = inve.EXIST;
+                            multRepository.update(RecordMULT);
+                        }
                     }
 
 

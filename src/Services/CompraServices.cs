@@ -378,6 +378,7 @@ namespace Model.Services
             try
             {
                 ConfiguracionMultialmacen configMult = this.configuracionRepository.getConfiguracion().ConfiguracionMultialmacen;
+                bool isMultiAlmacenactivado = configMult.IsMultialmacenActivado;
                 int almacenDefault = configMult.AlmacenDefault;
                 DateTime? currentDate = dateServerRepository.getDate();
                 // Documents already cancelled, fully linked or with returns cannot be cancelled.
@@ -445,6 +446,13 @@ namespace Model.Services
                         response = response && this.historialInveRepository.save(historial);
                         Console.WriteLine("hitorialInveRepository: " + response.ToString());
                         response = response && this.historialMinveRepository.save(kardex);
+                        // The warehouse row follows INVE as in save; a missing row is skipped.
+                        MULT mult = isMultiAlmacenactivado ? multRepository.getBy(p.Producto, p.NumeroAlmacen) : null;
+                        if (mult != null)
+                        {
+                            mult.EXIST = existencia.EXIST;
+                            multRepository.update(mult);
+                        }
                     }
                 }
                 // Each purchase line that came from an order gives its quantity back to that order

@@ -112,6 +112,7 @@ namespace Model.Tests
                 Assert.Equal(-1, Convert.ToInt32(reverso["SIGNO"]));
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
                 Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
+                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
                 Assert.Equal(10f, Num("SELECT COSTO_PROM FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
                 Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-B'"));
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
@@ -222,7 +223,6 @@ namespace Model.Tests
                 float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'");
                 var linea = AltaCompraDevolucionSae_Partida.FromPartidaCompra((AltaCompraSae_Partida)compra.Partidas[0], compra.Folio);
                 linea.Cantidad = 2;
-                linea.Esquema = 81;
                 var devolucion = Devolucion("Compra", linea);
                 devolucion.PartidasOriginales = 1;
                 CompraDevolucionService service = CompraDevolucionService.getInstance();
@@ -258,11 +258,13 @@ namespace Model.Tests
                 var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=5 AND CVE_ART='CMD-A'", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
                 Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
+                Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
                 // Nothing returned any more: the purchase is free again and can itself be cancelled.
                 Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
                 CompraServices compras = CompraServices.getInstance();
                 Assert.True(compras.cancel(compra), compras.LOG_ERRORES);
+                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
             }
             finally
             {
@@ -327,7 +329,6 @@ namespace Model.Tests
             db.Exec("UPDATE " + S + "INVE01 SET EXIST=1 WHERE CVE_ART='CMD-X'");
             float folio = Num("SELECT ULT_DOC FROM " + S + "FOLIOSC01 WHERE TIP_DOC='d'");
             var linea = AltaCompraDevolucionSae_Partida.FromPartidaCompra((AltaCompraSae_Partida)compra.Partidas[0], compra.Folio);
-            linea.Esquema = 81;
             var devolucion = Devolucion("Compra", linea);
             devolucion.ReferenciaProveedor = "NC-ROLL";
             CompraDevolucionService service = CompraDevolucionService.getInstance();
