@@ -70,6 +70,7 @@ namespace Model.Tests
                 linea.Observacion.Content = "caja dañada";
                 var compra = Compra(linea, Partida("CMP-B", 4, 10));
                 compra.Observacion.Content = "entrega parcial";
+                compra.FechaPag = new DateTime(2027, 1, 3);   // day and month both 12 or less: read day first
 
                 CompraServices service = CompraServices.getInstance();
                 Assert.True(service.save(compra), service.LOG_ERRORES);
@@ -84,6 +85,8 @@ namespace Model.Tests
                 Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "PAR_COMPC_CLIB01 WHERE CLAVE_DOC=@p0", cve));
                 Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", cve));
                 Assert.Equal(81.2f, Num("SELECT IMPORTE FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=1 AND CVE_PROV='CMPPROV'", cve), 2);
+                Assert.Equal(compra.FechaPag, Convert.ToDateTime(compc["FECHA_PAG"]));
+                Assert.Equal(compra.FechaPag, Convert.ToDateTime(db.Scalar("SELECT FECHA_VENC FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=1", DatabaseFixture.P("@p0", cve))));
                 Assert.Equal(cve, service.PagaMInserted.REFER);
                 // Kardex: stock 8 -> 10, average cost (8*10 + 2*15) / 10 = 11; its note is the kardex one.
                 var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND CVE_ART='CMP-A'", DatabaseFixture.P("@p0", cve))[0];
