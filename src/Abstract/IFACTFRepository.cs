@@ -17,6 +17,11 @@ namespace Model.Abstract
         /// </summary>
         bool updateAfectacionFromFactura(FACTF factF, TipoAfectacionEnlazado tipoEnlazado);
 
+        /// <summary>
+        /// Sets how far this invoice stays returned once a return is cancelled.
+        /// </summary>
+        bool updateAfectacionFromCancelacionDevolucion(FACTF factF, string enlazado);
+
         bool cancel(string folio, DateTime dateCancel);
 
         bool documentHasStatusCancel(string folio);

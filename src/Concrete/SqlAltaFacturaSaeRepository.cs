@@ -70,6 +70,7 @@ namespace Model.Concrete
                 partida.PrecioUnitario = MyHelpers.parseToFloat(dataReader, "PREC");
                 partida.NumPartida = MyHelpers.parseToInt(dataReader, "NUM_PAR");
                 partida.NumeroAlmacen = MyHelpers.parseToInt(dataReader, "NUM_ALM");
+                partida.Esquema = MyHelpers.parseToInt(dataReader, "CVE_ESQ");
 
                 // A zero or missing note key yields an empty string instead of a lookup.
                 int idObservacion = MyHelpers.parseToInt(dataReader, "CVE_OBS");

@@ -102,6 +102,34 @@ namespace Model.ConcreteSae7
         }
 
         /// <summary>
+        /// Returns true when at least one row was deleted; errors are written to the console and
+        /// give false.
+        /// </summary>
+        public bool delete(CUEN_DET cuenDet)
+        {
+            bool delete = false;
+
+            try
+            {
+                string query = string.Format("DELETE {0} WHERE DOCTO=@DOCTO AND REFER=@REFER AND CVE_CLIE=@CVE_CLIE", FormatTableDatabase.getTableSae("CUEN_DET"));
+
+                List<IDataParameter> parameters = new List<IDataParameter>();
+                parameters.Add(new SqlParameter("@DOCTO", cuenDet.DOCTO));
+                parameters.Add(new SqlParameter("@REFER", cuenDet.REFER));
+                parameters.Add(new SqlParameter("@CVE_CLIE", cuenDet.CVE_CLIE));
+
+                int rowAffected = connectionSql.nonQuery(query, parameters);
+                delete = rowAffected >= 1;
+            }
+            catch (Exception error)
+            {
+                Console.WriteLine("Error: {0}", error);
+            }
+
+            return delete;
+        }
+
+        /// <summary>
         /// Returns how many detail rows share this reference and client. It is 0 when none match.
         /// Unlike save, errors here are not caught and reach the caller.
         /// </summary>

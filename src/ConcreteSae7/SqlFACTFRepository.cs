@@ -345,6 +345,26 @@ namespace Model.ConcreteSae7
             return isAfectacionFactura;
         }
 
+        public bool updateAfectacionFromCancelacionDevolucion(FACTF factF, string enlazado)
+        {
+            bool isAfectacionFactura = false;
+            try
+            {
+                string querySql = String.Format("UPDATE {0} SET ENLAZADO=@ENLAZADO WHERE CVE_DOC=@CVE_DOC", FormatTableDatabase.getTableSae("FACTF"));
+                List<IDataParameter> parameters = new List<IDataParameter>();
+                parameters.Add(new SqlParameter("@ENLAZADO", enlazado));
+                parameters.Add(new SqlParameter("@CVE_DOC", factF.CVE_DOC));
+                int count = this.connectionSql.nonQuery(querySql, parameters);
+                isAfectacionFactura = count >= 1;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Error: {0}", ex);
+            }
+
+            return isAfectacionFactura;
+        }
+
         private string queryUpdateAfectacionFromFactura()
         {
             string tableFactf = FormatTableDatabase.getTableSae("FACTF");

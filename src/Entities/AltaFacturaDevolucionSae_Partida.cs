@@ -55,8 +55,8 @@ namespace Model.Entities
         }
         /// <summary>
         /// Builds a return line from an invoice line. Costo takes the source PrecioUnitario, so
-        /// TotalPartidaCosto equals TotalPartida until Costo changes. Esquema and TotalDescuento
-        /// stay 0. partida.Observacion must be non-null.
+        /// TotalPartidaCosto equals TotalPartida until Costo changes. TotalDescuento stays 0.
+        /// partida.Observacion must be non-null.
         /// </summary>
         public static AltaFacturaDevolucionSae_Partida FromPartidaFactura(AltaFacturaSae_Partida partida, string folioCotizacion)
         {
@@ -78,6 +78,7 @@ namespace Model.Entities
             p.Costo = partida.PrecioUnitario;
             p.NumPartida = partida.NumPartida;
             p.NumeroAlmacen = partida.NumeroAlmacen;
+            p.Esquema = partida.Esquema;
             p.FolioEnlazadoFactura = folioCotizacion;
             p.Observacion.Content = partida.Observacion.Content;
             return p;

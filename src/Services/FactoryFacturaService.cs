@@ -161,7 +161,7 @@ namespace Model.Services
             registroPartida.IMPRIMIR = "S";
             registroPartida.VERSION_SINC = DateTime.Today;
             registroPartida.MAN_IEPS = "N" ;// No se, no existe en el sistema de sae
-            registroPartida.CVE_ESQ = factura.Esquema;
+            registroPartida.CVE_ESQ = partida.Esquema;
 
             return registroPartida;
         }

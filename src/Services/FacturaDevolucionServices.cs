@@ -5,6 +5,7 @@ using Model.Entities;
 using Model.Helpers;
 using Model.Shared;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Model.Services
@@ -207,8 +208,9 @@ namespace Model.Services
                             MULT mult = multRepository.getBy(partidaSae.Producto, partidaSae.NumeroAlmacen);
                             if (mult != null)
                             {
-                                // Changes the MULT object in memory only. Nothing here saves it.
-                                mult.EXIST = inveActual.EXIST;
+                                // The returned quantity goes back into the line's warehouse.
+                                mult.EXIST = mult.EXIST + partidaSae.Cantidad;
+                                isSave = isSave && multRepository.update(mult);
                             }
                         }
                         if (observacionPartida > 0)
@@ -276,7 +278,7 @@ namespace Model.Services
                         //recorremos siguiendo la regla de negocio
                         foreach (var itemPartidasXCot in partidasXCotizacion)
                         {
-                            if (itemPartidasXCot.SurtidaParcialmente)
+                            if (itemPartidasXCot.PXS > 0)
                             {
                                 tipoAfectacionCoti = TipoAfectacionEnlazado.Parcial;
                                 break;
@@ -345,11 +347,17 @@ namespace Model.Services
                 isSave = isSave && tblControlRepository.update(tblControl);
                 Bita bita = FactoryFacturaDevolucionService.getBitaCancel(devolucion, tblControl.UltimaClaveBita, currentUser);
                 CUEN_M cuenM = FactoryFacturaDevolucionService.getCuenMCancel(devolucion);
+                // Links written by save for a return against an invoice: invoice folio and line.
+                IEnumerable<DOCTOSIGF> doctosF = doctoRepository.getDoctosEBy(devolucion.Folio, "F", "D");
                 // Header, log, receivable and balances are changed before the lines are processed.
                 // Any line error rolls all of them back.
                 isSave = isSave && factDRepository.cancel(devolucion.Folio, fechaCancelacion.Value);
                 isSave = isSave && bitaRepository.save(bita);
-                isSave = isSave && cuenMRepository.delete(cuenM);
+                // A return against an invoice was credited in CUEN_DET, a direct return in CUEN_M.
+                if (doctosF.Any())
+                    isSave = isSave && cuenDetRepository.delete(new CUEN_DET { CVE_CLIE = devolucion.ClaveCliente, REFER = doctosF.First().CVE_DOC, DOCTO = devolucion.Folio });
+                else
+                    isSave = isSave && cuenMRepository.delete(cuenM);
                 isSave = isSave && clienteSaeRepository.updateSaldo(devolucion.ClaveCliente, devolucion.ClienteSae.SALDO + devolucion.Importe);
                 // Unlike save, the ERP balance result counts toward success here.
                 isSave = isSave && clienteErpRepository.updateSaldo(devolucion.ClaveCliente,devolucion.ClienteSae.SALDO + devolucion.Importe);
@@ -387,6 +395,15 @@ namespace Model.Services
                         inveActual.VTAS_ANL_M = inveActual.VTAS_ANL_M + (partida.PrecioUnitario * partida.Cantidad);
                         isSave = isSave && kardexRepository.save(kardex);
                         isSave = isSave && inveRepository.updateExistencia(inveActual);
+                        if (configuracion.IsMultialmacenActivado)
+                        {
+                            MULT mult = multRepository.getBy(partida.Producto, partida.NumeroAlmacen);
+                            if (mult != null)
+                            {
+                                mult.EXIST = mult.EXIST - partida.Cantidad;
+                                isSave = isSave && multRepository.update(mult);
+                            }
+                        }
                         //se actualiza las ventas pero no se guarda en kardex
                         isSave = isSave && inveRepository.updateVTAS_ANL(inveActual);
                         float vtasAlmacen = estVentasRefaccionesRepository.getMes1(partida.Producto);
@@ -405,6 +422,24 @@ namespace Model.Services
                         isSave = isSave && historialMinveRepository.save(kardex);
                     }
                     
+                }
+
+                foreach (var doctosFactura in doctosF.GroupBy(d => d.CVE_DOC))
+                {
+                    // Read once per invoice: getBy reads on its own connection, outside this
+                    // transaction.
+                    List<PAR_FACTF> partidasFactura = parFactFRepository.getBy(doctosFactura.Key).ToList();
+                    foreach (DOCTOSIGF docto in doctosFactura)
+                    {
+                        // The invoice line gets back the pending quantity this return took.
+                        PAR_FACTF parFactF = partidasFactura.Where(p => p.NUM_PAR == docto.PARTIDA).FirstOrDefault();
+                        parFactF.PXS += docto.CANT_E;
+                        isSave = isSave && parFactFRepository.updatePXS(parFactF);
+                    }
+                    // Nothing returned any more leaves the invoice open (O); otherwise it stays
+                    // partly returned (P).
+                    string enlazado = partidasFactura.Sum(p => p.PXS) == partidasFactura.Sum(p => p.CANT) ? "O" : "P";
+                    isSave = isSave && factFRepository.updateAfectacionFromCancelacionDevolucion(new FACTF { CVE_DOC = doctosFactura.Key }, enlazado);
                 }
                 // Persists the advanced movement counter. Without this write the next document
                 // would reuse movement numbers.

@@ -360,6 +360,7 @@ namespace Model.Services
         {
 
             bool result = true;
+            bool isMultialmacen = configuracionRepository.getConfiguracion().ConfiguracionMultialmacen.IsMultialmacenActivado;
 
             LOG_ERRORES = "";
 
@@ -398,7 +399,7 @@ namespace Model.Services
                 result = result && clienteSaeRepository.updateSaldo(facturaSae.ClaveCliente, facturaSae.NuevoSaldoClienteCancel);
                 clienteErpRepository.updateSaldo(facturaSae.ClaveCliente, facturaSae.NuevoSaldoClienteCancel);
 
-                xml.Header = new FACTF { CVE_DOC = facturaSae.Folio, STATUS = "C", FECHA_CANCELA = currentDate };
+                xml.Header = new FACTF { CVE_DOC = facturaSae.Folio, STATUS = "C", FECHA_CANCELA = currentDate, FOLIO = int.Parse(facturaSae.Folio.Trim()) };
 
                 foreach (AltaFacturaSae_Partida partida in facturaSae.Partidas)
                 {
@@ -440,6 +441,15 @@ namespace Model.Services
 
                         result = result && kardexRepository.save(kardex);
                         result = result && inveRepository.updateExistencia(inve);
+
+                        if (isMultialmacen)
+                        {
+                            MULT multactual = multRepository.getBy(partida.Producto, partida.NumeroAlmacen);
+
+                            multactual.EXIST = multactual.EXIST + partida.Cantidad;
+
+                            result = result && multRepository.update(multactual);
+                        }
 
                         xml.Minves.Add(kardex);
 

@@ -136,11 +136,13 @@ namespace Model.Tests
                 Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C1'")), 2);
                 Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A1'")));
+                Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "MULT01 WHERE CVE_ART = 'FAC-A1'")));
                 var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'F' AND SIGNO = 1", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
                 Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
                 Assert.Equal(0.0, Convert.ToDouble(Value("SELECT CANT_MES1 FROM EstVentasRefacciones WHERE CVE_ART = 'FAC-A1'")));
-                Assert.Contains(Directory.GetFiles(Path.Combine(ftpDir, "Transferencia", "Cancelacion", "FACTF")), f => File.ReadAllText(f).Contains("<CVE_DOC>" + folio + "</CVE_DOC>"));
+                string cancelacion = Directory.GetFiles(Path.Combine(ftpDir, "Transferencia", "Cancelacion", "FACTF"), "*FactF" + folio.Trim() + ".xml").Single();
+                Assert.Contains("<CVE_DOC>" + folio + "</CVE_DOC>", File.ReadAllText(cancelacion));
             }
             finally
             {
@@ -172,63 +174,81 @@ namespace Model.Tests
             ClienteSae cliente = Seed("FAC-C2", "FAC-A2");
             cliente.SALDO = 274;
             db.Exec("UPDATE " + Sae + "CLIE01 SET SALDO = 274 WHERE CLAVE = 'FAC-C2'");
-            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Directa");
-            var devuelta = new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A2", Cantidad = 3, PrecioUnitario = 50, Costo = 20, Iva = 16, Esquema = 9101, TipoProd = "P", Unidad = "pz", NumeroAlmacen = 1 };
-            devolucion.Partidas.Add(devuelta);
+            try
+            {
+                db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 1");
+                AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Directa");
+                var devuelta = new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A2", Cantidad = 3, PrecioUnitario = 50, Costo = 20, Iva = 16, Esquema = 9101, TipoProd = "P", Unidad = "pz", NumeroAlmacen = 1 };
+                devolucion.Partidas.Add(devuelta);
 
-            FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
-            Assert.True(services.save(devolucion, usuario), services.LOG_ERRORES);
+                FacturaDevolucionServices services = FacturaDevolucionServices.getInstance();
+                Assert.True(services.save(devolucion, usuario), services.LOG_ERRORES);
 
-            string folio = devolucion.Folio;
-            Assert.Equal(Convert.ToInt32(folio.Trim()), Convert.ToInt32(Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'")));
-            var header = db.Rows("SELECT * FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal("E", header["STATUS"]);
-            Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
-            Assert.Equal("Producto danado", Value("SELECT STR_OBS FROM " + Sae + "OBS_DOCF01 WHERE CVE_OBS = @p0", header["CVE_OBS"]));
-            var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
-            var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D'", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
-            Assert.Equal(2, Convert.ToInt32(kardex["CVE_CPTO"]));
-            Assert.Equal(13.0, Convert.ToDouble(kardex["EXISTENCIA"]));
-            Assert.Equal(13.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
-            var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p AND CVE_CLIE = 'FAC-C2'", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal(8, Convert.ToInt32(abono["NUM_CPTO"]));
-            Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
-            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
-            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
+                string folio = devolucion.Folio;
+                Assert.Equal(Convert.ToInt32(folio.Trim()), Convert.ToInt32(Value("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC = 'D'")));
+                var header = db.Rows("SELECT * FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
+                Assert.Equal("E", header["STATUS"]);
+                Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
+                Assert.Equal("Producto danado", Value("SELECT STR_OBS FROM " + Sae + "OBS_DOCF01 WHERE CVE_OBS = @p0", header["CVE_OBS"]));
+                var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
+                var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D'", DatabaseFixture.P("@p", folio)).Single();
+                Assert.Equal(linea["NUM_MOV"].ToString(), kardex["NUM_MOV"].ToString());
+                Assert.Equal(2, Convert.ToInt32(kardex["CVE_CPTO"]));
+                Assert.Equal(13.0, Convert.ToDouble(kardex["EXISTENCIA"]));
+                Assert.Equal(13.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+                Assert.Equal(13.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "MULT01 WHERE CVE_ART = 'FAC-A2'")));
+                var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p AND CVE_CLIE = 'FAC-C2'", DatabaseFixture.P("@p", folio)).Single();
+                Assert.Equal(8, Convert.ToInt32(abono["NUM_CPTO"]));
+                Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
+                Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
+                Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
 
-            // Cancel, with the return as the front end loads it back.
-            AltaFacturaDevolucionSae cancelar = Devolucion(new SqlClienteSaeRepository().getClienteByClave("FAC-C2"), "Directa");
-            cancelar.Folio = folio;
-            foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
-            Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
+                // Cancel, with the return as the front end loads it back.
+                AltaFacturaDevolucionSae cancelar = Devolucion(new SqlClienteSaeRepository().getClienteByClave("FAC-C2"), "Directa");
+                cancelar.Folio = folio;
+                foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
+                Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
 
-            Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
-            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C2'", folio)));
-            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
-            var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D' AND CVE_CPTO = 56", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
-            Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
-            Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
-            Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
+                Assert.Equal("C", Value("SELECT STATUS FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
+                Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C2'", folio)));
+                Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+                Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "MULT01 WHERE CVE_ART = 'FAC-A2'")));
+                var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D' AND CVE_CPTO = 56", DatabaseFixture.P("@p", folio)).Single();
+                Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
+                Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
+                Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C2'")), 2);
+                Assert.Equal(274.0, Convert.ToDouble(Value("SELECT SALDO FROM CATALOGO_CLIENTES WHERE CLAVE = 'FAC-C2'")), 2);
 
-            // A cancelled return cannot be cancelled again.
-            Assert.False(services.cancel(cancelar, usuario));
-            Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+                // A cancelled return cannot be cancelled again.
+                Assert.False(services.cancel(cancelar, usuario));
+                Assert.Equal(10.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A2'")));
+            }
+            finally
+            {
+                db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
+            }
         }
 
         [Fact]
-        public void ReturnAgainstAnInvoiceCreditsItAndMarksItReturned()
+        public void ReturnAgainstAnInvoiceCreditsItMarksItAndCancelUndoesIt()
         {
             ClienteSae cliente = Seed("FAC-C3", "FAC-A3");
-            FacturaEmitida("FAC-F3", "FAC-C3", "FAC-A3");
-            AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Factura");
-            // The customer's open invoice with its lines, as the front end offers it; the lines do not carry the tax scheme.
+            db.Exec("INSERT INTO " + Sae + "IMPU01 (CVE_ESQIMPU, IMPUESTO1, IMPUESTO2, IMPUESTO3, IMPUESTO4, IMP1APLICA, IMP2APLICA, IMP3APLICA, IMP4APLICA) SELECT 9100, 0, 0, 0, 0, 6, 6, 6, 6 WHERE NOT EXISTS (SELECT 1 FROM " + Sae + "IMPU01 WHERE CVE_ESQIMPU = 9100)");
+            // An invoice of 3 units at 50 on a 0 % line (150), under a 16 % header scheme.
+            AppConfig.UrlFtp = Ftp();
+            AltaFacturaSae_Partida exenta = Partida("FAC-A3", 3);
+            exenta.Esquema = 9100;
+            exenta.Iva = 0;
+            FacturaServices facturas = FacturaServices.getInstance();
+            Assert.True(facturas.save(Factura(cliente, exenta), usuario), facturas.LOG_ERRORES);
+
+            // The customer's open invoice with its lines, as the front end offers it; 1 of the 3 units comes back.
             AltaFacturaSae factura = new SqlAltaFacturaSaeRepository().getByClaveCliente("FAC-C3").Single();
+            AltaFacturaDevolucionSae devolucion = Devolucion(new SqlClienteSaeRepository().getClienteByClave("FAC-C3"), "Factura");
             foreach (AltaFacturaSae_Partida linea in factura.Partidas)
             {
                 var partida = AltaFacturaDevolucionSae_Partida.FromPartidaFactura(linea, factura.Folio);
-                partida.Esquema = 9101;
+                partida.Cantidad = 1;
                 devolucion.Partidas.Add(partida);
             }
 
@@ -237,18 +257,32 @@ namespace Model.Tests
 
             string folio = devolucion.Folio;
             Assert.Equal("F", Value("SELECT TIP_DOC_E FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p0", folio));
+            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT IMPU4 FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p0", folio)));
             var abono = db.Rows("SELECT * FROM " + Sae + "CUEN_DET01 WHERE DOCTO = @p", DatabaseFixture.P("@p", folio)).Single();
-            Assert.Equal("FAC-F3", abono["REFER"]);
-            Assert.Equal(174.0, Convert.ToDouble(abono["IMPORTE"]), 2);
-            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE DOCTO = @p0 AND CVE_CLIE = 'FAC-C3'", folio)));
-            Assert.Equal(100.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C3'")), 2);
-            var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'D' AND CVE_DOC = @p) OR CVE_DOC = 'FAC-F3' ORDER BY ANT_SIG", DatabaseFixture.P("@p", folio));
+            Assert.Equal(factura.Folio, abono["REFER"]);
+            Assert.Equal(50.0, Convert.ToDouble(abono["IMPORTE"]), 2);
+            Assert.Equal(1L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_M01 WHERE CVE_CLIE = 'FAC-C3'")));
+            Assert.Equal(200.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C3'")), 2);
+            Assert.Equal(8.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A3'")));
+            var enlaces = db.Rows("SELECT * FROM " + Sae + "DOCTOSIGF01 WHERE (TIP_DOC = 'D' AND CVE_DOC = @p) OR (TIP_DOC = 'F' AND CVE_DOC = @f) ORDER BY ANT_SIG", DatabaseFixture.P("@p", folio), DatabaseFixture.P("@f", factura.Folio));
             Assert.Equal(new[] { "A", "S" }, enlaces.Select(e => e["ANT_SIG"].ToString()));
-            Assert.Equal(new[] { "FAC-F3", folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
-            Assert.Equal(0.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = 'FAC-F3'")));
-            var marcada = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = 'FAC-F3'").Single();
-            Assert.Equal("T", marcada["ENLAZADO"]);
+            Assert.Equal(new[] { factura.Folio, folio }, enlaces.Select(e => e["CVE_DOC_E"].ToString()));
+            Assert.Equal(2.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = @p0", factura.Folio)));
+            var marcada = db.Rows("SELECT ENLAZADO, TIP_DOC_E FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", factura.Folio)).Single();
+            Assert.Equal("P", marcada["ENLAZADO"]);
             Assert.Equal("D", marcada["TIP_DOC_E"]);
+
+            // Cancel, with the return as the front end loads it back: credit, pending quantity and mark are undone.
+            AltaFacturaDevolucionSae cancelar = Devolucion(new SqlClienteSaeRepository().getClienteByClave("FAC-C3"), "Factura");
+            cancelar.Folio = folio;
+            foreach (PAR_FACTD par in new SqlPAR_FACTDRepository().getBy(folio)) cancelar.Partidas.Add(AltaFacturaDevolucionSae_Partida.FromPartidaFactD(par));
+            Assert.True(services.cancel(cancelar, usuario), services.LOG_ERRORES);
+
+            Assert.Equal(250.0, Convert.ToDouble(Value("SELECT SALDO FROM " + Sae + "CLIE01 WHERE CLAVE = 'FAC-C3'")), 2);
+            Assert.Equal(7.0, Convert.ToDouble(Value("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART = 'FAC-A3'")));
+            Assert.Equal(0L, Convert.ToInt64(Value("SELECT COUNT(*) FROM " + Sae + "CUEN_DET01 WHERE DOCTO = @p0", folio)));
+            Assert.Equal(3.0, Convert.ToDouble(Value("SELECT PXS FROM " + Sae + "PAR_FACTF01 WHERE CVE_DOC = @p0", factura.Folio)));
+            Assert.Equal("O", Value("SELECT ENLAZADO FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p0", factura.Folio));
         }
 
         private static AltaFacturaSae_Partida Enlazada(string articulo, float cantidad, float esperada, string folio)
