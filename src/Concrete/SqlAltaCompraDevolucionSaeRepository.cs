@@ -137,14 +137,14 @@ namespace Model.Concrete
             string tableCompd = FormatTableDatabase.getTableSae("COMPD");
             // CVE_DOC is compared after ltrim, so stored keys with leading spaces still match the
             // trimmed folio.
-            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableCompd, escapeSql(cveDoc.Trim()));
+            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI,NUM_ALMA,FECHA_REC FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableCompd, escapeSql(cveDoc.Trim()));
             return query;
         }
         private string getQueryByProveedor(string cveProveedor)
         {
             string tableCompd = FormatTableDatabase.getTableSae("COMPD");
             string query = "";
-            query += String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} ", tableCompd);
+            query += String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI,NUM_ALMA,FECHA_REC FROM {0} ", tableCompd);
             // The supplier key is matched the same way, leading spaces ignored on the stored side.
             query += String.Format("WHERE ENLAZADO <> 'T' AND STATUS<> 'C' AND ltrim(CVE_CLPV)='{0}'", escapeSql(cveProveedor.Trim()));
 
