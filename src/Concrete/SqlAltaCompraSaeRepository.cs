@@ -136,14 +136,14 @@ namespace Model.Concrete
             string tableCompc = FormatTableDatabase.getTableSae("COMPC");
             // Leading spaces in stored CVE_DOC are ignored by ltrim, and the folio is trimmed
             // before escaping.
-            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,OBS_COND,FECHA_DOC,SU_REFER FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableCompc, escapeSql(cveDoc.Trim()));
+            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,OBS_COND,FECHA_DOC,FECHA_REC,FECHA_PAG,SU_REFER FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableCompc, escapeSql(cveDoc.Trim()));
             return query;
         }
         private string getQueryByProveedor(string cveProveedor)
         {
             string tableCompc = FormatTableDatabase.getTableSae("COMPC");
             string query = "";
-            query += String.Format("SELECT CVE_DOC,CVE_CLPV,OBS_COND,FECHA_DOC,SU_REFER FROM {0} ", tableCompc);
+            query += String.Format("SELECT CVE_DOC,CVE_CLPV,OBS_COND,FECHA_DOC,FECHA_REC,FECHA_PAG,SU_REFER FROM {0} ", tableCompc);
             query += String.Format("WHERE ENLAZADO <> 'T' AND STATUS<> 'C' AND ltrim(CVE_CLPV)='{0}'", escapeSql(cveProveedor.Trim()));
 
             return query;

@@ -88,6 +88,7 @@ namespace Model.Tests
                 Assert.Equal(compra.FechaPag, Convert.ToDateTime(compc["FECHA_PAG"]));
                 Assert.Equal(compra.FechaPag, Convert.ToDateTime(db.Scalar("SELECT FECHA_VENC FROM " + S + "PAGA_M01 WHERE DOCTO=@p0 AND NUM_CPTO=1", DatabaseFixture.P("@p0", cve))));
                 Assert.Equal(cve, service.PagaMInserted.REFER);
+                Assert.Equal(Convert.ToDateTime(compc["FECHA_REC"]), new Model.Concrete.SqlAltaCompraSaeRepository().getByFolioDocumento(cve).FechaRec);
                 // Kardex: stock 8 -> 10, average cost (8*10 + 2*15) / 10 = 11; its note is the kardex one.
                 var kardex = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND CVE_ART='CMP-A'", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(10.0, Convert.ToDouble(kardex["EXISTENCIA"]));
