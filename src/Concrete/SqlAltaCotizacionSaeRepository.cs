@@ -122,14 +122,14 @@ namespace Model.Concrete
             string tableFac = FormatTableDatabase.getTableSae("FACTC");
             // Stored CVE_DOC is ltrimmed and the folio is trimmed, so leading-space padding on
             // either side still matches.
-            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableFac, escapeSql(cveDoc.Trim()));
+            string query = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,NUM_ALMA,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} WHERE ltrim(CVE_DOC)='{1}'", tableFac, escapeSql(cveDoc.Trim()));
             return query;
         }
         private string getQueryByCliente(string cveCliente)
         {
             string tableFac = FormatTableDatabase.getTableSae("FACTC");
             string query = "";
-            query += String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC FROM {0} ", tableFac);
+            query += String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,NUM_ALMA,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} ", tableFac);
             query += String.Format("WHERE ENLAZADO <> 'T' AND STATUS<> 'C' AND ltrim(CVE_CLPV)='{0}'", escapeSql(cveCliente.Trim()));
 
             return query;

@@ -211,6 +211,7 @@ namespace Model.Tests
             var leida = Assert.Single(new SqlAltaCotizacionSaeRepository().getByClaveCliente("COTCLI1"));
             Assert.Equal(cve, leida.Folio);
             Assert.Equal("Abarrotes Luna", leida.NombreCliente);
+            Assert.Equal("PED-7", leida.SuPedido);
             Assert.Equal(2, leida.Partidas.Count);
 
             // A quote with no lines is refused before any folio is taken.
