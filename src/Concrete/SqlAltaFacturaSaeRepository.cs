@@ -124,8 +124,7 @@ namespace Model.Concrete
             altaFactura.Folio = MyHelpers.parseToString(dataReader, "CVE_DOC");
             altaFactura.ClaveCliente = MyHelpers.parseToString(dataReader, "CVE_CLPV");
             altaFactura.ClaveVendedor = MyHelpers.parseToString(dataReader, "CVE_VEND");
-            // NUM_ALMA is not in either SELECT list, so this value comes from however parseToInt
-            // treats an absent column.
+            // NUM_ALMA is included in both SELECT lists that feed this reader.
             altaFactura.NumeroAlmacen = MyHelpers.parseToInt(dataReader, "NUM_ALMA");
             altaFactura.Condicion = MyHelpers.parseToString(dataReader, "CONDICION");
             altaFactura.Fecha = MyHelpers.parseToDate(dataReader, "FECHA_DOC");
@@ -151,7 +150,7 @@ namespace Model.Concrete
             var tabla = FormatTableDatabase.getTableSae("FACTF");
             // ltrim on the column lets a folio typed without the leading padding the stored key
             // may carry still match; the parameter is trimmed on both sides.
-            string sql = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} " +
+            string sql = String.Format("SELECT TOP 1 CVE_DOC,CVE_CLPV,CVE_VEND,NUM_ALMA,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} " +
                 "WHERE ltrim(CVE_DOC)='{1}'", tabla, cveDoc.Trim().Replace("'", "''"));
             return sql;
         }
@@ -159,7 +158,7 @@ namespace Model.Concrete
         private string getQueryByCliente(string cveCliente)
         {
             var tabla = FormatTableDatabase.getTableSae("FACTF");
-            string sql = String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} " +
+            string sql = String.Format("SELECT CVE_DOC,CVE_CLPV,CVE_VEND,NUM_ALMA,CONDICION,FECHA_DOC,CVE_PEDI FROM {0} " +
                 "WHERE ltrim(CVE_CLPV)='{1}' AND ENLAZADO<>'T' AND STATUS<>'C'", tabla, cveCliente.Trim().Replace("'", "''"));
             return sql;
         }
