@@ -45,6 +45,7 @@ namespace Model.Concrete
             List<IDataParameter> parameters = new List<IDataParameter>();
             parameters.Add(new SqlParameter("@from", from));
             parameters.Add(new SqlParameter("@to", to));
+            parameters.Add(new SqlParameter("@almacenDestino", almacenDestino));
 
             connectionSql.query(query, (dataReader) =>
             {
@@ -178,21 +179,21 @@ namespace Model.Concrete
                     throw new Exception("Error al insertar traspaso en el servidor remoto (CEDIS)");
                 }
                 // The new row's Id is found by looking it up again by FolioDocumento. When several
-                // rows share the folio, the last row the reader returns wins. When none match, the
+                // rows share the folio, the highest Id wins. When none match, the
                 // value stays 0 and no line items are saved.
                 int traspasoId = getLastId(traspaso.FolioDocumento);
                 Console.WriteLine("Sql"+sql);
                 Console.WriteLine("LastId:" + traspasoId);
                 // The header insert has already succeeded at this point. Each line item is saved
-                // on its own, and savePartida's result is not checked, so success only means that
-                // the header was stored and its Id was found.
+                // on its own, and success means that the header was stored, its Id was found and
+                // every line item was saved.
                 if ( traspasoId > 0)
                 {
+                    success= true;
                     foreach (AltaTraspasoSae_Partida partida in traspaso.Partidas)
                     {
-                        savePartida(traspasoId, partida);
+                        success = savePartida(traspasoId, partida) && success;
                     }                 
-                    success= true;
                 }   
             }
             catch (Exception error)
@@ -209,8 +210,8 @@ namespace Model.Concrete
             List<IDataParameter> parameters = new List<IDataParameter>();
             int lastId = 0;
             parameters.Add(new SqlParameter("FolioDocumento", folioDocumento));
-            // The callback runs once per returned row and overwrites lastId each time, so the
-            // result is the Id of the final row read.
+            // The callback runs once per returned row and overwrites lastId each time; rows come
+            // ordered by Id, so the result is the highest Id.
             connectionSql.query(sql,(dataReader) =>
             {
                 lastId = MyHelpers.parseToInt(dataReader, "Id");
@@ -430,13 +431,13 @@ namespace Model.Concrete
             string linkedTable = FormatTableDatabase.getLinkedTableErp("TraspasosConsolidados");
             // BETWEEN includes both ends. A `to` value at midnight leaves out rows later on that
             // day when Fecha carries a time part.
-            string sql = string.Format("SELECT * FROM {0} WHERE Fecha BETWEEN @from AND @to", linkedTable);
+            string sql = string.Format("SELECT * FROM {0} WHERE NumeroAlmacenDestino=@almacenDestino AND Fecha BETWEEN @from AND @to", linkedTable);
             return sql;
         }
         private string queryLastId()
         {
             string linkedTable = FormatTableDatabase.getLinkedTableErp("TraspasosConsolidados");
-            string sql = string.Format("SELECT * FROM {0} WHERE FolioDocumento=@FolioDocumento", linkedTable);
+            string sql = string.Format("SELECT * FROM {0} WHERE FolioDocumento=@FolioDocumento ORDER BY Id", linkedTable);
             return sql;
         }
     }
