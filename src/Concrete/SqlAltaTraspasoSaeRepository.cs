@@ -198,7 +198,7 @@ namespace Model.Concrete
 
         /// <summary>
         /// Inserts the header, then each line item under the new Id. Returns false when no Id comes
-        /// back or when any exception is thrown. The exception is only written to the console.
+        /// back, when any line item is not inserted or when any exception is thrown. The exception is only written to the console.
         /// </summary>
         public bool save(AltaTraspasoSae traspaso)
         {
@@ -234,11 +234,11 @@ namespace Model.Concrete
                 // are never rolled back if a later item fails.
                 if (id > 0)
                 {
+                    saved = true;
                     foreach (var partida in traspaso.Partidas)
                     {
-                        savePartida(id, partida);
+                        saved = savePartida(id, partida) && saved;
                     }
-                    saved = true;
                 }
                 
             }catch(Exception ex)
