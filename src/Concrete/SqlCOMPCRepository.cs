@@ -254,7 +254,7 @@ namespace Model.Concrete
         /// <returns>¿Actualización realizada?</returns>
         public bool cancel(string cve_doc, DateTime dateServer)
         {
-            Boolean save = true;
+            Boolean save = false;
             try
             {
                 var query = queryUpdate();
