@@ -157,11 +157,11 @@ namespace Model.Concrete {
 
         /// <summary>
         /// Marks a document as cancelled with status "C" and the given cancel date. isCanceled
-        /// starts as true and is only reassigned after nonQuery returns, so an exception makes this
-        /// method return true.
+        /// starts as false and is only reassigned after nonQuery returns, so an exception makes this
+        /// method return false.
         /// </summary>
         public bool cancel(String cve_doc, DateTime dateServer) {
-            var isCanceled = true;
+            var isCanceled = false;
             try {
                 var query = queryUpdate();
                 List<IDataParameter> parameters = new List<IDataParameter>() {
