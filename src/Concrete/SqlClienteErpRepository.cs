@@ -65,8 +65,8 @@ namespace Model.Concrete
         {
             var diasCredito = 0;
 
-            // The query trims leading spaces only from the stored CLAVE, not from the parameter. A
-            // clave passed with leading spaces will therefore not match.
+            // The query trims leading spaces from both the stored CLAVE and the parameter, so a
+            // clave passed with leading spaces still matches.
             string query = queryDiasCredito();
 
             var sqlParameters = new List<IDataParameter>()
@@ -740,9 +740,9 @@ namespace Model.Concrete
         private string queryDiasCredito()
         {
             string table = FormatTableDatabase.getTableErp("CATALOGO_CLIENTES");
-            // Unlike the other CLAVE filters, only the column is trimmed here. The caller must
-            // pass the clave without leading spaces.
-            string query = $@"SELECT DIASCRED FROM {table} WHERE LTRIM(CLAVE)=@CLAVE";
+            // Like the other CLAVE filters, leading spaces are trimmed on both the column and the
+            // parameter.
+            string query = $@"SELECT DIASCRED FROM {table} WHERE LTRIM(CLAVE)=LTRIM(@CLAVE)";
 
             return query;
         }
