@@ -55,6 +55,10 @@ namespace Model.Concrete
         {
             SqlEsquemaRepository repo = new SqlEsquemaRepository();
             Esquema objetoImpuesto= repo.getByProducto(existencia.Clave);
+            if (objetoImpuesto == null)
+            {
+                return;
+            }
             existencia.Iva = objetoImpuesto.Iva;
             existencia.Ieps = objetoImpuesto.Ieps;
         }
