@@ -190,9 +190,8 @@ namespace Model.Concrete
             string query=queryGetBy();
             var parameters=new List<IDataParameter>();
             parameters.Add(new SqlParameter("@CVE_DOC",claveDocumento.Trim()));
-            // This uses its own new SqlConnectionDB instead of the connection injected in the
-            // constructor, so an injected ISqlConnectionDB does not apply to this method.
-            SqlConnectionDB cnn=new SqlConnectionDB();
+            // This uses the connection injected in the constructor, like the other methods.
+            ISqlConnectionDB cnn=this.connectionSql;
 
             cnn.query(query,(IDataReader dataReader)=>{
                 // Only the columns up to TOT_PARTIDA and CVE_ESQ are read. The IEPS, manual-tax
