@@ -208,9 +208,9 @@ namespace Model.Concrete
             politica.Filtro = dataReader.parseToString("Filtro");
             politica.Estatus = dataReader.parseToBool("Estatus");
             politica.Tipo_venta = dataReader.parseToString("Tipo_venta");
-            // The margin is read as a whole number, so fractional percentages stored in the table
-            // are not kept here.
-            politica.Margen = dataReader.parseToInt("Margen");
+            // The margin is read as a float, so fractional percentages stored in the table are
+            // kept here.
+            politica.Margen = dataReader.parseToFloat("Margen");
             politica.Tipo_filtro = dataReader.parseToString("Tipo_filtro");
         }
 

@@ -17,7 +17,7 @@ namespace Model.Entities
         public string Filtro { get; set; }
         public bool Estatus { get; set; }
         public string Tipo_venta { get; set; }
-        public int Margen { get; set; }
+        public float Margen { get; set; }
         public string Tipo_filtro { get; set; }
     }
 }

@@ -216,12 +216,14 @@ namespace Model.Tests
                     "(7302, 'Mensual', 'CATL1', 1, 'CatMostrador', 'Linea de producto', 25), " +
                     "(7303, 'Siempre', 'CATC9', 1, 'CatMostrador', 'Cliente', 50), " +
                     "(7304, 'Mensual', 'CATL2', 0, 'CatMostrador', 'Linea de producto', 90), " +
-                    "(7305, 'Mensual', '', 1, 'CatCredito', '', 60)");
+                    "(7305, 'Mensual', '', 1, 'CatCredito', '', 60), " +
+                    "(7306, 'Siempre', 'CATV2', 1, 'CatMostrador', 'Vendedor', 12.5)");
             var repository = new SqlPoliticaDeDescuentoRepository();
             var mostrador = new TipoVenta { Clave = 5, Descripcion = "CatMostrador" };
 
             // Seller first, then line, then customer; an inactive policy is ignored.
             Assert.Equal(125f, repository.getPrecioConMargen(mostrador, 100, "CATV1", "CATL1", "CATC9"), 3);
+            Assert.Equal(100f / 0.875f, repository.getPrecioConMargen(mostrador, 100, "CATV2", "CATL1", "CATC9"), 3);
             Assert.Equal(100f / 0.75f, repository.getPrecioConMargen(mostrador, 100, "CATV0", "CATL1", "CATC9"), 3);
             Assert.Equal(200f, repository.getPrecioConMargen(mostrador, 100, "CATV0", "CATL2", "CATC9"), 3);
 
