@@ -80,8 +80,8 @@ namespace Model.Concrete
             query = createSqlInsert();
 
             parameters.Add(new SqlParameter("@Folio", producto.Folio));
-            parameters.Add(new SqlParameter("@Clave", producto.Clave));
-            parameters.Add(new SqlParameter("@Descripcion", producto.Descripcion));
+            parameters.Add(new SqlParameter("@Clave", (object)producto.Clave ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@Descripcion", (object)producto.Descripcion ?? DBNull.Value));
             parameters.Add(new SqlParameter("@PrecioLista", producto.PrecioLista));
             parameters.Add(new SqlParameter("@Desc1", producto.Desc1));
             parameters.Add(new SqlParameter("@Desc2", producto.Desc2));
@@ -97,15 +97,15 @@ namespace Model.Concrete
             parameters.Add(new SqlParameter("@Precio3", producto.Precio3));
             parameters.Add(new SqlParameter("@NuevoPrecio1", producto.NuevoPrecio1));
             parameters.Add(new SqlParameter("@NuevoPrecio3", producto.NuevoPrecio3));
-            parameters.Add(new SqlParameter("@LineaProduccion", producto.LineaProduccion));
-            parameters.Add(new SqlParameter("@UnidadMedida", producto.UnidadMedida));
-            parameters.Add(new SqlParameter("@UnidadAlta", producto.UnidadAlta));
+            parameters.Add(new SqlParameter("@LineaProduccion", (object)producto.LineaProduccion ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@UnidadMedida", (object)producto.UnidadMedida ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@UnidadAlta", (object)producto.UnidadAlta ?? DBNull.Value));
             parameters.Add(new SqlParameter("@ClaveEsquemaImpu", producto.ClaveEsquemaImpu));
-            parameters.Add(new SqlParameter("@ClvProv", producto.ClvProv));
-            parameters.Add(new SqlParameter("@ClvCatProv", producto.ClvCatProv));
-            parameters.Add(new SqlParameter("@CVE_PRODSERV", producto.CVE_PRODSERV));
-            parameters.Add(new SqlParameter("@Comprador", producto.Comprador));
-            parameters.Add(new SqlParameter("@JefeDepartamento", producto.JefeDepartamento));
+            parameters.Add(new SqlParameter("@ClvProv", (object)producto.ClvProv ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@ClvCatProv", (object)producto.ClvCatProv ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@CVE_PRODSERV", (object)producto.CVE_PRODSERV ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@Comprador", (object)producto.Comprador ?? DBNull.Value));
+            parameters.Add(new SqlParameter("@JefeDepartamento", (object)producto.JefeDepartamento ?? DBNull.Value));
 
             rowsAffected = connectionSql.nonQuery(query, parameters);
 
