@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 
 namespace Model.Concrete {
     /// <summary>
@@ -116,9 +117,8 @@ namespace Model.Concrete {
             string sql = queryInsert(item);
             SqlConnectionDB connectionSql = new SqlConnectionDB();
             List<IDataParameter> parameters = new List<IDataParameter>();
-            // DESCR is the only text value passed without the null-to-empty fallback the others
-            // use.
-            parameters.Add(new SqlParameter("DESCR", item.Descr));
+            // DESCR uses the same null-to-empty fallback as the others.
+            parameters.Add(new SqlParameter("DESCR", (object)item.Descr ?? string.Empty));
             // A null string becomes an empty string rather than DBNull, so backed-up text columns
             // hold '' where the source had null.
             parameters.Add(new SqlParameter("CVE_ART", (object)item.CveArt ?? string.Empty));
@@ -196,17 +196,16 @@ namespace Model.Concrete {
             // columns, the parameter list in insertar.
             sql +=string.Format(@"INSERT INTO {0}(CVE_ART, DESCR, LIN_PROD, CON_SERIE, UNI_MED, UNI_EMP, CTRL_ALM, TIEM_SURT, STOCK_MIN, STOCK_MAX, TIP_COSTEO, NUM_MON, FCH_ULTCOM, COMP_X_REC, FCH_ULTVTA, PEND_SURT, EXIST, COSTO_PROM, ULT_COSTO, CVE_OBS, TIPO_ELE, UNI_ALT, FAC_CONV, APART, CON_LOTE, CON_PEDIMENTO, PESO, VOLUMEN, CVE_ESQIMPU, CVE_BITA, VTAS_ANL_C, VTAS_ANL_M, COMP_ANL_C, COMP_ANL_M, PREFIJO, TALLA, COLOR, CUENT_CONT, CVE_IMAGEN, BLK_CST_EXT, STATUS, MAN_IEPS, APL_MAN_IMP, CUOTA_IEPS, APL_MAN_IEPS, UUID, VERSION_SINC, VERSION_SINC_FECHA_IMG, CVE_PRODSERV, CVE_UNIDAD, CVE_PROV,CVE_PROVCAT)VALUES(", tableInveErp);
             sql += @"@CVE_ART,@DESCR,@LIN_PROD,@CON_SERIE,@UNI_MED,";
-            // Numeric values are formatted with the current culture; under a culture that uses a
-            // comma as the decimal mark, a value such as 1.5 prints as 1,5 and splits into two SQL
-            // values.
-            sql += string.Format(@"{0},@CTRL_ALM,{1},{2},{3},", producto.UniEmp, producto.TiemSurt, producto.StockMin, producto.StockMax);
-            sql += string.Format(@"@TIP_COSTEO,{0},{1},{2},{3},",producto.NumMon,fchUltCom,producto.ComXRec,fchUltVta);
-            sql += string.Format(@"{0},{1},{2},{3},{4},",producto.PendSurtir,producto.Exist,producto.CostoProm,producto.UltCosto,producto.CveObs);
-            sql += string.Format(@"@TIPO_ELE,@UNI_ALT,{0},{1},@CON_LOTE,",producto.FacConv,producto.Apart);
-            sql += string.Format(@"@CON_PEDIMENTO,{0},{1},{2},{3},",producto.Peso,producto.Volumen,producto.CveEsqImpu,producto.CveBita);
-            sql += string.Format(@"{0},{1},{2},{3},@PREFIJO,",producto.VtasAnlC,producto.VtasAnlM,producto.CompAnlC,producto.CompAnlM);
+            // Numeric values are formatted with the invariant culture, so the decimal mark is
+            // always a period whatever the current culture.
+            sql += string.Format(CultureInfo.InvariantCulture, @"{0},@CTRL_ALM,{1},{2},{3},", producto.UniEmp, producto.TiemSurt, producto.StockMin, producto.StockMax);
+            sql += string.Format(CultureInfo.InvariantCulture, @"@TIP_COSTEO,{0},{1},{2},{3},",producto.NumMon,fchUltCom,producto.ComXRec,fchUltVta);
+            sql += string.Format(CultureInfo.InvariantCulture, @"{0},{1},{2},{3},{4},",producto.PendSurtir,producto.Exist,producto.CostoProm,producto.UltCosto,producto.CveObs);
+            sql += string.Format(CultureInfo.InvariantCulture, @"@TIPO_ELE,@UNI_ALT,{0},{1},@CON_LOTE,",producto.FacConv,producto.Apart);
+            sql += string.Format(CultureInfo.InvariantCulture, @"@CON_PEDIMENTO,{0},{1},{2},{3},",producto.Peso,producto.Volumen,producto.CveEsqImpu,producto.CveBita);
+            sql += string.Format(CultureInfo.InvariantCulture, @"{0},{1},{2},{3},@PREFIJO,",producto.VtasAnlC,producto.VtasAnlM,producto.CompAnlC,producto.CompAnlM);
             sql += @"@TALLA,@COLOR,@CUENT_CONT,@CVE_IMAGEN,@BLK_CST_EXT,";
-            sql += string.Format(@"@STATUS,@MAN_IEPS,{0},{1},@APL_MAN_IEPS,", producto.AplManImp, producto.CuotaIeps);
+            sql += string.Format(CultureInfo.InvariantCulture, @"@STATUS,@MAN_IEPS,{0},{1},@APL_MAN_IEPS,", producto.AplManImp, producto.CuotaIeps);
             sql += string.Format(@"@UUID,{0},{1},@CVE_PRODSERV,@CVE_UNIDAD,", versionSinc, versionSincFechaImg);
             sql += @"@CVE_PROV,@CVE_PROVCAT";
             sql += ");";
