@@ -103,20 +103,20 @@ namespace Model.Concrete {
 
         private string queryCiudades(string estado, string municipio) {
             string sepomex = FormatTableDatabase.getTableErp("SEPOMEX");
-            // A null town falls back to the municipality name. These queries use SEPOMEX directly
-            // instead of the table name built above.
-            string sql = @"select DISTINCT " +
+            // A null town falls back to the municipality name. These queries use the table name
+            // built above.
+            string sql = string.Format(@"select DISTINCT " +
                 " replace(replace(replace(replace(replace(ISNULL(UPPER(CIUDAD), UPPER(MUNICIPIO)), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')CIUDAD" +
-                " FROM SEPOMEX WHERE replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U') = @MUNICIPIO AND ESTADO = @ESTADO GROUP BY CIUDAD,MUNICIPIO ORDER BY CIUDAD";
+                " FROM {0} WHERE replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U') = @MUNICIPIO AND ESTADO = @ESTADO GROUP BY CIUDAD,MUNICIPIO ORDER BY CIUDAD", sepomex);
             return sql;
         }
 
         private string queryColonias(string estado,string municipio,string ciudad) {
             string sepomex = FormatTableDatabase.getTableErp("SEPOMEX");
-            // AND binds tighter than OR, so a town match is accepted on its own, in any state,
-            // while a municipality match also requires the state.
-            string sql = @"SELECT replace( replace ( replace  (replace(replace(UPPER(COLONIA),'Á','A'),'É','E'),'Í','I'),'Ó','O'),'Ú','U') as Colonia FROM SEPOMEX WHERE replace(replace(replace(replace(replace(UPPER(CIUDAD), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @CIUDAD" +
-                " OR replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U') = @MUNICIPIO AND ESTADO = @ESTADO GROUP BY COLONIA,MUNICIPIO ORDER BY COLONIA";
+            // A town match or a municipality match is accepted, and either one also requires
+            // the state.
+            string sql = string.Format(@"SELECT replace( replace ( replace  (replace(replace(UPPER(COLONIA),'Á','A'),'É','E'),'Í','I'),'Ó','O'),'Ú','U') as Colonia FROM {0} WHERE (replace(replace(replace(replace(replace(UPPER(CIUDAD), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @CIUDAD" +
+                " OR replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U') = @MUNICIPIO) AND ESTADO = @ESTADO GROUP BY COLONIA,MUNICIPIO ORDER BY COLONIA", sepomex);
             return sql;
         }
 
@@ -124,7 +124,7 @@ namespace Model.Concrete {
             string sepomex = FormatTableDatabase.getTableErp("SEPOMEX");
             // Neighbourhood and municipality are compared in normalised form, while the state is
             // compared as stored.
-            string sql = @"SELECT CODIGO_POSTAL as CodigoPostal FROM SEPOMEX WHERE replace(replace(replace(replace(replace(UPPER(COLONIA), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @COLONIA AND ESTADO = @ESTADO AND replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @MUNICIPIO  GROUP BY CODIGO_POSTAL ORDER BY CODIGO_POSTAL";
+            string sql = string.Format(@"SELECT CODIGO_POSTAL as CodigoPostal FROM {0} WHERE replace(replace(replace(replace(replace(UPPER(COLONIA), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @COLONIA AND ESTADO = @ESTADO AND replace(replace(replace(replace(replace(UPPER(MUNICIPIO), 'Á', 'A'), 'É', 'E'), 'Í', 'I'), 'Ó', 'O'), 'Ú', 'U')= @MUNICIPIO  GROUP BY CODIGO_POSTAL ORDER BY CODIGO_POSTAL", sepomex);
             return sql;
         }
     }

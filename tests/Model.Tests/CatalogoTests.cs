@@ -301,7 +301,7 @@ namespace Model.Tests
         {
             db.Exec("INSERT INTO SEPOMEX (ESTADO, MUNICIPIO, CIUDAD, COLONIA, CODIGO_POSTAL) VALUES " +
                     "('CatEstado', 'Mérida', 'Mérida', 'Centro', '97000'), ('CatEstado', 'Mérida', 'Mérida', 'García Ginerés', '97070'), " +
-                    "('CatEstado', 'Umán', NULL, 'Xtepén', '97390')");
+                    "('CatEstado', 'Umán', NULL, 'Xtepén', '97390'), ('CatOtroEstado', 'Mérida', 'Mérida', 'Otra', '01000')");
             var repository = new SqlSepomexRepository();
 
             Assert.Contains(repository.getEstados(), s => s.Estado == "CATESTADO");
