@@ -179,10 +179,10 @@ namespace Model.Concrete
         /// </summary>
         private bool updateInve(PAR_COMPC partida)
         {
-            // Unlike the saves, this starts at true, so if an exception is thrown before
-            // updateExist returns, the method still reports success; the error only reaches the
+            // Like the saves, this starts at false, so if an exception is thrown before
+            // updateExist returns, the method reports failure; the error only reaches the
             // console.
-            bool hecho = true;
+            bool hecho = false;
             try
             {
                 SqlMultiInveRepository inveRepository = new SqlMultiInveRepository(this.connectionSql);
