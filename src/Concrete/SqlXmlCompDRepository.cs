@@ -194,9 +194,9 @@ namespace Model.Concrete
         /// </summary>
         private bool updateInve(PAR_COMPD partida)
         {
-            // Starts true, so an exception is logged and still reported as success; only a false
-            // result from updateExist reports failure.
-            bool res = true;
+            // Starts false, so an exception is logged and reported as failure; otherwise the
+            // result of updateExist is returned.
+            bool res = false;
             try
             {
                 SqlMultiInveRepository multInveRepo = new SqlMultiInveRepository(this.connectionSql);
