@@ -36,9 +36,8 @@ namespace Model.Concrete
                 xmlCompra.DescTotal = MyHelpers.parseToFloat(dataReader, "DES_TOT");
                 xmlCompra.DescFin = MyHelpers.parseToFloat(dataReader, "DES_FIN");
                 xmlCompra.NumeroMoneda = MyHelpers.parseToInt(dataReader, "NUM_MONED");
-                // The exchange rate is read as an int, so any fractional part depends on how
-                // parseToInt converts it.
-                xmlCompra.TipoCambio = MyHelpers.parseToInt(dataReader, "TIPCAMB");
+                // The exchange rate is read as a float so its fractional part is kept.
+                xmlCompra.TipoCambio = MyHelpers.parseToFloat(dataReader, "TIPCAMB");
                 xmlCompra.Observacion = MyHelpers.parseToString(dataReader, "STR_OBS");
                 xmlCompra.Entrega = xmlCompra.Entrega;
                 xmlCompra.SuReferencia = MyHelpers.parseToString(dataReader, "CVE_DOC");

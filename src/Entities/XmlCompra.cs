@@ -38,7 +38,7 @@ namespace Model.Entities
 		/// <summary>
 		/// The exchange rate is an int here but a float on each line item.
 		/// </summary>
-		public int TipoCambio { get; set; }
+		public float TipoCambio { get; set; }
 		public float TotalInd { get; set; }
 		public List<XmlCompraPartida> Partidas { get; set; }
 		public float DescTotal { get; set; }
