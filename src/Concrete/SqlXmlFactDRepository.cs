@@ -207,9 +207,9 @@ namespace Model.Concrete
         private bool updateInve(PAR_FACTD partida)
         {
 
-            // Unlike the insert methods, this starts as true. An exception thrown before
-            // updateExist returns therefore still reports success, so the caller keeps going.
-            bool status = true;
+            // Like the insert methods, this starts as false. An exception thrown before
+            // updateExist returns therefore reports failure, so the caller stops.
+            bool status = false;
             try
             {
                 SqlMultiInveRepository inveRepo = new SqlMultiInveRepository(this.connectionSql);
