@@ -250,11 +250,12 @@ namespace Model.Concrete
                 };
 
                 result = miSql.updateExist(objMulti);
-                result = miSql.updateFechaVenta(objMulti);
+                result = miSql.updateFechaVenta(objMulti) && result;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(string.Format("Error: {0}", ex));
+                result = false;
             }
             return result;
         }
