@@ -218,9 +218,8 @@ namespace Model.Concrete
         /// </summary>
         bool updateInve(PAR_FACTR partida)
         {
-            // result starts true, but an exception turns it into false only if it happens after
-            // updateExist has returned. An exception in getExist leaves it true, so the document
-            // save goes on.
+            // result starts true. Any exception, in getExist or in updateExist, turns it into
+            // false, so the document save stops.
             bool result = true;
             try
             {
@@ -239,6 +238,7 @@ namespace Model.Concrete
             catch (System.Exception e)
             {
                 Console.WriteLine(string.Format("Error: {0}", e));
+                result = false;
             }
             return result;
         }
