@@ -35,7 +35,7 @@ namespace Model.Concrete
         private string getPath(DiaEntrada entrada)
         {
             string currentFolder = AppDomain.CurrentDomain.BaseDirectory;
-            string fileName = string.Format("Salida{0}.xml", entrada.Id);
+            string fileName = string.Format("Entrada{0}.xml", entrada.Id);
             string fullPath = Path.Combine(currentFolder, fileName);
             return fullPath;
         }

@@ -69,7 +69,7 @@ namespace Model.Tests
 
             Assert.True(TransferenciaEntradasServices.getInstance().upload(Dia, Dia));
 
-            Assert.True(File.Exists(Remote("Entradas/7/Salida0.xml")));
+            Assert.True(File.Exists(Remote("Entradas/7/Entrada0.xml")));
             DiaEntrada entrada = new FtpDiaEntradaRepository().getAll().Single();
             Assert.Equal("7", entrada.NumeroSucursal);
             Assert.Equal(new[] { "TRF-E1:10:12", "TRF-E2:2:12" },
