@@ -200,9 +200,9 @@ namespace Model.ConcreteSae7
 
         public bool cancel(string cve_doc, DateTime dateOfServer)
         {
-            // Starts as true, unlike the other write methods, so if an exception is thrown before
-            // the update completes, cancel returns true.
-            bool result = true;
+            // Starts as false, like the other write methods, so if an exception is thrown before
+            // the update completes, cancel returns false.
+            bool result = false;
             try
             {
                 var query = queryUpdate();
