@@ -167,7 +167,7 @@ namespace Model.ConcreteSae7
                 factc.CAN_TOT = MyHelpers.parseToFloat(dataReader, "CAN_TOT", 0);
                 factc.CVE_VEND = MyHelpers.parseToString(dataReader, "CVE_VEND");
                 factc.FECHA_CANCELA  = MyHelpers.parseToDate(dataReader, "FECHA_CANCELA");
-                factc.DES_TOT_PORC = MyHelpers.parseToFloat(dataReader, "DES_TOT", 0);
+                factc.DES_TOT = MyHelpers.parseToFloat(dataReader, "DES_TOT", 0);
                 factc.CONDICION = MyHelpers.parseToString(dataReader, "CONDICION");
                 factc.NUM_PAGOS = MyHelpers.parseToInt(dataReader, "NUM_PAGOS", 0);
                 factc.DAT_ENVIO = MyHelpers.parseToInt(dataReader, "DAT_ENVIO", 0);
