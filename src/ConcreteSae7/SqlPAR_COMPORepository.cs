@@ -111,9 +111,9 @@ namespace Model.ConcreteSae7
             string query = queryGetBy();
             List<IDataParameter> parameters = new List<IDataParameter>();
             parameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
-            // This read uses a new SqlConnectionDB and not the injected connectionSql, so a
-            // connection passed to the constructor does not apply here.
-            SqlConnectionDB connection = new SqlConnectionDB();
+            // This read uses the injected connectionSql, so a connection passed to the
+            // constructor applies here too.
+            ISqlConnectionDB connection = connectionSql;
             connection.query(query, dataReader =>
             {
                 PAR_COMPO partida = new PAR_COMPO();
