@@ -61,9 +61,9 @@ namespace Model.ConcreteSae7
             var query = queryGetBy();
             List<IDataParameter> parameters = new List<IDataParameter>();
             parameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
-            // This read opens its own new SqlConnectionDB rather than the injected connectionSql,
-            // so a connection passed to the constructor does not take part in this query.
-            SqlConnectionDB conn = new SqlConnectionDB();
+            // This read uses the injected connectionSql, so a connection passed to the constructor
+            // takes part in this query.
+            ISqlConnectionDB conn = connectionSql;
             conn.query(query, (dataReader) =>
             {
                 var partida = new PAR_FACTD();
