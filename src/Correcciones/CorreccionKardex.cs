@@ -30,9 +30,8 @@ namespace Model.Correcciones
             s += string.Format("SELECT p.CVE_ART FROM {0} p ", par_compc);
             s += string.Format("LEFT JOIN {0} c ", compc_compc);
             s += "ON p.CVE_DOC = c.CVE_DOC ";
-            // Year and month are tested separately, so a date such as January 2019 fails MONTH >=
-            // 09 and is left out.
-            s += "WHERE p.DESCU>0 AND YEAR(c.FECHAELAB) >= 2018 AND MONTH(c.FECHAELAB) >= 09 GROUP BY p.CVE_ART ";
+            // The window starts in September 2018 and includes every later year in full.
+            s += "WHERE p.DESCU>0 AND (YEAR(c.FECHAELAB) > 2018 OR (YEAR(c.FECHAELAB) = 2018 AND MONTH(c.FECHAELAB) >= 09)) GROUP BY p.CVE_ART ";
             SqlConnectionDB conexion = new SqlConnectionDB();
             List<string> articulosAfectados = new List<string>();
 
@@ -54,7 +53,7 @@ namespace Model.Correcciones
                     Console.WriteLine(string.Format("--{0} de {1}", pActual++, pTotal));
                     // Oldest purchase movement of type 'c' for the article; its NUM_MOV is the
                     // anchor for the later rows.
-                    s = string.Format("SELECT TOP 1 * FROM {0} WHERE CVE_ART='{1}' AND YEAR(FECHAELAB)=2018 AND MONTH(FECHAELAB) >=09 AND TIPO_DOC='c' ORDER BY NUM_MOV ASC", minveSae, escaparSql(prod));
+                    s = string.Format("SELECT TOP 1 * FROM {0} WHERE CVE_ART='{1}' AND (YEAR(FECHAELAB) > 2018 OR (YEAR(FECHAELAB)=2018 AND MONTH(FECHAELAB) >=09)) AND TIPO_DOC='c' ORDER BY NUM_MOV ASC", minveSae, escaparSql(prod));
                     // Stays -1 when no row matches, which skips both of the blocks below.
                     int num_mov = -1;
                     float costoPromedioIni = 0;
