@@ -22,7 +22,7 @@ namespace Model.Correcciones{
 			qs += string.Format("SELECT p.CVE_ART FROM {0} p ", pc);
 			qs += string.Format ("LEFT JOIN {0} c ", c);
 			qs += "ON p.CVE_DOC = c.CVE_DOC ";
-			qs += "WHERE p.DESCU>0 AND YEAR(c.FECHAELAB) >= 2018 AND MONTH(c.FECHAELAB) >= 09 GROUP BY p.CVE_ART ";
+			qs += "WHERE p.DESCU>0 AND (YEAR(c.FECHAELAB) > 2018 OR (YEAR(c.FECHAELAB) = 2018 AND MONTH(c.FECHAELAB) >= 09)) GROUP BY p.CVE_ART ";
 			SqlConnectionDB cnn = new SqlConnectionDB ();
 			List<string> articulosAfectados = new List<string> ();
 			cnn.query (qs, (dataReader) => {

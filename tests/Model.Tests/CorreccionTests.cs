@@ -122,10 +122,14 @@ namespace Model.Tests
             Articulo("COR-U3", 5);
             Compra("      920021", "COR-U3", 920021, 0, 6, 6, octubre);
             Articulo("COR-U4", 4);
+            // COR-U5: a discounted purchase in a later year, before September.
+            Articulo("COR-U5", 6);
+            Compra("      920031", "COR-U5", 920031, 10, 6, 5, new DateTime(2019, 3, 1));
             string linea = "UPDATE " + Inve + " SET ULT_COSTO={1} WHERE CVE_ART='{0}';UPDATE " + InveErp + " SET ULT_COSTO={1} WHERE CVE_ART='{0}';";
 
             string script = Salida(() => new CorreccionUltimoCosto().corregir());
             Assert.Contains(string.Format(linea, "COR-U1", 8.5), script);
+            Assert.Contains(string.Format(linea, "COR-U5", 5), script);
             Assert.DoesNotContain("'COR-U2'", script);
             Assert.DoesNotContain("'COR-U3'", script);
             Assert.DoesNotContain("Revisar Producto. COR-", script);
