@@ -95,9 +95,9 @@ namespace Model.Entities
 
         public Boolean SurtidaParcialmente
         { get { 
-            // True only when more arrived than expected: 12 against 10 gives true, and 8 against
+            // True only when less arrived than expected: 8 against 10 gives true, and 12 against
             // 10 gives false.
-            Boolean isParcial = this.Cantidad - this.CantidadEsperada > 0;
+            Boolean isParcial = this.CantidadEsperada - this.Cantidad > 0;
             return isParcial;
             } 
         }
