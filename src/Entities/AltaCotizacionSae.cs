@@ -216,7 +216,7 @@ namespace Model.Entities
                     notify("Descuento");
 
                     foreach (IDocumentoBaseFactura_Partida p in Partidas) {
-                        p.Comision = this.comision;
+                        p.Descuento = this.descuento;
                     }
                 
                 }
