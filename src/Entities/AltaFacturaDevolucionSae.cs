@@ -295,7 +295,7 @@ namespace Model.Entities
                     notify("Descuento");
                     foreach (var p in Partidas)
                     {
-                        p.Comision = this.comision;
+                        p.Descuento = this.descuento;
                     }
                 }
             }
