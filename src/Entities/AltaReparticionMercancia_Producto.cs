@@ -184,7 +184,7 @@ namespace Model.Entities
 
             set
             {
-                if (value != cantidadCM)
+                if (value != cantidadCM || value <= 0)
                 {
                     // A zero or negative quantity is stored as 1. Until set, the field reads 0.
                     if (value <= 0)
@@ -216,7 +216,7 @@ namespace Model.Entities
 
             set
             {
-                if (value != cantidadCB)
+                if (value != cantidadCB || value <= 0)
                 {
                     // A zero or negative quantity is stored as 1.
                     if (value <= 0)
@@ -246,7 +246,7 @@ namespace Model.Entities
 
             set
             {
-                if (value != cantidadFM)
+                if (value != cantidadFM || value <= 0)
                 {
                     if (value <= 0)
                     {
