@@ -96,7 +96,7 @@ namespace Model.Entities
                 if(value != this.unidadMedida)
                 {
                     this.unidadMedida = value;
-                    this.notify("Unidad");
+                    this.notify("UnidadMedida");
                 }
             }
         }
@@ -162,9 +162,11 @@ namespace Model.Entities
                     }
                     this.cantidad = value;
                     this.notify("Cantidad");
-                    // TotalPartida depends on Cantidad, so it is announced here. TotalPrecio and
-                    // Cajas are not announced.
+                    // TotalPartida, TotalPrecio and Cajas depend on Cantidad, so they are announced
+                    // here.
                     this.notify("TotalPartida");
+                    this.notify("Cajas");
+                    this.notify("TotalPrecio");
                 }
             }
         }
@@ -313,7 +315,7 @@ namespace Model.Entities
             {
                 float result = 0;
                 // Example: a Precio of 8 with a Cantidad of 3 gives 24. No change event is raised
-                // when Precio or Cantidad changes.
+                // for it when Precio changes.
                 result = this.Precio * Cantidad;
                 return result;
             }
