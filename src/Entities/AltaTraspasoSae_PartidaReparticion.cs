@@ -101,7 +101,7 @@ namespace Model.Entities
                 if (value != this.unidadMedida)
                 {
                     this.unidadMedida = value;
-                    this.notify("Unidad");
+                    this.notify("UnidadMedida");
                 }
             }
         }
