@@ -163,26 +163,26 @@ namespace Model.Entities
                 }
 
                 // Names are compared case-insensitively. When several suppliers share a name, the
-                // last match wins, so M3 beats M2, M1 and G. A null supplier name throws here; it
-                // is logged, and the price found up to that point is returned.
+                // last match wins, so M3 beats M2, M1 and G. A null supplier name matches nothing;
+                // any error is logged, and the price found up to that point is returned.
                 try
                 {
-                    if(ProveedorSeleccionado.ToLower().Equals(proveedorG.ToLower()))
+                    if(ProveedorSeleccionado.ToLower().Equals(proveedorG?.ToLower()))
                     {
                         precio = CostoNeto;
                     }
 
-                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM1.ToLower()))
+                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM1?.ToLower()))
                     {
                         precio = precioM1;
                     }
 
-                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM2.ToLower()))
+                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM2?.ToLower()))
                     {
                         precio = precioM2;
                     }
 
-                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM3.ToLower()))
+                    if (ProveedorSeleccionado.ToLower().Equals(proveedorM3?.ToLower()))
                     {
                         precio = precioM3;
                     }
@@ -317,7 +317,7 @@ namespace Model.Entities
                     ventaCM = value;
                     // Uses ExistenciaCM as it stands right now, and nothing recomputes the result
                     // when the stock changes later. Set the stock before the sales.
-                    CompraSugeridaCM = ((VentaCM / daysOfMonth) * daysOfMonth) - ExistenciaCM;
+                    CompraSugeridaCM = ((VentaCM / daysOfLastMonth) * daysOfMonth) - ExistenciaCM;
                     notify("VentaCM");
                     notify("CompraSugeridaCM");
                 }
@@ -331,7 +331,7 @@ namespace Model.Entities
                 if(value != ventaCB)
                 {
                     ventaCB = value;
-                    CompraSugeridaCB = ((VentaCB / daysOfMonth) * daysOfMonth) - ExistenciaCB;
+                    CompraSugeridaCB = ((VentaCB / daysOfLastMonth) * daysOfMonth) - ExistenciaCB;
                     notify("VentaCB");
                     notify("CompraSugeridaCB");
                 }
@@ -345,7 +345,7 @@ namespace Model.Entities
                 if(value != ventaFM)
                 {
                     ventaFM = value;
-                    CompraSugeridaFM = ((VentaFM / daysOfMonth) * daysOfMonth) - ExistenciaFM;
+                    CompraSugeridaFM = ((VentaFM / daysOfLastMonth) * daysOfMonth) - ExistenciaFM;
                     notify("VentaFM");
                     notify("CompraSugeridaFM ");
                 }
@@ -451,6 +451,9 @@ namespace Model.Entities
                     precioG = value;
                     setPrecioMenor();
                     notify("PrecioG");                    
+                    notify("CostoNeto");
+                    notify("PrecioSeleccionado");
+                    notify("TotalConDescuentoG");
                 }
             }
         }
