@@ -196,6 +196,7 @@ namespace Model.Entities {
 					notify("NuevoPrecio1");
 					notify("NuevoPrecio3");
 					notify("MargenReal");
+					notify("Diferencia");
 					notify("CalculoNuevoPrecio1");
 					notify("CalculoNuevoPrecio3");
 					IsModified = true;
@@ -213,6 +214,7 @@ namespace Model.Entities {
 					notify("NuevoPrecio1");
 					notify("NuevoPrecio3");
 					notify("MargenReal");
+					notify("Diferencia");
 					notify("CalculoNuevoPrecio1");
 					notify("CalculoNuevoPrecio3");
 					IsModified = true;
