@@ -53,10 +53,10 @@ namespace Model.Entities
             productoRemision.CveObs = "";
             // The kardex movement number is kept as text.
             productoRemision.UltM1 = ultimoMovimientoKardex.ToString();
-            productoRemision.MAN_IEPS = pos.Inve.MAN_IEPS;
-            productoRemision.APL_MAN_IMP = pos.Inve.APL_MAN_IMP;
-            productoRemision.CUOTA_IEPS = pos.Inve.CUOTA_IEPS;
-            productoRemision.APL_MAN_IEPS = pos.Inve.APL_MAN_IEPS;
+            productoRemision.MAN_IEPS = pos.Inve?.MAN_IEPS;
+            productoRemision.APL_MAN_IMP = pos.Inve?.APL_MAN_IMP;
+            productoRemision.CUOTA_IEPS = pos.Inve?.CUOTA_IEPS;
+            productoRemision.APL_MAN_IEPS = pos.Inve?.APL_MAN_IEPS;
 
             return productoRemision;
         }
