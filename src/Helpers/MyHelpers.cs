@@ -54,8 +54,7 @@ namespace Model.Helpers
         }
 
         /// <summary>
-        /// When the text does not parse, TryParse sets 0, replacing valorDefault; the default only
-        /// survives an exception.
+        /// When the text does not parse, or reading fails, valorDefault is returned.
         /// </summary>
         public static int parseToInt(this IDataReader reader, string key,int valorDefault=0)
         {
@@ -63,7 +62,9 @@ namespace Model.Helpers
             try
             {
                 string valor = reader[key].ToString();
-                int.TryParse(valor, out resultado);
+                int parsed;
+                if (int.TryParse(valor, out parsed))
+                    resultado = parsed;
 
             }catch(Exception)
             {
@@ -74,7 +75,7 @@ namespace Model.Helpers
 
 
         /// <summary>
-        /// Same as parseToInt: unparseable text gives 0, not valorDefault; parsing follows the
+        /// Same as parseToInt: unparseable text gives valorDefault; parsing follows the
         /// current culture.
         /// </summary>
         public static float parseToFloat(this IDataReader reader, string key,float valorDefault=0)
@@ -83,7 +84,9 @@ namespace Model.Helpers
             try
             {
                 string valor = reader[key].ToString();
-                float.TryParse(valor, out resultado);
+                float parsed;
+                if (float.TryParse(valor, out parsed))
+                    resultado = parsed;
             }
             catch (Exception)
             {

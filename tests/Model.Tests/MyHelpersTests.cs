@@ -21,7 +21,7 @@ namespace Model.Tests
         public void ReadersParseValuesAndFallBack()
         {
             Assert.Equal(42, Row("42").parseToInt("V"));
-            Assert.Equal(0, Row("x").parseToInt("V", 7));
+            Assert.Equal(7, Row("x").parseToInt("V", 7));
             Assert.Equal(7, Row("1").parseToInt("MISSING", 7));
             Assert.Equal("", Row(DBNull.Value).parseToString("V"));
             Assert.Equal("", Row("a").parseToString("MISSING"));
