@@ -416,7 +416,7 @@ namespace Model.Services
             kardex.FECHAELAB = dateOfServer;
             kardex.CTLPOL = null; 
             kardex.CVE_FOLIO = ultimoFolioKardex.ToString();
-            kardex.SIGNO = 1;
+            kardex.SIGNO = -1;
             kardex.COSTEADO = "S";
             kardex.COSTO_PROM_INI = partida.Costo;
             kardex.COSTO_PROM_FIN = partida.Costo;      
