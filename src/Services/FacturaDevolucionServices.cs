@@ -365,9 +365,9 @@ namespace Model.Services
                 foreach (AltaFacturaDevolucionSae_Partida partida in devolucion.Partidas)
                 {
                     Inve inveActual = inveRepository.existenciaBy(partida.Producto);
-                    // Looks up the tax scheme by product key, while the error message reports the
-                    // Esquema value. A missing scheme aborts the whole cancellation.
-                    IMPU impu = impuRepository.getBy(partida.Producto);
+                    // Looks up the tax scheme by the line's Esquema value, as in save. A missing
+                    // scheme aborts the whole cancellation.
+                    IMPU impu = impuRepository.getBy(partida.Esquema);
                     if (impu == null)
                     {
                         throw new Exception(string.Format("No se encontro el esquema {0} del producto [{1}]. * Favor de revisar el esquema de las partidas asociadas a este documento.",partida.Esquema, partida.Producto));
