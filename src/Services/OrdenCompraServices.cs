@@ -230,8 +230,8 @@ namespace Model.Services
                     throw new Exception(String.Format("El documento [{0}] se encuentra enlazado completamente, no se puede cancelar.", ordenSae.Folio));
                 }
 
-                // Only the header cancel counts in result; the order type cancel and the stock
-                // updates that follow are not checked.
+                // Only the header cancel and the stock updates that follow count in result; the
+                // order type cancel is not checked.
                 result = result && compORepository.cancel(ordenSae.Folio, fecha.Value);
                 tipoOrdenRepository.cancel(tipoOrden);
 
@@ -249,7 +249,7 @@ namespace Model.Services
                         CVE_ART = partida.Producto,
                         COMP_X_REC = inve.COMP_X_REC - partida.Cantidad
                     };
-                    inveRepository.updateComp_X_Rec(model);
+                    result = result && inveRepository.updateComp_X_Rec(model);
                 }
             }
             catch (Exception ex)
