@@ -11,9 +11,7 @@ namespace Model.Concrete
 {
     /// <summary>
     /// Repository for purchase document lines in the PAR_COMPD table, whose name is resolved
-    /// through FormatTableDatabase.getTableSae. Reads that go through getBy open their own
-    /// SqlConnectionDB instead of the injected connection, so a substituted ISqlConnectionDB only
-    /// affects getNumMov and save.
+    /// through FormatTableDatabase.getTableSae. Every method goes through the injected connection.
     /// </summary>
     public  class SqlPAR_COMPDRepository : IPAR_COMPDRepository
     {
@@ -73,9 +71,7 @@ namespace Model.Concrete
             // Trimmed to match the LTRIM comparison in queryGetBy; a null key throws here.
             sqlParameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
 
-            // This uses a fresh SqlConnectionDB rather than the injected connectionSql.
-            SqlConnectionDB connection = new SqlConnectionDB();
-            connection.query(sql, dataReader => {
+            connectionSql.query(sql, dataReader => {
                 PAR_COMPD partida = new PAR_COMPD();
                 partida.CVE_DOC = MyHelpers.parseToString(dataReader, "CVE_DOC");
                 partida.NUM_PAR = MyHelpers.parseToInt(dataReader, "NUM_PAR", 0);
