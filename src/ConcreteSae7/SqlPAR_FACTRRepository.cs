@@ -113,8 +113,8 @@ namespace Model.ConcreteSae7
         }
 
         /// <summary>
-        /// This method creates its own SqlConnectionDB instead of using the injected connection, so
-        /// an injected connection has no effect here. Returns an empty list when nothing matches.
+        /// Reads through the injected connection, like the other methods. Returns an empty list when
+        /// nothing matches.
         /// </summary>
         public IEnumerable<PAR_FACTR> getBy(string claveDocumento)
         {
@@ -124,8 +124,7 @@ namespace Model.ConcreteSae7
             var parameters = new List<IDataParameter>();
             parameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
 
-            var db = new SqlConnectionDB();
-            db.query(q, (dataReader) =>
+            connectionSql.query(q, (dataReader) =>
             {
                 var partida = new PAR_FACTR();
                 readPartida(partida, dataReader);
