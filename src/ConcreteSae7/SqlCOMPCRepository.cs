@@ -235,7 +235,7 @@ namespace Model.ConcreteSae7
         /// </summary>
         public bool cancel(string cve_doc, DateTime dateServer)
         {
-            bool status = true;
+            bool status = false;
             try
             {
                 string query = queryUpdate();
