@@ -77,9 +77,9 @@ namespace Model.Concrete
                 // and returns false. Exceptions are written to the console and also return false.
                 afectacion = resultado >= 1;
             }
-            catch (Exception exRENRORIXCompc)
+            catch (Exception ex)
             {
-                Console.WriteLine("Error: {0}", exRENRORIXCompc);
+                Console.WriteLine("Error: {0}", ex);
             }
             return afectacion;
         }
@@ -101,9 +101,9 @@ namespace Model.Concrete
                 // means true, and zero rows or an exception means false.
                 afectacion = resultado >= 1;
             }
-            catch (Exception exRENRORIXCompc)
+            catch (Exception ex)
             {
-                Console.WriteLine("Error: {0}", exRENRORIXCompc);
+                Console.WriteLine("Error: {0}", ex);
             }
             return afectacion;
         }
@@ -239,9 +239,9 @@ namespace Model.Concrete
                 // to the console and return false.
                 save = resultado >= 1;
             }
-            catch (Exception exRENRORIXCompc)
+            catch (Exception ex)
             {
-                Console.WriteLine("Error: {0}", exRENRORIXCompc);
+                Console.WriteLine("Error: {0}", ex);
             }
             return save;
         }
@@ -267,9 +267,9 @@ namespace Model.Concrete
                 // True only when at least one row with the trimmed key was marked C.
                 save = resultado > 0;
             }
-            catch (Exception exRENRORIXCompc)
+            catch (Exception ex)
             {
-                Console.WriteLine(string.Format("Error: {0}", exRENRORIXCompc));
+                Console.WriteLine(string.Format("Error: {0}", ex));
             }
             return save;
         }
@@ -303,9 +303,9 @@ namespace Model.Concrete
                     }
                 }, parameters);
             }
-            catch (Exception exRENRORIXCompc)
+            catch (Exception ex)
             {
-                Console.WriteLine(string.Format("Ex: {0}", exRENRORIXCompc));
+                Console.WriteLine(string.Format("Ex: {0}", ex));
                 // A failed lookup reports the document as not blocked. An unknown key also returns
                 // false, because the reader callback never runs.
                 statusCancel = false;
