@@ -191,9 +191,7 @@ namespace Model.Concrete
             var parameters=new List<IDataParameter>();
             parameters.Add(new SqlParameter("@CVE_DOC",claveDocumento.Trim()));
             // This uses the connection injected in the constructor, like the other methods.
-            ISqlConnectionDB cnn=this.connectionSql;
-
-            cnn.query(query,(IDataReader dataReader)=>{
+            connectionSql.query(query,(IDataReader dataReader)=>{
                 // Only the columns up to TOT_PARTIDA and CVE_ESQ are read. The IEPS, manual-tax
                 // and DESCR_ART fields that save writes stay at their defaults here.
                 PAR_COMPC compc=new PAR_COMPC();

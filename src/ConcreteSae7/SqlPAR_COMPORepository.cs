@@ -113,8 +113,7 @@ namespace Model.ConcreteSae7
             parameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
             // This read uses the injected connectionSql, so a connection passed to the
             // constructor applies here too.
-            ISqlConnectionDB connection = connectionSql;
-            connection.query(query, dataReader =>
+            connectionSql.query(query, dataReader =>
             {
                 PAR_COMPO partida = new PAR_COMPO();
                 partida.CVE_DOC = dataReader.parseToString("CVE_DOC");

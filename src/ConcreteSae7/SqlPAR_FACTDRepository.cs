@@ -63,8 +63,7 @@ namespace Model.ConcreteSae7
             parameters.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
             // This read uses the injected connectionSql, so a connection passed to the constructor
             // takes part in this query.
-            ISqlConnectionDB conn = connectionSql;
-            conn.query(query, (dataReader) =>
+            connectionSql.query(query, (dataReader) =>
             {
                 var partida = new PAR_FACTD();
                 partida.CVE_DOC = dataReader.parseToString("CVE_DOC");

@@ -166,9 +166,7 @@ namespace Model.ConcreteSae7
             string query = queryGetBy();
             List<IDataParameter> arrayParameter = new List<IDataParameter>();
             arrayParameter.Add(new SqlParameter("@CVE_DOC", claveDocumento.Trim()));
-            // This local refers to the field of the same name, so the read runs on the connection
-            // given to the constructor.
-            ISqlConnectionDB connectionSql = this.connectionSql;
+            // The read runs on the connection given to the constructor.
             // Each column is read through the MyHelpers parse methods by column name. If a column
             // is renamed in the table, this mapping must change with it, since SELECT * gives no
             // compile-time check.
