@@ -979,7 +979,7 @@ namespace Model.Concrete
             query += string.Format(@" AND FECHA_DOCU >= '{0}' AND FECHA_DOCU <= '{1}' ", MyHelpers.toFormatSAE(from), MyHelpers.toFormatSAE(to));
             query += " AND (LTRIM(CLAVE_CLPV) = '996' OR LTRIM(CLAVE_CLPV) = '997' OR LTRIM(CLAVE_CLPV) = '998' OR LTRIM(CLAVE_CLPV) = 'MOSTR')";
             query += " AND(LTRIM(CVE_CPTO) = '51' OR LTRIM(CVE_CPTO) = '56' OR LTRIM(CVE_CPTO) = '2' OR LTRIM(CVE_CPTO) = '4')";
-            query += string.Format(@" GROUP BY {0}.CVE_ART ORDER BY {1}.CVE_ART", table_invee, table_invee);
+            query += string.Format(@" GROUP BY {0}.CVE_ART ORDER BY {0}.CVE_ART", table_invee);
 
 
             return query;
