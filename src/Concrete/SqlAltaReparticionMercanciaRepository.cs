@@ -225,6 +225,10 @@ namespace Model.Concrete
         public IEnumerable<AltaReparticionMercancia> getBy(string folio)
         {
             var query = queryGetBy(folio);
+            var parameters = new List<IDataParameter>()
+            {
+                new SqlParameter("@Folio", folio)
+            };
             var reparticiones = new List<AltaReparticionMercancia>();
 
             connectionSql.query(query, dataReader =>
@@ -233,7 +237,7 @@ namespace Model.Concrete
                 readReparticion(dataReader, reparticion);
 
                 reparticiones.Add(reparticion);
-            });
+            }, parameters);
 
             return reparticiones;
         }
@@ -342,8 +346,8 @@ namespace Model.Concrete
             var table = FormatTableDatabase.getTableErp("Reparticiones");
 
             String sql = "";
-            sql += "SELECT R.* FROM Reparticiones R ";
-            sql += "WHERE R.ESTATUS != 'C' ";
+            sql += $"SELECT R.* FROM {table} R ";
+            sql += "WHERE R.Folio=@Folio AND R.ESTATUS != 'C' ";
 
             return sql;
         }

@@ -213,6 +213,7 @@ namespace Model.Tests
 
             Assert.Equal("RM-1", reparticion.Folio);
             Assert.Equal("RM-2", segunda.Folio);
+            Assert.Equal(new[] { reparticion.Id }, new SqlAltaReparticionMercanciaRepository().getBy(reparticion.Folio).Select(r => r.Id));
             var cabecera = db.Rows("SELECT * FROM Reparticiones WHERE Id = @id", DatabaseFixture.P("@id", reparticion.Id)).Single();
             Assert.Equal(reparticion.Folio, cabecera["Folio"]);
             Assert.Equal("OC-7", cabecera["OrdenSae"]);
