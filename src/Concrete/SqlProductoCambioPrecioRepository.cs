@@ -110,13 +110,13 @@ namespace Model.Concrete
             rowsAffected = connectionSql.nonQuery(query, parameters);
 
             // The other tables are updated only after the request row is inserted; a failure in
-            // that second step is not reflected in the returned value.
+            // that second step makes the save report false.
             success = rowsAffected >= 1;
 
 
             if (success)
             {
-                updateOtherTables(producto);
+                success = updateOtherTables(producto);
             }
 
             return success;

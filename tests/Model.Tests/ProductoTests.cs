@@ -153,6 +153,7 @@ namespace Model.Tests
             // A key that no table holds changes nothing and is reported as false.
             cambio.Clave = "PRDCX";
             Assert.False(repository.updateFromBriletec(cambio));
+            Assert.False(repository.save(cambio));
         }
 
         [Fact]
