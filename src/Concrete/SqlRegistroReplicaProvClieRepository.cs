@@ -72,8 +72,6 @@ namespace Model.Concrete
             // the parameter type is inferred from the boxed value.
             parameters.Add(new SqlParameter("@TipoEntidad", registro.TipoEntidad));
             parameters.Add(new SqlParameter("@TipoAccion", registro.TipoAccion));
-            // The value is bound to a TipoProcesado column, while readRegistro and update use a
-            // column named Procesado.
             parameters.Add(new SqlParameter("@TipoProcesado", registro.TipoProcesado));
             parameters.Add(new SqlParameter("@Tag", registro.Tag));
 
@@ -142,7 +140,7 @@ namespace Model.Concrete
             string table = FormatTableDatabase.getTableErp("HistorialReplicaProvClie");
 
             string sql = "";
-            sql += string.Format("INSERT INTO {0}(Folio,Fecha,TipoEntidad,TipoAccion,TipoProcesado,Tag)", table);
+            sql += string.Format("INSERT INTO {0}(Folio,Fecha,TipoEntidad,TipoAccion,Procesado,Tag)", table);
             // Fecha comes from the server's GETDATE(), not from the client clock or the entity.
             sql += "VALUES (@Folio,GETDATE(),@TipoEntidad,@TipoAccion,@TipoProcesado,@Tag)";
 

@@ -1037,7 +1037,6 @@ CREATE TABLE HistorialReplicaProvClie (
     Fecha datetime,
     TipoEntidad int,
     TipoAccion int,
-    TipoProcesado int,
     Tag varchar(255),
     Procesado int DEFAULT 0
 );

@@ -109,6 +109,8 @@ namespace Model.Tests
             pendiente.TipoProcesado = TipoProcesadoProvClie.No;
             Assert.True(repository.update(pendiente));
             Assert.DoesNotContain(repository.getRegistros(), r => r.Folio == "CATR1");
+            Assert.True(repository.save(new RegistroReplicaProvClie { Folio = "CATR2", TipoEntidad = TipoEntidadProvClie.Cliente, TipoAccion = TipoAccionProvClie.Update, TipoProcesado = TipoProcesadoProvClie.No, Tag = "clie" }));
+            Assert.DoesNotContain(repository.getRegistros(), r => r.Folio == "CATR2");
         }
 
         [Fact]
