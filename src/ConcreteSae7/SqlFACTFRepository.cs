@@ -412,7 +412,6 @@ namespace Model.ConcreteSae7
             // LEFT JOIN on sellers keeps invoices without a seller, with a NULL seller name.
             query += String.Format("INNER JOIN {0} C ON C.CLAVE = F.CVE_CLPV ", tableClie);
             query += String.Format("LEFT JOIN {0} V ON V.CVE_VEND = F.CVE_VEND ", tableVend);
-            query += "WHERE LTRIM(CVE_DOC)='611'";
 
             return query;
         }

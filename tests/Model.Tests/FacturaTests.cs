@@ -108,6 +108,7 @@ namespace Model.Tests
                 var header = db.Rows("SELECT * FROM " + Sae + "FACTF01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal("E", header["STATUS"]);
                 Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
+                Assert.Equal("Emitida", new SqlFACTFRepository().getAllEstatus().Single(f => f.CVE_DOC == folio).ESTATUS);
                 Assert.Equal("Entrega en tienda", Value("SELECT STR_OBS FROM " + Sae + "OBS_DOCF01 WHERE CVE_OBS = @p0", header["CVE_OBS"]));
                 Assert.Equal("Cliente Factura", Value("SELECT NOMBRE FROM " + Sae + "INFCLI01 WHERE CVE_INFO = @p0", header["DAT_MOSTR"]));
                 Assert.Equal("    2", Value("SELECT CVE_ACTIVIDAD FROM " + Sae + "BITA01 WHERE CVE_BITA = @p0", header["CVE_BITA"]));
