@@ -221,7 +221,7 @@ namespace Model.ConcreteSae7
             query += "SELECT ";
             query += "	 TIP_DOC, ";
             query += "	 CVE_DOC, ";
-            query += "   F.CVE_CLPV CLIENTE, ";
+            query += "   F.CVE_CLPV CVE_CLPV, ";
             query += "   (C.NOMBRE)NOMBRE, ";
             // CASE arms are tried top to bottom and the first match wins. A combination no arm
             // covers yields NULL for ESTATUS. For example, STATUS 'O' with ENLAZADO 'P' gives
@@ -235,7 +235,7 @@ namespace Model.ConcreteSae7
             query += " WHEN(F.STATUS = 'E' OR F.STATUS = 'O') AND ENLAZADO = 'T' AND TIP_DOC_E = 'F' THEN 'Facturada' ";
             query += " WHEN F.STATUS = 'E' AND ENLAZADO = 'P' AND TIP_DOC_E = 'F' THEN 'Fac.Parc.' ";
             query += " WHEN F.STATUS = 'C' AND ENLAZADO = 'P' THEN 'Pend.Cancelada'  END ESTATUS, ";
-            query += "	 CVE_PEDI Su_pedido, ";
+            query += "	 CVE_PEDI, ";
             query += "	 FECHA_DOC, ";
             query += "	 F.FECHA_CANCELA, ";
             query += "	 CAN_TOT, ";
@@ -246,8 +246,7 @@ namespace Model.ConcreteSae7
             query += "	 IMPORTE, ";
             query += "	 V.NOMBRE ";
             query += "FROM " + tableWithSchemaFactc + " F ";
-            // INNER JOIN leaves out invoices whose CVE_CLPV has no matching CLIE.CLAVE. The
-            // customer key is returned under the alias CLIENTE.
+            // INNER JOIN leaves out invoices whose CVE_CLPV has no matching CLIE.CLAVE.
             query += "INNER JOIN " + tableWithSchemaClie + " C ON C.CLAVE = F.CVE_CLPV ";
             // LEFT JOIN keeps invoices that have no salesperson, or a key with no VEND row. For
             // those rows V.NOMBRE is NULL.

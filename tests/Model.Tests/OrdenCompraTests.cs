@@ -213,6 +213,9 @@ namespace Model.Tests
             Assert.Equal("Abarrotes Luna", leida.NombreCliente);
             Assert.Equal("PED-7", leida.SuPedido);
             Assert.Equal(2, leida.Partidas.Count);
+            FACTC listada = System.Linq.Enumerable.Single(new Model.ConcreteSae7.SqlFACTCRepository().getAllEstatus(), f => f.CVE_DOC == cve);
+            Assert.Equal("   COTCLI1", listada.CVE_CLPV);
+            Assert.Equal("PED-7", listada.CVE_PEDI);
 
             // A quote with no lines is refused before any folio is taken.
             Assert.False(service.save(Cotizacion(), null));
