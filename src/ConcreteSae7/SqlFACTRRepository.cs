@@ -338,7 +338,7 @@ namespace Model.ConcreteSae7 {
             "WHEN F.STATUS = 'C' AND ENLAZADO = 'P' "+
             "THEN 'Pend.Cancelada' "+
             " END ESTATUS," +
-            "CVE_PEDI Su_pedido,FECHA_DOC,F.FECHA_CANCELA,CAN_TOT,IMP_TOT4,DES_TOT,CONDICION,F.CVE_OBS,IMPORTE,V.NOMBRE ";
+            "CVE_PEDI,FECHA_DOC,F.FECHA_CANCELA,CAN_TOT,IMP_TOT4,DES_TOT,CONDICION,F.CVE_OBS,IMPORTE,V.NOMBRE ";
             query += String.Format("FROM {0} F ",tableFactr);
             // Inner join drops notes whose client key has no client row; the seller is a left
             // join, so a missing seller leaves its name null.

@@ -25,6 +25,7 @@ namespace Model.Tests
         {
             Catalogo("REM-A1", 10f);
             AltaFacturaRemisionSae remision = Remision(Partida("REM-A1", 4f, 25f, "sin azucar"), Partida("REM-SERV", 1f, 50f, "", "S"));
+            remision.SuPedido = "PED-9";
             var user = new Usuario { Id = 7, Name = "cajero" };
             int folioAntes = UltimoFolio();
 
@@ -38,6 +39,7 @@ namespace Model.Tests
             var header = Rows("FACTR01", "CVE_DOC", folio).Single();
             Assert.Equal("E", header["STATUS"]);
             Assert.Equal("REMC1", header["CVE_CLPV"]);
+            Assert.Equal("PED-9", new Model.ConcreteSae7.SqlFACTRRepository().getAllEstatus().Single(f => f.CVE_DOC == folio).CVE_PEDI);
             Assert.Equal(150.0, Convert.ToDouble(header["CAN_TOT"]), 2);
             Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
             var lineas = Rows("PAR_FACTR01", "CVE_DOC", folio).OrderBy(r => Convert.ToInt32(r["NUM_PAR"])).ToList();
