@@ -287,8 +287,7 @@ namespace Model.ConcreteSae7
             // The CASE has no ELSE, so a STATUS other than E, O or C gives a NULL ESTATUS.
             sql += "SELECT TIP_DOC, CVE_DOC, F.CVE_CLPV, F.CVE_VEND,(C.NOMBRE)AS NOMBRE_CLIENTE, CASE WHEN F.STATUS = 'E' THEN 'Emitida' WHEN F.STATUS = 'O' THEN 'Original' ";
             sql += "WHEN F.STATUS = 'C' THEN 'Cancelada' END ESTATUS, ";
-            // CVE_PEDI is aliased as Su_pedido, so the result column is not named CVE_PEDI.
-            sql += "CVE_PEDI Su_pedido, FECHA_DOC, F.FECHA_CANCELA, CAN_TOT, IMP_TOT4, DES_TOT, CONDICION, F.CVE_OBS, IMPORTE, V.NOMBRE ";
+            sql += "CVE_PEDI, FECHA_DOC, F.FECHA_CANCELA, CAN_TOT, IMP_TOT4, DES_TOT, CONDICION, F.CVE_OBS, IMPORTE, V.NOMBRE ";
             sql += String.Format("FROM {0} F ", tableFACTD);
             // The INNER JOIN leaves out invoices whose CVE_CLPV has no matching CLAVE in the
             // customer table.

@@ -179,6 +179,7 @@ namespace Model.Tests
             {
                 db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 1");
                 AltaFacturaDevolucionSae devolucion = Devolucion(cliente, "Directa");
+                devolucion.SuPedido = "PED-3";
                 var devuelta = new AltaFacturaDevolucionSae_Partida { Producto = "FAC-A2", Cantidad = 3, PrecioUnitario = 50, Costo = 20, Iva = 16, Esquema = 9101, TipoProd = "P", Unidad = "pz", NumeroAlmacen = 1 };
                 devolucion.Partidas.Add(devuelta);
 
@@ -190,6 +191,7 @@ namespace Model.Tests
                 var header = db.Rows("SELECT * FROM " + Sae + "FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal("E", header["STATUS"]);
                 Assert.Equal(174.0, Convert.ToDouble(header["IMPORTE"]), 2);
+                Assert.Equal("PED-3", new SqlFACTDRepository().getAllEstatus().Single(f => f.CVE_DOC == folio).CVE_PEDI);
                 Assert.Equal("Producto danado", Value("SELECT STR_OBS FROM " + Sae + "OBS_DOCF01 WHERE CVE_OBS = @p0", header["CVE_OBS"]));
                 var linea = db.Rows("SELECT * FROM " + Sae + "PAR_FACTD01 WHERE CVE_DOC = @p", DatabaseFixture.P("@p", folio)).Single();
                 var kardex = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'D'", DatabaseFixture.P("@p", folio)).Single();
