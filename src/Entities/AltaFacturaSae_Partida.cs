@@ -352,7 +352,7 @@ namespace Model.Entities
             Model.Iva = partida.IMPU4;
             Model.Comision = partida.COMI;
             Model.PrecioUnitario = partida.PREC;
-            Model.Costo = partida.PREC;
+            Model.Costo = partida.COST;
             Model.NumPartida = partida.NUM_PAR;
             Model.NumeroAlmacen = partida.NUM_ALM;
             Model.FolioFactura = partida.CVE_DOC;

@@ -141,6 +141,7 @@ namespace Model.Tests
                 var reverso = db.Rows("SELECT * FROM " + Sae + "MINVE01 WHERE REFER = @p AND TIPO_DOC = 'F' AND SIGNO = 1", DatabaseFixture.P("@p", folio)).Single();
                 Assert.Equal(kardex["NUM_MOV"].ToString(), reverso["MOV_ENLAZADO"].ToString());
                 Assert.Equal(10.0, Convert.ToDouble(reverso["EXISTENCIA"]));
+                Assert.Equal(20.0, Convert.ToDouble(reverso["COSTO"]));
                 Assert.Equal(0.0, Convert.ToDouble(Value("SELECT CANT_MES1 FROM EstVentasRefacciones WHERE CVE_ART = 'FAC-A1'")));
                 string cancelacion = Directory.GetFiles(Path.Combine(ftpDir, "Transferencia", "Cancelacion", "FACTF"), "*FactF" + folio.Trim() + ".xml").Single();
                 Assert.Contains("<CVE_DOC>" + folio + "</CVE_DOC>", File.ReadAllText(cancelacion));
