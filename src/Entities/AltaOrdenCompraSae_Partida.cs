@@ -358,7 +358,6 @@ namespace Model.Entities
         public static AltaOrdenCompraSae_Partida FromPartidaCOMPO(PAR_COMPO partida)
         {
             AltaOrdenCompraSae_Partida model = new AltaOrdenCompraSae_Partida();
-            model.IsAssigned = true;
             model.IsBindingToDocument = true;
             model.FolioOrden = partida.CVE_DOC;
             // A CANT of zero or less is stored as 1.
@@ -366,6 +365,7 @@ namespace Model.Entities
             model.PXR = partida.PXR;
             model.Descripcion = partida.DESCR_ART;
             model.Producto = partida.CVE_ART;
+            model.IsAssigned = true;
             model.TipoProducto = partida.TIPO_PROD;
             model.UnidadMedida = partida.UNI_VENTA;
             model.Existencia = 0;
@@ -381,9 +381,9 @@ namespace Model.Entities
         public static AltaOrdenCompraSae_Partida from(ProductoOrdenCompra producto, string folioCompra)
         {
             AltaOrdenCompraSae_Partida model = new AltaOrdenCompraSae_Partida();
-            model.IsAssigned = true;
             model.Cantidad = producto.Cantidad;
             model.Producto = producto.Clave;
+            model.IsAssigned = true;
             model.CostoPorUnidad = producto.CostoPorUnidad;
             model.CostoPromedio = producto.COSTO_PROM;
             model.Descuento = producto.TotalDescuentoPorcentaje;

@@ -248,6 +248,11 @@ namespace Model.Tests
             new DivisorOrdenCompra().split(Orden(Partida("ORD-E", 1, 10, 16)), ref ordenConIva, ref ordenSinIva);
             Assert.Same(previa, ordenSinIva);
             Assert.Single(ordenConIva.Partidas);
+
+            // Lines built from a product or a stored line come out assigned.
+            orden.addPartida(new ProductoOrdenCompra { Clave = "ORD-J", Cantidad = 1 });
+            Assert.True(orden.Partidas[3].IsAssigned);
+            Assert.True(AltaOrdenCompraSae_Partida.FromPartidaCOMPO(new PAR_COMPO { CVE_ART = "ORD-J", CANT = 1 }).IsAssigned);
         }
 
         [Fact]
