@@ -280,8 +280,6 @@ namespace Model.Entities
             get
             {
                 float result = 0;
-                // Reading Cajas on each line can rewrite that line's UnidadEmpaque, so this total
-                // has side effects on the lines.
                 result = Partidas.Sum(p => p.Cajas);
                 return result;
             }

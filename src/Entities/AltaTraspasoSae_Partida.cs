@@ -249,24 +249,22 @@ namespace Model.Entities
         /// Esta propiedad es en SAE TotalUnidades
         /// </summary>
         public float Cajas{
-            // The getter writes the unidadEmpaque field directly, with no notification. A pack
-            // size of 0 or 1 is replaced by the current quantity, which gives 1 box. Example: a
-            // quantity of 25 with a pack of 12 gives ceil(2.08) = 3. A pack of 0 or 1 with a
-            // quantity of 25 makes the pack 25 and the result 1. After that rewrite, changing the
-            // quantity to 50 gives 2. A quantity of 0 with a pack of 0 or 1 computes 0/0, which is
-            // NaN.
+            // A pack size of 0 or 1 counts the whole quantity as 1 box, or 0 boxes while the
+            // quantity is 0; the unidadEmpaque field is left as it is. Example: a quantity of 25
+            // with a pack of 12 gives ceil(2.08) = 3, and with a pack of 0 or 1 gives 1.
             get
             {
                 float result = 0;
-                if(unidadEmpaque == 0)
+                float empaque = unidadEmpaque;
+                if(empaque == 0)
                 {
-                    unidadEmpaque = 1;
+                    empaque = 1;
                 }
-                if(unidadEmpaque == 1)
+                if(empaque == 1)
                 {
-                    this.unidadEmpaque = this.cantidad;
+                    empaque = System.Math.Max(this.cantidad, 1);
                 }
-                result = (float)System.Math.Ceiling(this.cantidad / unidadEmpaque);
+                result = (float)System.Math.Ceiling(this.cantidad / empaque);
                 return result;
             }
         }

@@ -310,21 +310,22 @@ namespace Model.Entities
         /// </summary>
         public float Cajas
         {
-            // The getter has the same side effect as the single-quantity line, applied to
-            // CantidadTotal. Example: 10 + 5 + 10 = 25 with a pack of 12 gives 3 boxes. A pack of
-            // 0 or 1 is rewritten to 25, which gives 1, and that pack size then persists.
+            // The same rule as the single-quantity line, applied to CantidadTotal. Example:
+            // 10 + 5 + 10 = 25 with a pack of 12 gives 3 boxes. A pack of 0 or 1 counts the whole
+            // quantity as 1 box, or 0 before any quantity; UnidadEmpaque itself is left as it is.
             get
             {
                 float result = 0;
-                if (unidadEmpaque == 0)
+                float empaque = unidadEmpaque;
+                if (empaque == 0)
                 {
-                    unidadEmpaque = 1;
+                    empaque = 1;
                 }
-                if (unidadEmpaque == 1)
+                if (empaque == 1)
                 {
-                    this.unidadEmpaque = this.CantidadTotal;
+                    empaque = System.Math.Max(this.CantidadTotal, 1);
                 }
-                result = (float)System.Math.Ceiling(this.CantidadTotal / unidadEmpaque);
+                result = (float)System.Math.Ceiling(this.CantidadTotal / empaque);
                 return result;
             }
         }

@@ -20,6 +20,24 @@ namespace Model.Tests
         }
 
         [Fact]
+        public void TransferBoxesCountAPackOfOneAsOneBox()
+        {
+            // Before any quantity a line has no boxes.
+            Assert.Equal(0f, new AltaTraspasoSae_Partida { UnidadEmpaque = 1 }.Cajas);
+            var partida = new AltaTraspasoSae_PartidaReparticion { UnidadEmpaque = 1 };
+            Assert.Equal(0f, partida.Cajas);
+            partida.CantidadCM = 10;
+            partida.CantidadCB = 5;
+            partida.CantidadFM = 10;
+            Assert.Equal(1f, partida.Cajas);
+            partida.CantidadFM = 35;
+            Assert.Equal(1f, partida.Cajas);
+            Assert.Equal(1f, partida.UnidadEmpaque);
+            partida.UnidadEmpaque = 12;
+            Assert.Equal(5f, partida.Cajas);
+        }
+
+        [Fact]
         public void PendingQuantityNeverGoesBelowZero()
         {
             Assert.Equal(6f, new PXRCompras(4, 10).CantidaAActualizar);

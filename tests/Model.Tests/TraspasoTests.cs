@@ -34,6 +34,8 @@ namespace Model.Tests
             string folio = FolioSiguiente("S");
             AltaTraspasoSae traspaso = Traspaso(16, Partida("TRA-S1", 4));
             TraspasoServices service = TraspasoServices.getInstance();
+            // The screen shows the box total first: a pack of 1 is one box, and the pack stays 1.
+            Assert.Equal(1f, traspaso.TotalDeCajas);
 
             Assert.True(service.saveSalida(traspaso), service.LOG_ERRORES);
 
@@ -49,6 +51,7 @@ namespace Model.Tests
             Assert.Equal(AltaTraspasoSae.E_PENDING, local["Estatus"]);
             Assert.Equal(20.0, Convert.ToDouble(local["Importe"]));
             Assert.Equal("TRA-S1", db.Scalar("SELECT Producto FROM TraspasosPartidas WHERE TraspasoId = @id", DatabaseFixture.P("@id", local["Id"])));
+            Assert.Equal(1.0, Convert.ToDouble(db.Scalar("SELECT UnidadEmpaque FROM TraspasosPartidas WHERE TraspasoId = @id", DatabaseFixture.P("@id", local["Id"]))));
             var aviso = db.Rows("SELECT * FROM " + Avisos + " WHERE UUID = @u", DatabaseFixture.P("@u", traspaso.UUID)).Single();
             Assert.Equal(16, Convert.ToInt32(aviso["NumeroAlmacenDestino"]));
             Assert.Equal(0, Convert.ToInt32(aviso["ProcesadoConExito"]));
