@@ -73,7 +73,7 @@ namespace Model.Concrete
             parameters.Add(new SqlParameter("@EXIST",inveAlta.EXIST));
             parameters.Add(new SqlParameter("@COSTO_PROM",inveAlta.COSTO_PROM));
             parameters.Add(new SqlParameter("@ULT_COSTO",inveAlta.ULT_COSTO));
-            parameters.Add(new SqlParameter("@VTAS_ANL_C",inveAlta.ULT_COSTO));
+            parameters.Add(new SqlParameter("@VTAS_ANL_C",inveAlta.VTAS_ANL_C));
             parameters.Add(new SqlParameter("@VTAS_ANL_M", inveAlta.VTAS_ANL_M));
             parameters.Add(new SqlParameter("@OBS_INV", inveAlta.OBS_INV));
             parameters.Add(new SqlParameter("@TIPO_ELE", inveAlta.TIPO_ELE));

@@ -53,6 +53,7 @@ namespace Model.Entities
         public float PEND_SURT { get; set; }
         public float COSTO_PROM { get; set; }
         public float ULT_COSTO { get; set; }
+        public float VTAS_ANL_C { get; set; }
         public float VTAS_ANL_M { get; set; }
         public string OBS_INV { get; set; }
         public string BSECAPTIF { get; set; }
