@@ -53,7 +53,7 @@ namespace Model.Concrete
                 using (smtp)
                 {
                     smtp.Credentials = new NetworkCredential(username, password);
-                    smtp.EnableSsl = false;
+                    smtp.EnableSsl = true;
                     smtp.Send(mail);
                 }
             }

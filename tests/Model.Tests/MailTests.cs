@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Model.Concrete;
 using Xunit;
 
@@ -20,12 +23,18 @@ namespace Model.Tests
         public void MessageReachesTheSinkWithItsRecipients()
         {
             string dir = Path.Combine(db.DataDir, "mail-" + Guid.NewGuid().ToString("N"));
+            // The sink takes mail only after STARTTLS, with a certificate of its own that this test trusts.
+            using RSA key = RSA.Create(2048);
+            using X509Certificate2 certificate = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+            File.WriteAllText(dir + ".crt", certificate.ExportCertificatePem());
+            File.WriteAllText(dir + ".key", key.ExportPkcs8PrivateKeyPem());
             int port = DatabaseFixture.FreePort();
-            db.Start("/usr/bin/python3", string.Format("-m aiosmtpd -n -l 127.0.0.1:{0} -c aiosmtpd.handlers.Mailbox \"{1}\"", port, dir), null, port);
+            db.Start("/usr/bin/python3", string.Format("-m aiosmtpd -n -l 127.0.0.1:{0} --tlscert \"{1}.crt\" --tlskey \"{1}.key\" -c aiosmtpd.handlers.Mailbox \"{1}\"", port, dir), null, port);
             string host = AppConfig.SmtpHost;
             int oldPort = AppConfig.SmtpPort;
             try
             {
+                ServicePointManager.ServerCertificateValidationCallback = (sender, presented, chain, errors) => presented.GetCertHashString() == certificate.Thumbprint;
                 AppConfig.SmtpHost = "127.0.0.1";
                 AppConfig.SmtpPort = port;
                 var mail = new NetMailService { AddressTo = "compras@tienda.example", CC = "gerencia@tienda.example;;almacen@tienda.example;", BodyText = "<p>Pedido <b>42</b> recibido</p>" };
@@ -44,6 +53,7 @@ namespace Model.Tests
             }
             finally
             {
+                ServicePointManager.ServerCertificateValidationCallback = null;
                 AppConfig.SmtpHost = host;
                 AppConfig.SmtpPort = oldPort;
             }
