@@ -245,14 +245,14 @@ namespace Model.Services
                     //--------------verificamos si almacen esta activado, si es asi guardamos en multialmacen
                     if (almacenActivado)
                     {
-                            // Warehouse stock is overwritten only when a row already exists for
-                            // the product and warehouse; no row is created here, and the update
-                            // result is not checked.
+                            // The line's warehouse gives up the returned quantity only when a row
+                            // already exists for the product and warehouse; no row is created here,
+                            // and the update result is not checked.
                             MULT RecordMULT = multRepository.getBy(partidas.Producto, partidas.NumeroAlmacen);
 
                             if (RecordMULT != null)
                             {
-                                RecordMULT.EXIST = partidas.Existencia;
+                                RecordMULT.EXIST = RecordMULT.EXIST - partidas.Cantidad;
                                 multRepository.update(RecordMULT);
                             }
                     }

@@ -248,7 +248,8 @@ namespace Model.Tests
                 Assert.Equal(-1, Convert.ToInt32(kardex["SIGNO"]));
                 Assert.Equal(11.0, Convert.ToDouble(kardex["EXISTENCIA"]));
                 Assert.Equal(11f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
-                Assert.Equal(11f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
+                // Warehouse 1 holds 8 of the 13 (the purchase came in with multi-warehouse off) and gives up 2.
+                Assert.Equal(6f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
                 Assert.Equal(3f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
                 Assert.Equal("P", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
                 Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "DOCTOSIGC01 WHERE (CVE_DOC=@p0 AND TIP_DOC='d') OR (CVE_DOC_E=@p0 AND TIP_DOC_E='d')", cve));
