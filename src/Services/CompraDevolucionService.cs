@@ -490,11 +490,12 @@ namespace Model.Services
 
                         isSave = isSave && historialMinveRepository.save(kardex);
 
-                        // The warehouse row follows INVE as in save; a missing row is skipped.
+                        // The returned quantity goes back into the line's warehouse, as save took
+                        // it out; a missing row is skipped.
                         MULT RecordMULT = almacenActivado ? multRepository.getBy(partida.Producto, partida.NumeroAlmacen) : null;
                         if (RecordMULT != null)
                         {
-                            RecordMULT.EXIST = inve.EXIST;
+                            RecordMULT.EXIST = RecordMULT.EXIST + partida.Cantidad;
                             multRepository.update(RecordMULT);
                         }
                     }

@@ -263,7 +263,7 @@ namespace Model.Tests
                 var reverso = db.Rows("SELECT * FROM " + S + "MINVE01 WHERE REFER=@p0 AND TIPO_DOC='d' AND CVE_CPTO=5 AND CVE_ART='CMD-A'", DatabaseFixture.P("@p0", cve))[0];
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
                 Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMD-A'"));
-                Assert.Equal(13f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
+                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPC01 WHERE CVE_DOC=@p0", compra.Folio));
                 // Nothing returned any more: the purchase is free again and can itself be cancelled.
                 Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
