@@ -179,12 +179,16 @@ namespace Model.Services
                         // kept.
                         if (inve.EXIST < 0) throw new Exception("El inventario no puede tener un valor negativo. Revise la cantidad facturada y el inventario.\n");
 
-                        // The warehouse record is given the new global stock only in memory; the
-                        // shown code never saves it.
+                        // The line's warehouse gives up the invoiced quantity too; a missing row is
+                        // skipped.
                         if (IsMultialmacenActivado)
                         {
                             MULT mult = multRepository.getBy(partida.Producto, partida.NumeroAlmacen);
-                            if (mult != null) mult.EXIST = inve.EXIST;
+                            if (mult != null)
+                            {
+                                mult.EXIST = mult.EXIST - partida.Cantidad;
+                                isSave = isSave && multRepository.update(mult);
+                            }
                         }
 
                         // A kardex observation is created only when the line carried an
@@ -312,6 +316,17 @@ namespace Model.Services
 
                         isSave = isSave && inveRepository.updateExistencia(inve);
                         Console.WriteLine("Pos update existencia" + isSave.ToString());
+
+                        // The quantity goes back into the line's warehouse, as save took it out.
+                        if (configuracionMultialmacen.IsMultialmacenActivado)
+                        {
+                            MULT mult = multRepository.getBy(partida.Producto, partida.NumeroAlmacen);
+                            if (mult != null)
+                            {
+                                mult.EXIST = mult.EXIST + partida.Cantidad;
+                                isSave = isSave && multRepository.update(mult);
+                            }
+                        }
 
                         RegistroHistorialInve inf = FactoryCompraServices.getInveHistorial(inve);
                         Console.WriteLine("isSave existenciasCompra pos: " + isSave.ToString());

@@ -70,24 +70,36 @@ namespace Model.Tests
         public void OpenRemissionsOfCustomerAreReadWithTheirLines()
         {
             Catalogo("REM-F1", 10f);
-            FacturaRemisionServices service = FacturaRemisionServices.getInstance();
-            AltaFacturaRemisionSae remision = Remision(Partida("REM-F1", 4f, 25f, "sin azucar"), Partida("REM-SERV", 1f, 50f, "", "S"));
-            var user = new Usuario { Id = 7, Name = "cajero" };
-            Assert.True(service.save(remision, user), service.LOG_ERRORES);
+            // With multi-warehouse on, warehouse 1 holds 7 of the 10.
+            db.Exec("INSERT INTO " + Sae + "MULT01 (CVE_ART, CVE_ALM, STATUS, EXIST) VALUES ('REM-F1', 1, 'A', 7)");
+            db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 1");
+            try
+            {
+                FacturaRemisionServices service = FacturaRemisionServices.getInstance();
+                AltaFacturaRemisionSae remision = Remision(Partida("REM-F1", 4f, 25f, "sin azucar"), Partida("REM-SERV", 1f, 50f, "", "S"));
+                var user = new Usuario { Id = 7, Name = "cajero" };
+                Assert.True(service.save(remision, user), service.LOG_ERRORES);
+                Assert.Equal(3f, MultExist("REM-F1"));
 
-            var repository = new SqlAltaFacturaRemisionSaeRepository();
-            AltaFacturaRemisionSae leida = repository.getByClaveCliente("REMC1").Single(r => r.Folio == remision.Folio);
-            Assert.Equal("Cliente remision", leida.NombreCliente);
-            var partidas = leida.Partidas.Cast<AltaFacturaRemisionSae_Partida>().OrderBy(p => p.NumPartida).ToList();
-            Assert.Equal(new[] { "REM-F1", "REM-SERV" }, partidas.Select(p => p.Producto));
-            Assert.Equal(4f, partidas[0].Cantidad);
-            Assert.Equal(6f, partidas[0].Existencia);
-            Assert.Equal("sin azucar", partidas[0].Observacion.Content);
+                var repository = new SqlAltaFacturaRemisionSaeRepository();
+                AltaFacturaRemisionSae leida = repository.getByClaveCliente("REMC1").Single(r => r.Folio == remision.Folio);
+                Assert.Equal("Cliente remision", leida.NombreCliente);
+                var partidas = leida.Partidas.Cast<AltaFacturaRemisionSae_Partida>().OrderBy(p => p.NumPartida).ToList();
+                Assert.Equal(new[] { "REM-F1", "REM-SERV" }, partidas.Select(p => p.Producto));
+                Assert.Equal(4f, partidas[0].Cantidad);
+                Assert.Equal(6f, partidas[0].Existencia);
+                Assert.Equal("sin azucar", partidas[0].Observacion.Content);
 
-            // What is read back is what the front end cancels; a cancelled remission is no longer listed.
-            Assert.True(service.cancel(leida, user), service.LOG_ERRORES);
-            Assert.Equal(10f, Exist("REM-F1"));
-            Assert.DoesNotContain(repository.getByClaveCliente("REMC1"), r => r.Folio == remision.Folio);
+                // What is read back is what the front end cancels; a cancelled remission is no longer listed.
+                Assert.True(service.cancel(leida, user), service.LOG_ERRORES);
+                Assert.Equal(10f, Exist("REM-F1"));
+                Assert.Equal(7f, MultExist("REM-F1"));
+                Assert.DoesNotContain(repository.getByClaveCliente("REMC1"), r => r.Folio == remision.Folio);
+            }
+            finally
+            {
+                db.Exec("UPDATE datos_empresa SET MultialmacenActivado = 0");
+            }
         }
 
         [Fact]
@@ -241,6 +253,11 @@ namespace Model.Tests
             return Convert.ToSingle(db.Scalar("SELECT EXIST FROM " + Sae + "INVE01 WHERE CVE_ART=@c", DatabaseFixture.P("@c", clave)));
         }
 
+        private float MultExist(string clave)
+        {
+            return Convert.ToSingle(db.Scalar("SELECT EXIST FROM " + Sae + "MULT01 WHERE CVE_ART=@c AND CVE_ALM=1", DatabaseFixture.P("@c", clave)));
+        }
+
         private int UltimoFolio()
         {
             return Convert.ToInt32(db.Scalar("SELECT ULT_DOC FROM " + Sae + "FOLIOSF01 WHERE TIP_DOC='R' AND SERIE='STAND.'"));
@@ -271,7 +288,7 @@ namespace Model.Tests
 
         private static AltaFacturaRemisionSae_Partida Partida(string clave, float cantidad, float precio, string observacion = "", string tipo = "P")
         {
-            var partida = new AltaFacturaRemisionSae_Partida { Producto = clave, Cantidad = cantidad, PrecioUnitario = precio, Costo = 8, Unidad = "pz", TipoProd = tipo, Esquema = 1, Iva = 16 };
+            var partida = new AltaFacturaRemisionSae_Partida { Producto = clave, Cantidad = cantidad, PrecioUnitario = precio, Costo = 8, Unidad = "pz", TipoProd = tipo, Esquema = 1, Iva = 16, NumeroAlmacen = 1 };
             partida.Observacion = new Observacion { Content = observacion };
             return partida;
         }
