@@ -119,8 +119,8 @@ namespace Model.Services
                         throw new Exception($"[{partida.Producto}-{partida.Descripcion}].El inventario no puede tener un valor negativo. Revise que la cantidad de los articulos no exceda el inventario.\n");
                     }
 
-                    // Per-warehouse stock gets the new total existence (the method replaces EXIST).
-                    validMultialmacen.updateMultialmacen_Salida(partida.Producto, inveProducto.EXIST, partida.NumeroAlmacen);
+                    // The line's warehouse gives up the moved quantity.
+                    validMultialmacen.updateMultialmacen_Salida(partida.Producto, partida.Cantidad, partida.NumeroAlmacen);
 
                     //Actualizamos la tabla inveSae
                     resultado = resultado && inveRepository.updateExistencia(inveProducto);
@@ -277,8 +277,8 @@ namespace Model.Services
 
                     
                     // Stock for the destination warehouse of the whole document, not the line's
-                    // own warehouse; it gets the new total existence, as on exit.
-                    validMultialmacen.updateMultialmacen_Entrada(partida.Producto, inveProducto.EXIST, traspasoSae.NumeroAlmacenDestino);
+                    // own warehouse; it takes in the moved quantity, as exit gives it up.
+                    validMultialmacen.updateMultialmacen_Entrada(partida.Producto, partida.Cantidad, traspasoSae.NumeroAlmacenDestino);
 
                      
                     tblControl.UltimoMovimientoKardex++;
@@ -406,9 +406,9 @@ namespace Model.Services
                         throw new Exception("El inventario no puede tener un valor negativo. Revise la cantidad facturada y el inventario.\n");
                     }
 
-                    // Restores the line's own warehouse, the one saveSalida subtracted from, to the
-                    // new total existence.
-                    validMultialmacen.updateMultialmacen_Entrada(partida.Producto, inveProducto.EXIST, partida.NumeroAlmacen);
+                    // Gives the line's own warehouse, the one saveSalida subtracted from, the
+                    // quantity back.
+                    validMultialmacen.updateMultialmacen_Entrada(partida.Producto, partida.Cantidad, partida.NumeroAlmacen);
 
                     //Actualizamos la tabla inveSae
                     resultado = resultado && inveRepository.updateExistencia(inveProducto);

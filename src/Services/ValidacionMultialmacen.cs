@@ -32,8 +32,8 @@ namespace Model.Services
         }
 
         /// <summary>
-        /// cantidad replaces EXIST rather than adding to it. When disabled, this does nothing and
-        /// returns true. isOk is never set to false.
+        /// cantidad is added to EXIST. When disabled, this does nothing and returns true. isOk is
+        /// never set to false.
         /// </summary>
         public bool updateMultialmacen_Entrada(String cveArticulo, float cantidad, int numeroAlmacen)
         {
@@ -55,7 +55,7 @@ namespace Model.Services
                 }
                 else
                 {
-                    mult.EXIST = cantidad;
+                    mult.EXIST = mult.EXIST + cantidad;
                     multRepository.update(mult);
                 }
 
@@ -66,8 +66,8 @@ namespace Model.Services
         }
 
         /// <summary>
-        /// Same as the Entrada version, plus a negative-stock check on existing rows. The check
-        /// only writes to the console and never blocks the update.
+        /// Same as the Entrada version, but cantidad is taken off EXIST, plus a negative-stock check
+        /// on existing rows. The check only writes to the console and never blocks the update.
         /// </summary>
         public bool updateMultialmacen_Salida(String cveArticulo, float cantidad, int numeroAlmacen)
         {
@@ -82,12 +82,12 @@ namespace Model.Services
                     {
                         CVE_ART = cveArticulo,
                         CVE_ALM = numeroAlmacen,
-                        EXIST = cantidad
+                        EXIST = -cantidad
                     };
                 }
                 else
                 {
-                    mult.EXIST = cantidad;
+                    mult.EXIST = mult.EXIST - cantidad;
                     multRepository.update(mult);
                     this.validarSalida(mult.EXIST, cveArticulo);
                 }

@@ -166,7 +166,7 @@ namespace Model.Tests
             {
                 Multialmacen(1);
                 ValidacionMultialmacen validacion = ValidacionMultialmacen.getInstance(new SqlConnectionDB());
-                Assert.True(validacion.updateMultialmacen_Salida("TRA-M1", 6, 12));
+                Assert.True(validacion.updateMultialmacen_Salida("TRA-M1", 4, 12));
                 Assert.True(validacion.updateMultialmacen_Entrada("TRA-M1", 4, 16));
             }
             finally
@@ -180,10 +180,11 @@ namespace Model.Tests
         }
 
         [Fact]
-        public void TransferSetsWarehouseStockToTheNewTotal()
+        public void TransferMovesWarehouseStockByTheQuantity()
         {
             Articulo("TRA-M2", 10, 5);
-            db.Exec("INSERT INTO " + Mult + " (CVE_ART, CVE_ALM, STATUS, EXIST) VALUES ('TRA-M2', 12, 'A', 10)");
+            // Warehouse 12 holds 7 of the 10.
+            db.Exec("INSERT INTO " + Mult + " (CVE_ART, CVE_ALM, STATUS, EXIST) VALUES ('TRA-M2', 12, 'A', 7)");
             AltaTraspasoSae enviado = Traspaso(16, Partida("TRA-M2", 4));
             TraspasoServices service = TraspasoServices.getInstance();
             object activado = db.Scalar("SELECT MultialmacenActivado FROM datos_empresa");
@@ -191,10 +192,10 @@ namespace Model.Tests
             {
                 Multialmacen(1);
                 Assert.True(service.saveSalida(enviado), service.LOG_ERRORES);
-                Assert.Equal(6.0, MultExist("TRA-M2", 12));
+                Assert.Equal(3.0, MultExist("TRA-M2", 12));
                 AltaTraspasoSae traspaso = service.getTraspasosBy(16, DateTime.Today, DateTime.Today).Single(t => t.UUID == enviado.UUID);
                 Assert.True(service.cancelSalida(traspaso), service.LOG_ERRORES);
-                Assert.Equal(10.0, MultExist("TRA-M2", 12));
+                Assert.Equal(7.0, MultExist("TRA-M2", 12));
             }
             finally
             {
