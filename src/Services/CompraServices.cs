@@ -268,7 +268,7 @@ namespace Model.Services
                         }
                         else
                         {
-                            mult.EXIST = existencia.EXIST;
+                            mult.EXIST = mult.EXIST + p.Cantidad;
                             multRepository.update(mult);
                         }
                     }
@@ -446,11 +446,12 @@ namespace Model.Services
                         response = response && this.historialInveRepository.save(historial);
                         Console.WriteLine("hitorialInveRepository: " + response.ToString());
                         response = response && this.historialMinveRepository.save(kardex);
-                        // The warehouse row follows INVE as in save; a missing row is skipped.
+                        // The purchased quantity leaves the line's warehouse again, as save put it
+                        // in; a missing row is skipped.
                         MULT mult = isMultiAlmacenactivado ? multRepository.getBy(p.Producto, p.NumeroAlmacen) : null;
                         if (mult != null)
                         {
-                            mult.EXIST = existencia.EXIST;
+                            mult.EXIST = mult.EXIST - p.Cantidad;
                             multRepository.update(mult);
                         }
                     }

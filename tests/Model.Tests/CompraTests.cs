@@ -55,6 +55,8 @@ namespace Model.Tests
         {
             Articulo("CMP-A");
             Articulo("CMP-B");
+            // Warehouse 1 holds 5 of the 8.
+            db.Exec("UPDATE " + S + "MULT01 SET EXIST = 5 WHERE CVE_ART='CMP-A'");
             db.Exec("INSERT INTO " + S + "COMPO01 (TIP_DOC, CVE_DOC, STATUS, ENLAZADO) VALUES ('o', '             CMPO901', 'O', 'O')");
             db.Exec("INSERT INTO " + S + "PAR_COMPO01 (CVE_DOC, NUM_PAR, CVE_ART, CANT, PXR) VALUES ('             CMPO901', 1, 'CMP-A', 5, 5)");
             db.Exec("INSERT INTO TIPO_ORDEN (ORDEN_SAE, ESTATUS) VALUES ('CMPO901', 'SURTIDA')");
@@ -97,7 +99,7 @@ namespace Model.Tests
                 Assert.Equal(10f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
                 Assert.Equal(11f, Num("SELECT COSTO_PROM FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
                 Assert.Equal(12f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-B'"));
-                Assert.Equal(10f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
+                Assert.Equal(7f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
                 Assert.Equal(3f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
                 Assert.Equal("P", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPO01 WHERE CVE_DOC='             CMPO901'"));
                 Assert.Equal(2f, Num("SELECT COUNT(*) FROM " + S + "DOCTOSIGC01 WHERE (CVE_DOC=@p0 AND TIP_DOC_E='o') OR (CVE_DOC_E=@p0 AND TIP_DOC='o')", cve));
@@ -116,7 +118,7 @@ namespace Model.Tests
                 Assert.Equal(-1, Convert.ToInt32(reverso["SIGNO"]));
                 Assert.Equal(kardex["NUM_MOV"], reverso["MOV_ENLAZADO"]);
                 Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
-                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
+                Assert.Equal(5f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMP-A' AND CVE_ALM=1"));
                 Assert.Equal(10f, Num("SELECT COSTO_PROM FROM " + S + "INVE01 WHERE CVE_ART='CMP-A'"));
                 Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "INVE01 WHERE CVE_ART='CMP-B'"));
                 Assert.Equal(5f, Num("SELECT PXR FROM " + S + "PAR_COMPO01 WHERE CVE_DOC='             CMPO901'"));
@@ -269,7 +271,8 @@ namespace Model.Tests
                 Assert.Equal("O", db.Scalar("SELECT ENLAZADO FROM " + S + "COMPC01 WHERE CVE_DOC=@p0", DatabaseFixture.P("@p0", compra.Folio)));
                 CompraServices compras = CompraServices.getInstance();
                 Assert.True(compras.cancel(compra), compras.LOG_ERRORES);
-                Assert.Equal(8f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
+                // The purchase had not put its 5 into warehouse 1, and its cancel takes them out.
+                Assert.Equal(3f, Num("SELECT EXIST FROM " + S + "MULT01 WHERE CVE_ART='CMD-A' AND CVE_ALM=1"));
             }
             finally
             {
