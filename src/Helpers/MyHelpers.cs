@@ -112,7 +112,8 @@ namespace Model.Helpers
 
 
         /// <summary>
-        /// Any nonzero integer counts as true; text such as "true" parses to 0 and gives false.
+        /// Any nonzero integer counts as true; text that is not an integer, such as "true" or a
+        /// null, gives valorDefault.
         /// </summary>
         public static bool parseToBool(this IDataReader reader, string key, bool valorDefault=false)
         {
@@ -121,8 +122,8 @@ namespace Model.Helpers
             {
                 string valor = reader[key].ToString();
                 int number = 0;
-                int.TryParse(valor,out number);
-                resultado = number==0? false: true;
+                if (int.TryParse(valor,out number))
+                    resultado = number==0? false: true;
 
             }
             catch (Exception)

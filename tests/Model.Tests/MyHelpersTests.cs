@@ -27,6 +27,7 @@ namespace Model.Tests
             Assert.Equal("", Row("a").parseToString("MISSING"));
             Assert.True(Row(1).parseToBool("V"));
             Assert.False(Row("true").parseToBool("V"));
+            Assert.True(Row(DBNull.Value).parseToBool("V", true));
             Assert.Equal(DateTime.MinValue, Row("0").parseToDate("V"));
             Assert.Equal(new DateTime(2024, 3, 5), Row(new DateTime(2024, 3, 5)).parseToDate("V"));
             Assert.Equal(new TimeSpan(9, 0, 0), Row("0").parseToTimeSpan("V"));
