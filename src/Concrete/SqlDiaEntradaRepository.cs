@@ -53,6 +53,8 @@ namespace Model.Concrete
                 List<IDataParameter> parameters = new List<IDataParameter>();
                 parameters.Add(new SqlParameter("@NumeroSucursal", producto.NumeroSucursal));
                 parameters.Add(new SqlParameter("@NumeroAlmacen", producto.NumeroAlmacen));
+                // The day's products carry no date of their own, so the row takes the day it is saved.
+                parameters.Add(new SqlParameter("@Fecha", DateTime.Now));
                 parameters.Add(new SqlParameter("@CVE_ART", producto.CVE_ART));
                 parameters.Add(new SqlParameter("@DESCR", producto.DESCR));
                 parameters.Add(new SqlParameter("@UNI_MED", producto.UNI_MED));
@@ -78,10 +80,12 @@ namespace Model.Concrete
         {
             string query = "";
 
-            string databaseSistemaErp = FormatTableDatabase.getTableErp("");
+            string databaseSistemaErp = FormatTableDatabase.getTableErp("ENTR");
 
+            // The column list and the VALUES list must stay in the same order with the same count,
+            // nine each here.
             query += string.Format("INSERT INTO {0}", databaseSistemaErp);
-            query += "(NumeroSucursal,NumeroAlmacen,Fecha,CVE_ART,DESCR,UNI_MED,CANT,EXIST)";
+            query += "(NumeroSucursal,NumeroAlmacen,Fecha,CVE_ART,DESCR,UNI_MED,CVE_ESQIMPU,CANT,EXIST)";
             query += "VALUES(@NumeroSucursal,@NumeroAlmacen,@Fecha,@CVE_ART,@DESCR,@UNI_MED,@CVE_ESQIMPU,@CANT,@EXIST)";
 
             return query;

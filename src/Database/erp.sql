@@ -1937,6 +1937,20 @@ CREATE TABLE sALI (
 );
 GO
 
+-- Day entries (SqlDiaEntradaRepository), beside sALI.
+CREATE TABLE ENTR (
+    NumeroSucursal varchar(20),
+    NumeroAlmacen int,
+    Fecha datetime,
+    CVE_ART varchar(30),
+    DESCR varchar(255),
+    UNI_MED varchar(20),
+    CVE_ESQIMPU int,
+    CANT float,
+    EXIST float
+);
+GO
+
 -- Postal codes (SqlSepomexRepository; also named without a database).
 CREATE TABLE SEPOMEX (
     ESTADO varchar(60),

@@ -75,6 +75,13 @@ namespace Model.Tests
             Assert.Equal(new[] { "TRF-E1:10:12", "TRF-E2:2:12" },
                 entrada.Productos.OrderBy(p => p.CVE_ART).Select(p => p.CVE_ART + ":" + p.CANT + ":" + p.NumeroAlmacen));
             Assert.All(entrada.Productos, p => Assert.Equal("7", p.NumeroSucursal));
+
+            db.Exec("DELETE FROM ENTR WHERE CVE_ART LIKE 'TRF-E%'");
+            Assert.True(new SqlDiaEntradaRepository(null).save(entrada));
+            var rows = db.Rows("SELECT * FROM ENTR WHERE CVE_ART LIKE 'TRF-E%' ORDER BY CVE_ART");
+            Assert.Equal(new[] { "7:12:TRF-E1:10", "7:12:TRF-E2:2" },
+                rows.Select(r => r["NumeroSucursal"] + ":" + r["NumeroAlmacen"] + ":" + r["CVE_ART"] + ":" + r["CANT"]));
+            Assert.All(rows, r => Assert.Equal(DateTime.Today, Convert.ToDateTime(r["Fecha"]).Date));
         }
 
         [Fact]
